@@ -1,0 +1,9 @@
+/// <summary>
+/// Holds per-word data read from the dictionary.
+/// </summary>
+public class DictionaryWordProperties {
+	public int commoness;
+
+
+	public DictionaryWordProperties() {}
+}
