@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using Bellanor.WordWizards.GameLogic.GamePlay;
-using Bellanor.WordWizards.GameLogic.Gui;
 
 public class Battle : BaseGuiGrid
 {

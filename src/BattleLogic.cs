@@ -10,6 +10,11 @@ using UnityEngine;
 /// </summary>
 public class BattleLogic : GridBasedLogic
 {
+    /// <summary>
+    /// The skill every hero has and that does not end the turn: 1000, ExchangeLetters.
+    /// </summary>
+    public const int CONST_FREE_SKILL_INDEX = (int)SkillEffectEnum.ExchangeLetters;
+
     private DictionaryGraph m_DicGraph;
 
     private LevelData m_currentLevelData;

@@ -1,10 +1,7 @@
-using Assets.Scripts.Activities;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Bellanor.WordWizards.Helper;
 using Bellanor.WordWizards.GameLogic.Collections;
-using Bellanor.WordWizards.Services;
 
 /// <summary>
 /// Battle board for one duel against an AI opponent. It owns the square grid, works out word and

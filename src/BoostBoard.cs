@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Bellanor.WordWizards.GameLogic;
-using Bellanor.WordWizards.Player;
-using Bellanor.WordWizards.GameLogic.BoostBoard;
 using Random = System.Random;
 
  

@@ -141,7 +141,7 @@ public class CharacterDialogueMgr : InfrastructureComponentMonoBehaviour
     /// <summary>
     /// Returns false for an unknown id; the background is still switched on in that case.
     /// </summary>
-    internal bool ShowCharacterDialogue(int dialogueId, bool inputMaskAndBubbles)
+    internal bool ShowCharacterDialogue(int dialogueId, bool inputMaskAndBubbles = true)
     {
         // Null for an unknown id, and an error is logged by the service.
         CharacterDialogueData dialogue = DialogueDataService.GetCharacterDialogue(dialogueId);

@@ -1,11 +1,5 @@
 using System;
 using UnityEngine;
-using CharacterBoost.Source.Handler;
-using TeamUtility.IO;
-using CharacterBoost.Source.Main;
-using CharacterBoost.Scripts.Services;
-using CharacterBoost.Scripts.Helpers;
-using CharacterBoost.Source.Stage;
 
 /// <summary>
 /// Menu screen that lists the three profile slots and routes to loading, creating or deleting a

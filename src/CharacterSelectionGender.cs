@@ -1,5 +1,3 @@
-using CharacterBoost.Source.Main;
-using CharacterBoost.Scripts.Services;
 
 /// <summary>
 /// Gender step of profile creation; stores the choice and then loads the name entry screen.

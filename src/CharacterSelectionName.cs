@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using CharacterBoost.Source.Main;
-using CharacterBoost.Source.Handler;
-using CharacterBoost.Source.Stage;
 
 /// <summary>
 /// Name entry step of profile creation: letters only, at most 10, and no name already used by

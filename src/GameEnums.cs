@@ -270,6 +270,7 @@ public enum WordEffectStep
     EnergyStat = 6,
     DamageAnim = 7,
     DamageStat = 8,
+    ResetStep = 9,
 }
 
 public enum WorldMapState
@@ -284,4 +285,24 @@ public enum WorldMapState
     Stage = 7,
     IngameMapMenu = 8,
     OffFocus = 9,
+}
+
+/// <summary>
+/// Names of the ActionEvents that Battle triggers at the end of a battle.
+/// </summary>
+public enum EventAnimationEnum
+{
+    BattleEnd_Victory,
+    BattleEnd_Defeat,
+}
+
+/// <summary>
+/// Bits of the difficulties a stage was won on, as in DifficultLevel; None is a stage not won yet.
+/// </summary>
+public enum eDifficultyState
+{
+    None = 0,
+    Easy = 1,
+    Normal = 2,
+    Hard = 4,
 }

@@ -22,9 +22,9 @@ class HardwareCursorMgr
     {
         m_cursorMap.Add((int)HardwareCursorTypes.Arrow, "arrow.cur");
         m_cursorMap.Add((int)HardwareCursorTypes.HandOpen, "hand_open.cur");
-        m_cursorMap.Add((int)HardwareCursorTypes.HandGrab, "hand_grabbing.cur");
+        m_cursorMap.Add((int)HardwareCursorTypes.HandGrabbing, "hand_grabbing.cur");
 
-        m_cursorMap.Add((int)HardwareCursorTypes.Wait, "loading.ani");
+        m_cursorMap.Add((int)HardwareCursorTypes.Loading, "loading.ani");
         m_cursorMap.Add((int)HardwareCursorTypes.Help, "help.ani");
     }
 

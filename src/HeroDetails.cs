@@ -44,7 +44,7 @@ public class HeroDetails : ComponentElement
     public override void Awake()
     {
         base.Awake();
-        DIContainer.GetGameComponentService().Get<WorldMapControl>().AddComponentElement(this.GetType().ToString(), this);
+        DIContainer.GetGameComponentService().Get<WorldMapControl>().AddComponentElement<HeroDetails>(this.GetType().ToString(), this);
 
         // Reparented under the loaded world root, so it lives and is destroyed with the world map.
         transform.parent = RootStart.Instance.m_LoadedWorldRoot;

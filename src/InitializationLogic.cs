@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using Bellanor.WordWizards.GameLogic.Collections;
 using Bellanor.WordWizards.GameLogic.GamePlay;
-using Bellanor.WordWizards.GameLogic.Utilities;
 
 public class InitializationLogic : StateLogic
 {

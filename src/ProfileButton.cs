@@ -1,6 +1,4 @@
 using UnityEngine;
-using CharacterBoost.Source.Main;
-using CharacterBoost.Source.Handler;
 
 
 /// <summary>

@@ -1,10 +1,4 @@
 using UnityEngine;
-using CharacterBoost.Source.Main;
-using CharacterBoost.Scripts.Services;
-using CharacterBoost.Scripts.Helpers;
-using CharacterBoost.Source.Stage;
-using CharacterBoost.Source.Handler;
-using CharacterBoost.Source.Model.Player;
 
 
 /// <summary>

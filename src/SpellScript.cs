@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rpg.DataStore.Libs.DataModels;
 
 /// <summary>
 /// One row of the spellbook list, showing a spell or a consumable item with costs and cooldown.

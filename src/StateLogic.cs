@@ -1,9 +1,5 @@
 using UnityEngine;
-using Bellanor.WordWizards.GameLogic.Data.Word;
-using Bellanor.WordWizards.GameLogic.Data.Card;
 using Bellanor.WordWizards.GameLogic.Collections;
-using Bellanor.WordWizards.GameLogic.Localization;
-using Bellanor.WordWizards.Extensions;
 
 /// <summary>
 /// Base for per-state logic. It holds the shared game logic, which is set once in the constructor.

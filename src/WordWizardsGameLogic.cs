@@ -1,11 +1,6 @@
 using System;
-using Bellanor.WordWizards.GameLogic.Data.Map;
 using System.Collections.Generic;
-using Bellanor.WordWizards.GameLogic.Data.Word;
-using Bellanor.WordWizards.GameLogic.Data.Card;
 using Bellanor.WordWizards.GameLogic.Collections;
-using Bellanor.WordWizards.GameLogic.Localization;
-using Bellanor.WordWizards.GameLogic.Factories;
 
 public class WordWizardsGameLogic
 {

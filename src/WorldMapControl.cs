@@ -1296,17 +1296,3 @@ public class WorldMapControl : GameComponentMonoBehaviour
     }
 
 }
-
-public enum WorldMapState
-{
-    Unknown,
-    WorldMap,
-    ShopItems,
-    ShopBoosts,
-    HeroDetail,
-    BoostBoard,
-    Alchemy,
-    Stage,
-    IngameMapMenu,
-    OffFocus
-}

@@ -1,8 +1,5 @@
 using System;
-using Bellanor.WordWizards.GameLogic.Data.Map;
 using Bellanor.WordWizards.GameLogic.Collections;
-using Bellanor.WordWizards.GameLogic.Library;
-using Bellanor.WordWizards.Extensions;
 
 public class WorldMapLogic : StateLogic
 {

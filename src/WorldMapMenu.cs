@@ -15,7 +15,7 @@ public class WorldMapMenu : ComponentElement
 
     public override void Awake()
     {
-        DIContainer.GetGameComponentService().Get<WorldMapControl>().AddComponentElement(
+        DIContainer.GetGameComponentService().Get<WorldMapControl>().AddComponentElement<WorldMapMenu>(
                 this.GetType().ToString(),
                 this);
         // Reparented under the loaded world root so it is kept and removed together with the rest

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bellanor.WordWizards.GameLogic.Data.Word;
 namespace Bellanor.WordWizards.GameLogic.RuleSets
 {
 	/// <summary>

@@ -1,0 +1,21 @@
+using System.Linq;
+using Xunit;
+
+public class BootTests
+{
+    [Fact]
+    public void BootLoadsSkillsDictionaryLettersAndItems()
+    {
+        RootStart root = TestGame.Boot();
+
+        Assert.Contains(root.m_GameLogic.SkillPool, skill => skill.Index == 1000);
+        Assert.Contains(root.m_GameLogic.SkillPool, skill => skill.Index == 2014);
+        Assert.True(DIContainer.GetDictionaryService().CheckWord("HOUSE"));
+        Assert.False(DIContainer.GetDictionaryService().CheckWord("HOUSX"));
+        Assert.Equal(1, LetterHelper.GetCharacterPower('E'));
+        Assert.Equal(4, LetterHelper.GetCharacterPower('Z'));
+        Assert.Equal("strawberry", DIContainer.GetItemRepositoryService().GetItem<LootItemData>("2016").Name);
+        Assert.Contains(DIContainer.GetItemRepositoryService().GetBoostRepositoryItemList(), item => item.ID == "3003");
+        Assert.Equal(1, DIContainer.GetTreasureRepositoryService().GetItem(1).ID);
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Boots the game once for the whole test run, as the start does, with its own preferences file.
+/// </summary>
+internal static class TestGame
+{
+    private static RootStart s_Root;
+
+    internal static RootStart Boot()
+    {
+        if (s_Root == null)
+        {
+            string prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
+            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+            s_Root = Program.CreateFirstScene();
+            Application.RunFrames(2, 1f / 30f);
+        }
+        return s_Root;
+    }
+}
