@@ -69,7 +69,7 @@ public class Alchemy : ComponentElement
 								
 								UpdateIngredients(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile));
 								UpdateFormulas(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile));
-								DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).SaveCharacter(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).Name);
+								DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).SaveCurrentSelectedCharacter();
 						}
 						if (GUI.Button(new Rect(0, 300, 150, 30), "Unlock on:" + m_cheatsEnabled))
 						{

@@ -524,7 +524,7 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
 
         string boardString = m_stage.GetGridString();
         DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostBoardString = boardString;
-        DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).SaveCharacter(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).Name);
+        DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).SaveCurrentSelectedCharacter();
     }
 
     #region PowerStuff

@@ -508,7 +508,7 @@ public class HumanCharacter : Character, ICharacter
 				if (m_progress [zone] [level].SetDifficulty (diff)) {
 						//this saves his exact progress. 
 						//like zone 0, level 0, wonDifficulty HARD, wonWithAllStars EASY
-						SaveCharacter (Name);
+						SaveCurrentSelectedCharacter ();
 				}
 				CalcStars ();
 		}
@@ -904,7 +904,7 @@ public class HumanCharacter : Character, ICharacter
 												stage = j--;
 										} else {
 												zone = i--;
-												stage = 9;
+												stage = j;
 										}
 										return;
 								}
@@ -1170,8 +1170,10 @@ internal class Inventory
 		case "consumable":
 			return ItemType.Consumable;
 		case "non_mixing_ingredient":
+		case "nonmixingingredient":
 			return ItemType.NonMixingIngredient;
 		case "boostboard":
+		case "boostboardupgrade":
 			return ItemType.BoostboardUpgrade;
 		}
 		return ItemType.Unknown;

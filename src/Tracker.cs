@@ -180,8 +180,7 @@ internal class Tracker
 		{
 			if(ulong.TryParse(aPieces[i + 1], out value))
 			{
-				// Track adds to any existing count, so loading twice doubles the persisted values.
-				this.Track (aPieces[i], value);
+				this.TrackAndOverride (aPieces[i], value);
 			}
 			else
 			{

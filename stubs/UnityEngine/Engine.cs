@@ -262,7 +262,10 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.m_Started) Invoke(mb, "Update");
             StepRoutines();
             foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.m_Started) Invoke(mb, "LateUpdate");
+            // OnGUI sees the event a host or test queued for this frame, else a repaint.
+            if (Event.current == null) Event.current = new Event { type = EventType.Repaint };
             foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.m_Started) Invoke(mb, "OnGUI");
+            Event.current = null;
             foreach (Object o in s_DestroyQueue.ToArray()) DestroyNow(o);
             s_DestroyQueue.Clear();
             s_Time += deltaTime;

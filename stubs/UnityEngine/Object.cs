@@ -196,6 +196,10 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type t in require.m_Types) if (GetComponent(t) == null) AddComponent(t);
+            }
             Component c = (Component)Activator.CreateInstance(componentType);
             c.m_GameObject = this;
             m_Components.Add(c);
@@ -424,8 +428,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public RequireComponent(Type requiredComponent) { }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { }
+        internal readonly Type[] m_Types;
+
+        public RequireComponent(Type requiredComponent) { m_Types = new[] { requiredComponent }; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Types = new[] { requiredComponent, requiredComponent2 }; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

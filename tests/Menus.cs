@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// The menu scenes' objects: the profile selection with its three slot buttons, the delete
+/// confirmation and the on-screen log.
+/// </summary>
+internal static class Menus
+{
+    internal static void ClearProfiles()
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            PlayerPrefs.DeleteKey("Profile_" + i + "_profile");
+            PlayerPrefs.DeleteKey("Profile_" + i + "_inventory");
+            PlayerPrefs.DeleteKey("Profile_" + i + "_Statistics");
+        }
+        DIContainer.GetPlayerService().ResetPlayerPool();
+    }
+
+    internal static void ClearScreens()
+    {
+        foreach (GameObject go in new[] { Screen<CharacterSelection>(), Screen<CharacterSelectionGender>(), Screen<CharacterSelectionName>() })
+        {
+            if (go != null)
+            {
+                Object.DestroyImmediate(go);
+            }
+        }
+    }
+
+    private static GameObject Screen<T>() where T : MonoBehaviour, IGameComponent, new()
+    {
+        T screen = DIContainer.GetGameComponentService().Get<T>();
+        return screen == null ? null : screen.gameObject;
+    }
+
+    /// <summary>
+    /// A fresh selection screen, entered from the splash state as the menu would enter it.
+    /// </summary>
+    internal static CharacterSelection Selection()
+    {
+        // A loading chain left running by an earlier test would clear the screens it finds, and
+        // objects it destroyed unregister their type at the end of the frame.
+        RootStart.Instance.StopAllCoroutines();
+        Scene.Frames(1);
+        ClearScreens();
+        if (InfrastructureComponentContainer.Get<OnScreenLog>() == null)
+        {
+            Scene.Make<OnScreenLog>(log => log.guiText = log.gameObject.AddComponent<GUIText>());
+            Scene.Make<DeleteValidationScript>(popup =>
+            {
+                popup.headerText = Scene.Text();
+                popup.mainText = Scene.Text();
+            });
+        }
+        CharacterSelection selection = Scene.Make<CharacterSelection>(s =>
+        {
+            s.m_ProfileButtons = new ProfileButton[3];
+            for (int i = 0; i < 3; i++)
+            {
+                s.m_ProfileButtons[i] = Scene.Make<ProfileButton>(b =>
+                {
+                    b.m_StateMgr = Scene.States("ProfileButtonStates:NewProfile,ExistingProfile");
+                    b.m_DeleteProfileMgr = Scene.States("CancelButtonStates:Disabled,Normal");
+                    b.m_PlayerName = Scene.Text();
+                    b.m_PlayerLevel = Scene.Text();
+                    b.m_Stars = Scene.Text();
+                    b.m_BoostboardLevel = Scene.Text();
+                    b.m_CharacterPicture = Scene.Make<Sprite>();
+                });
+            }
+        });
+        Scene.Set(RootStart.Instance, "m_currentGameState", GameStateEnum.SplashScreen);
+        RootStart.Instance.SwitchGameState(GameStateEnum.SplashScreen, GameStateEnum.CharacterSelection);
+        return selection;
+    }
+}
