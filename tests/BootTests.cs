@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 public class BootTests
@@ -17,5 +16,7 @@ public class BootTests
         Assert.Equal("strawberry", DIContainer.GetItemRepositoryService().GetItem<LootItemData>("2016").Name);
         Assert.Contains(DIContainer.GetItemRepositoryService().GetBoostRepositoryItemList(), item => item.ID == "3003");
         Assert.Equal(1, DIContainer.GetTreasureRepositoryService().GetItem(1).ID);
+        // The first start stores the version it wiped the preferences for.
+        Assert.Equal("1.0.0", UnityEngine.PlayerPrefs.GetString("version_number"));
     }
 }

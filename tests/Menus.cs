@@ -19,7 +19,7 @@ internal static class Menus
 
     internal static void ClearScreens()
     {
-        foreach (GameObject go in new[] { Screen<CharacterSelection>(), Screen<CharacterSelectionGender>(), Screen<CharacterSelectionName>() })
+        foreach (GameObject go in new[] { Screen<CharacterSelection>(), Screen<CharacterSelectionGender>(), Screen<CharacterSelectionName>(), Screen<WorldMapControl>() })
         {
             if (go != null)
             {

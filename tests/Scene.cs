@@ -31,6 +31,18 @@ internal static class Scene
     }
 
     /// <summary>
+    /// A letter tile: its root and its text.
+    /// </summary>
+    internal static LetterScript Letter()
+    {
+        return Make<LetterScript>(l =>
+        {
+            l.root = l.gameObject;
+            l.letterText = Text();
+        });
+    }
+
+    /// <summary>
     /// A state machine with one group per entry ("Group:StateA,StateB"); the first state is the
     /// default and every state can change to every other.
     /// </summary>
@@ -72,6 +84,11 @@ internal static class Scene
     internal static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    internal static object Get(object target, string field)
+    {
+        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
     }
 
     /// <summary>

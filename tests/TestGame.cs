@@ -20,6 +20,8 @@ internal static class TestGame
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
             s_Root = Program.CreateFirstScene();
             Application.RunFrames(2, 1f / 30f);
+            // The tutorial scene's manager, which the map and the battle ask for.
+            Scene.Make<TutorialManager>();
         }
         return s_Root;
     }

@@ -92,7 +92,9 @@ namespace UnityEngine
             GameObject source = original is Component ? ((Component)original).gameObject : original as GameObject;
             if (source == null) return original;
             List<MonoBehaviour> created = new List<MonoBehaviour>();
-            GameObject copy = CloneTree(source, null, created);
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            GameObject copy = CloneTree(source, null, created, map);
+            foreach (Object clone in map.Values) Remap(clone, map);
             foreach (MonoBehaviour mb in created) if (copy.activeInHierarchy) Wake(mb);
             if (original is Component)
             {
@@ -102,9 +104,40 @@ namespace UnityEngine
             return copy;
         }
 
-        private static GameObject CloneTree(GameObject source, Transform parent, List<MonoBehaviour> created)
+        /// <summary>
+        /// Points the copied fields that referred into the original tree at the matching copies,
+        /// as the engine does for an instantiated prefab.
+        /// </summary>
+        private static void Remap(Object clone, Dictionary<Object, Object> map)
+        {
+            if (!(clone is MonoBehaviour)) return;
+            for (Type t = clone.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object value = f.GetValue(clone);
+                    Object target;
+                    if (value is Object && map.TryGetValue((Object)value, out target)) f.SetValue(clone, target);
+                    Array array = value as Array;
+                    if (array != null && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+                    {
+                        Array copy = (Array)array.Clone();
+                        for (int i = 0; i < copy.Length; i++)
+                        {
+                            Object item = copy.GetValue(i) as Object;
+                            if (item != null && map.TryGetValue(item, out target)) copy.SetValue(target, i);
+                        }
+                        f.SetValue(clone, copy);
+                    }
+                }
+            }
+        }
+
+        private static GameObject CloneTree(GameObject source, Transform parent, List<MonoBehaviour> created, Dictionary<Object, Object> map)
         {
             GameObject copy = new GameObject(source.name + (parent == null ? "(Clone)" : ""));
+            map[source] = copy;
+            map[source.transform] = copy.transform;
             copy.active = source.activeSelf;
             copy.layer = source.layer;
             copy.tag = source.tag;
@@ -118,6 +151,7 @@ namespace UnityEngine
                 if (c is Transform || c.m_Destroyed) continue;
                 Component cc = (Component)clone.Invoke(c, null);
                 cc.m_GameObject = copy;
+                map[c] = cc;
                 MonoBehaviour mb = cc as MonoBehaviour;
                 if (mb != null)
                 {
@@ -127,7 +161,7 @@ namespace UnityEngine
                 }
                 copy.m_Components.Add(cc);
             }
-            foreach (Transform child in source.transform.Children.ToArray()) CloneTree(child.gameObject, copy.transform, created);
+            foreach (Transform child in source.transform.Children.ToArray()) CloneTree(child.gameObject, copy.transform, created, map);
             return copy;
         }
 

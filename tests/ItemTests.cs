@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The shop and the treasure chests.
+/// </summary>
+public class ItemTests
+{
+    private readonly HumanCharacter m_Hero;
+    private readonly WorldMapControl m_Map;
+
+    public ItemTests()
+    {
+        m_Hero = World.Hero();
+        m_Map = World.Map();
+    }
+
+    private ItemShopLogic Shop()
+    {
+        ItemShopLogic shop = Scene.Make<ItemShopLogic>();
+        shop.UpdateItemShopList();
+        shop.UpdateBoostShopList();
+        return shop;
+    }
+
+    [Fact]
+    public void BuyingAnItemCostsCoinsAddsItAndIsRefusedWhenShort()
+    {
+        ItemShopLogic shop = Shop();
+        // Level 1 lists only what level 1 may buy.
+        Assert.Contains(shop.m_ShopItems, item => item.ID == "2001");
+        Assert.DoesNotContain(shop.m_ShopItems, item => item.ID == "2003");
+
+        m_Hero.SetCurrentGoldWithoutAnimation(30);
+        shop.BuyButtonPressed("2001");
+        Assert.Equal(10, m_Hero.Coins);
+        Assert.Equal(1, m_Hero.m_Inventory.GetItemCount(2001));
+        Assert.True(InfrastructureComponentContainer.Get<PopUpShopScript>().IsOpen);
+        Assert.Equal("10", m_Map.GetComponentElement<WorldMapMenu>("WorldMapMenu").m_Coins.Text);
+        Assert.Contains("smallhealingpotion|1|consumable|2001|", PlayerPrefs.GetString("Profile_2_inventory"));
+
+        shop.BuyButtonPressed("2001");
+        Assert.Equal(10, m_Hero.Coins);
+        Assert.Equal(1, m_Hero.m_Inventory.GetItemCount(2001));
+    }
+
+    [Fact]
+    public void BoostShopSellsLettersAndUnlocksTheBoardUpToFive()
+    {
+        ItemShopLogic shop = Shop();
+        m_Hero.SetCurrentGoldWithoutAnimation(1000);
+
+        shop.BuyButtonPressed("3001");
+        Assert.Equal(1, m_Hero.GetLetterCount('A'));
+        Assert.Equal(1, m_Hero.GetLetterCount('U'));
+        Assert.Equal(940, m_Hero.Coins);
+
+        m_Hero.CharacterLevel = 3;
+        shop.UpdateBoostShopList();
+        for (int i = 0; i < 5; i++)
+        {
+            shop.BuyButtonPressed("3003");
+        }
+        Assert.Equal(5, m_Hero.BoostLevel);
+        Assert.Equal(940 - 4 * 150, m_Hero.Coins);
+    }
+
+    [Fact]
+    public void TreasureChestIsLootedOnce()
+    {
+        EventManager chestEvents = Scene.Make<EventManager>(events =>
+            Scene.Set(events, "m_Events", new List<ActionEvent> { new ActionEvent { m_Name = "ChestLootable" } }));
+        GameObject chest = chestEvents.gameObject;
+        chest.name = "Prefab_TreasureChest_01";
+
+        Transform lootContainer = (Transform)Scene.Get(m_Map, "m_lootContainer");
+
+        m_Map.LootTreasureMap(chest);
+        Assert.True(m_Hero.IsTreasureChestLooted(1));
+        Assert.Equal(4, lootContainer.childCount);
+        Assert.Equal(30, lootContainer.GetChild(0).GetComponentInChildren<CollectLootItem>().LootCount);
+
+        m_Map.LootTreasureMap(chest);
+        Assert.Equal(4, lootContainer.childCount);
+    }
+}
