@@ -160,10 +160,6 @@ public class AICharacter : Character, ICharacter
         if (wordToPlay != null)
         {
             stage.SendAIWordPlaced(wordToPlay);
-            Battle battle = InfrastructureComponentContainer.Get<Battle>();
-            // The turn step is advanced only for a crossing word; a successful extension returns
-            // earlier without it.
-            battle.m_turnStep++;
         }
         else
         {

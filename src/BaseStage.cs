@@ -1178,17 +1178,18 @@ public class BaseStage
 
         int start = -1, shift = sizeX;
 
-        // If the row never changed, the new letters share a row and the scan steps by 1. Otherwise
-        // it walks their column in steps of sizeX.
+        // Square.RowIndex holds the column (x) and ColumnIndex the row (y). If x never changed, the
+        // new letters share a column and the scan walks it in steps of sizeX. Otherwise they share
+        // a row and the scan steps by 1.
         if (!rowChanges)
         {
-            start = rowIndex * sizeX;
-            shift = 1;
+            start = rowIndex;
+            shift = sizeX;
         }
         else
         {
-            start = columnIndex;
-            shift = sizeX;
+            start = columnIndex * sizeX;
+            shift = 1;
         }
 
         int index = start;

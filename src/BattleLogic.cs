@@ -301,6 +301,7 @@ public class BattleLogic : GridBasedLogic
     {
         // wait for world map to show up then init it with results
         m_waitForWorldMapLoadFinished = true;
+        Stage.PlayerState.PlayerDiedChanged -= Stage.OnPlayerDied;
         RootStart.Instance.StartLoadingChainAndSwitchGameState(GameStateEnum.WorldMapFromBattle, GameStateEnum.LoadingFromBattle);
 
     }
@@ -308,6 +309,7 @@ public class BattleLogic : GridBasedLogic
     internal void SwitchFromBattleToCredits()
     {
         m_waitForWorldMapLoadFinished = false;
+        Stage.PlayerState.PlayerDiedChanged -= Stage.OnPlayerDied;
         RootStart.Instance.StartLoadingChainAndSwitchGameState(GameStateEnum.Credits, GameStateEnum.LoadingFromBattle);
 
     }

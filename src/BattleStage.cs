@@ -384,9 +384,7 @@ public class BattleStage : BaseStage
         this.m_PlayerState.SetStartValues();
         this.m_AiPlayerState.SetStartValues();
 
-        // Each Reinitialize adds another OnPlayerDied subscription to both characters. Reloading
-        // the same character objects therefore makes CheckPlayerStats run once per accumulated
-        // handler.
+        // The hero outlives the battle; BattleLogic removes this handler when the battle is left.
         m_PlayerState.PlayerDiedChanged += new PlayerDied(this.OnPlayerDied);
         m_AiPlayerState.PlayerDiedChanged += new PlayerDied(this.OnPlayerDied);
 

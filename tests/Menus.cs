@@ -44,9 +44,8 @@ internal static class Menus
         RootStart.Instance.StopAllCoroutines();
         Scene.Frames(1);
         ClearScreens();
-        if (InfrastructureComponentContainer.Get<OnScreenLog>() == null)
+        if (InfrastructureComponentContainer.Get<DeleteValidationScript>() == null)
         {
-            Scene.Make<OnScreenLog>(log => log.guiText = log.gameObject.AddComponent<GUIText>());
             Scene.Make<DeleteValidationScript>(popup =>
             {
                 popup.headerText = Scene.Text();

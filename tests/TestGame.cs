@@ -20,8 +20,9 @@ internal static class TestGame
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
             s_Root = Program.CreateFirstScene();
             Application.RunFrames(2, 1f / 30f);
-            // The tutorial scene's manager, which the map and the battle ask for.
+            // The tutorial scene's manager and the on-screen log, which the game asks for.
             Scene.Make<TutorialManager>();
+            Scene.Make<OnScreenLog>(log => log.guiText = log.gameObject.AddComponent<GUIText>());
         }
         return s_Root;
     }
