@@ -605,9 +605,8 @@ public class WorldMapControl : GameComponentMonoBehaviour
 						for(int j = 0; j < itr.Count; ++j)
 						{
 
-                            // One visual is created per unit, and each carries the whole
-                            // itr.Count.
-                            CreateWorldMapVisualLoot(itemData, itr.Count, '\0', itemData.GetItemTexture(itemData.ID), basePos, lootPositionScript);
+                            // One visual is created per unit, and each carries one.
+                            CreateWorldMapVisualLoot(itemData, 1, '\0', itemData.GetItemTexture(itemData.ID), basePos, lootPositionScript);
 							
 						}//end for j
 						
@@ -1116,7 +1115,7 @@ public class WorldMapControl : GameComponentMonoBehaviour
                         for (int j = 0; j < itr.Count; ++j)
                         {
 
-                            CreateWorldMapVisualLoot(itemData, itr.Count, '\0', itemData.GetItemTexture(itemData.ID), basePos, lootPositionScript);
+                            CreateWorldMapVisualLoot(itemData, 1, '\0', itemData.GetItemTexture(itemData.ID), basePos, lootPositionScript);
 
                         }//end for j
 
@@ -1134,7 +1133,7 @@ public class WorldMapControl : GameComponentMonoBehaviour
                         // Splits the gold amount into visual coin stacks, picking large, medium or
                         // small by the remaining amount. Example with stack values 100, 30, 10:
                         // 350 gives L(100) leaving 250, then M(30) down to 70, then S(10) seven
-                        // times. The last stack can overshoot, so curVal may end below zero.
+                        // times. The last stack carries only what is left.
                         do
                         {
                             if (curVal >= 300)
@@ -1162,11 +1161,10 @@ public class WorldMapControl : GameComponentMonoBehaviour
                                 break;
                             }
 
-                            // Subtracting before the visual is created means the stack shows the
-                            // full selCoinValue even when less than that was left.
-                            curVal -= selCoinValue;
+                            int stackValue = Mathf.Min(selCoinValue, curVal);
+                            curVal -= stackValue;
 
-							CreateWorldMapVisualLoot( DIContainer.GetItemRepositoryService().GetItem<LootItemData>("-1"), selCoinValue, '\0', iconName, basePos, lootPositionScript);
+							CreateWorldMapVisualLoot( DIContainer.GetItemRepositoryService().GetItem<LootItemData>("-1"), stackValue, '\0', iconName, basePos, lootPositionScript);
 
                         } while (curVal > 0);
                     }

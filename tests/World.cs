@@ -37,6 +37,12 @@ internal static class World
             m.m_LootParticleEmitter = m.gameObject.AddComponent<ParticleEmitter>();
             m.m_menuStateMgr = Scene.States("WorldMapMenuStates:Active,Inactive");
             Scene.Set(m, "m_lootContainer", new GameObject("LootContainer").transform);
+            StageUnlockScript stages = m.gameObject.AddComponent<StageUnlockScript>();
+            stages.Zone1Stages = Buttons();
+            stages.Zone2Stages = Buttons();
+            stages.Zone3Stages = Buttons();
+            stages.Zone4Stages = Buttons();
+            stages.Zone5Stages = Buttons();
         });
         Scene.Make<WorldMapMenu>(menu =>
         {
@@ -57,6 +63,16 @@ internal static class World
             });
         }
         return map;
+    }
+
+    private static StateManager[] Buttons()
+    {
+        StateManager[] buttons = new StateManager[10];
+        for (int i = 0; i < 10; i++)
+        {
+            buttons[i] = Scene.States("LevelButtonStates:Normal,Locked");
+        }
+        return buttons;
     }
 
     /// <summary>
