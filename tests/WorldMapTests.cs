@@ -41,12 +41,17 @@ public class WorldMapTests
         Assert.Equal(1, m_Hero.m_Inventory.GetItemCount(2016));
 
         // Later loot pays the level's coins exactly: gold stacks plus the price of the items.
-        Scene.Frames(1);
-        List<CollectLootItem> loot = GenerateLoot("Level1-3");
-        int gold = loot.Where(item => item.IsCoinLoot).Sum(item => item.LootCount);
-        int items = loot.Where(item => !item.IsCoinLoot).Sum(item => item.LootCount * item.ItemData.Price);
-        Assert.All(loot.Where(item => !item.IsCoinLoot), item => Assert.Equal(1, item.LootCount));
-        Assert.Equal(50, gold + items);
+        List<CollectLootItem> loot = null;
+        for (int i = 0; i < 6; i++)
+        {
+            m_Map.DestroyAllLoot();
+            Scene.Frames(1);
+            loot = GenerateLoot("Level1-3");
+            int gold = loot.Where(item => item.IsCoinLoot).Sum(item => item.LootCount);
+            int items = loot.Where(item => !item.IsCoinLoot).Sum(item => item.LootCount * item.ItemData.Price);
+            Assert.All(loot.Where(item => !item.IsCoinLoot), item => Assert.Equal(1, item.LootCount));
+            Assert.Equal(50, gold + items);
+        }
 
         int coins = m_Hero.Coins;
         CollectLootItem stack = loot.First(item => item.IsCoinLoot);
