@@ -145,7 +145,7 @@ public class Fade : StateAction
 		{
 			// Receive value to fade
 			// Change color
-			cColor.a += Time.deltaTime * (Mathf.CeilToInt(fDir) * m_fSpeed);
+			cColor.a += Time.deltaTime * (Mathf.Sign(fDir) * m_fSpeed);
 			goObject.renderer.sharedMaterial.color = cColor;
 			// Finishes once the alpha is within one frame's step of the target, and snaps it to
 			// fEnd so it does not overshoot.
@@ -162,7 +162,7 @@ public class Fade : StateAction
 		{
 			// Calculate alpha value over action time from start 
 			// to end seconds
-			m_fTimeInAction += Time.deltaTime;
+			AdvanceActionTime(ref m_fTimeInAction);
 			// For example 0.5 s into a 2 s action gives a factor of 0.25. If m_fActionTime is 0
 			// the factor becomes infinity, which clamps to 1 and finishes.
 			float fFactor = m_fTimeInAction  / m_fActionTime;

@@ -100,7 +100,7 @@ public class Rotate:StateAction
 	{
 		if ( m_bSpeed )
 		{
-			m_fTimeInAction += Time.deltaTime;
+			AdvanceActionTime(ref m_fTimeInAction);
 			
 			// Angle travelled is direction times elapsed time times speed, e.g. speed 90 after 0.5
 			// s gives 45 degrees along the normalized delta.
@@ -118,7 +118,7 @@ public class Rotate:StateAction
 		}
 		else if ( m_bActionTime )
 		{
-			m_fTimeInAction += Time.deltaTime;
+			AdvanceActionTime(ref m_fTimeInAction);
 			
 			// m_fActionTime of zero gives an infinite factor, which is clamped to 1 and finishes
 			// on the first frame.

@@ -102,7 +102,7 @@ public class Scale:StateAction
 		}
 		else if ( m_bActionTime )
 		{
-			m_fTimeInAction += Time.deltaTime;
+			AdvanceActionTime(ref m_fTimeInAction);
 			
 			// Factor is elapsed over duration, e.g. 0.25 s of 1 s scales a quarter of the way.
 			float fFactor = m_fTimeInAction / m_fActionTime;

@@ -48,8 +48,8 @@ public class SpriteAnimation : StateAction
 		// Frame advances by FPS times frame time, e.g. 30 fps over 0.1 s moves three frames.
 		m_fActualFrame += Time.deltaTime * m_iFPS;
 		
-		// Wraps to frame zero once past the frame count.
-		if(m_fActualFrame>m_iFrames)
+		// Wraps to frame zero once the frame count is reached.
+		if(m_fActualFrame>=m_iFrames)
 		{
 			m_fActualFrame = 0;
 		}

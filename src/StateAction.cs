@@ -165,6 +165,21 @@ public abstract class StateAction
 	{
 		m_Delayed = m_Delay;
 	}
+
+	private int m_iTimeFrame = -1;
+
+	/// <summary>
+	/// Adds the frame's time to the action's clock once per frame, however many objects the action
+	/// moves.
+	/// </summary>
+	protected void AdvanceActionTime(ref float fTimeInAction)
+	{
+		if(m_iTimeFrame != Time.frameCount)
+		{
+			m_iTimeFrame = Time.frameCount;
+			fTimeInAction += Time.deltaTime;
+		}
+	}
 	
 	protected bool ActAllowed()
 	{

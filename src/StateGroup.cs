@@ -199,7 +199,7 @@ public class StateGroup
 
     public bool AreAllTransitionActionsDone()
     {
-        Transition currentTrans = m_ActiveState.GetTransition(m_iLastStateID, m_iActiveStateID);
+        Transition currentTrans = m_CurrentTransition;
         if (currentTrans != null)
         {
             for (int i = 0; i < currentTrans.m_StateActions.Count; i++)

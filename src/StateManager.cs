@@ -339,7 +339,7 @@ public class StateManager : MonoBehaviour
         {
             if (m_StateGroups[iStateGroup].m_CurrentTransition == null)
             {
-                return;
+                continue;
             }
             else
             {

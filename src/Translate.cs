@@ -84,7 +84,9 @@ public class Translate:StateAction
 	
 	public override void Act ( GameObject goObject )
 	{
-		if (m_Done)
+		// With action time all objects share one clock, so the objects after the one that
+		// finished the action are still placed on their end in that frame.
+		if (m_Done && !m_bActionTime)
 		{
 			return;
 		}
@@ -146,7 +148,7 @@ public class Translate:StateAction
 		}
 		else if ( m_bActionTime )
 		{
-			m_fTimeInAction += Time.deltaTime;
+			AdvanceActionTime(ref m_fTimeInAction);
 			
 			float fFactor = m_fTimeInAction / m_fActionTime;
 			
@@ -154,15 +156,14 @@ public class Translate:StateAction
 			{	
 				fFactor = 1.0f;
 				// Factor is clamped so the final position lands exactly on the end.
-				StopAction();
+				if(!m_Done) StopAction();
 			}	
 			
 			if(m_UseWorldCoordinates)
 			{
 				goObject.transform.position = v3Start + v3Dir*fFactor;
-				// Also stops on reaching the end within 0.001 units, so StopAction can run twice
-				// on the last frame.
-				if(Vector3.Distance(goObject.transform.position,v3End)<=0.001f)
+				// Also stops on reaching the end within 0.001 units; StopAction runs once.
+				if(Vector3.Distance(goObject.transform.position,v3End)<=0.001f && !m_Done)
 				{
 					StopAction();
 				}
@@ -170,7 +171,7 @@ public class Translate:StateAction
 			else
 			{
 				goObject.transform.localPosition = v3Start + v3Dir*fFactor;
-				if(Vector3.Distance(goObject.transform.localPosition,v3End)<=0.001f)
+				if(Vector3.Distance(goObject.transform.localPosition,v3End)<=0.001f && !m_Done)
 				{
 					StopAction();
 				}

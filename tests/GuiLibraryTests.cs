@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -40,5 +42,182 @@ public class GuiLibraryTests
         Assert.Equal(new Vector2(0.25f, 0.875f), uv[0]);
         Assert.Equal(new Vector2(0.75f, 0.625f), uv[2]);
         Assert.Equal(128f, sprite.m_fWidth);
+    }
+
+    /// <summary>
+    /// A state machine whose first group has no transitions, and a group "Move" whose change from
+    /// A to B runs the given actions.
+    /// </summary>
+    private static StateManager Machine(params StateAction[] actions)
+    {
+        StateManager machine = Scene.States("Idle:Only", "Move:A,B");
+        Transition aToB = machine.GetStateGroupByName("Move").GetStates()[0].GetTransition(0, 1);
+        foreach (StateAction action in actions)
+        {
+            aToB.m_ActionManager.Add(action);
+        }
+        aToB.m_StateActions = aToB.m_ActionManager.GetActions();
+        return machine;
+    }
+
+    [Fact]
+    public void StateChangeRunsTheTransitionsActionsOverTheFrames()
+    {
+        GameObject first = new GameObject("First"), second = new GameObject("Second");
+        GameObject faded = Scene.Make<MeshRenderer>().gameObject;
+        faded.renderer.sharedMaterial = new Material { color = new Color(1, 1, 1, 0.5f) };
+        CallbackExample callback = Scene.Make<CallbackExample>(c => c.gameObject.AddComponent<AudioSource>());
+        StateManager chained = Scene.States("Light:Off,On");
+        GameObject hidden = new GameObject("Hidden");
+
+        Translate move = new Translate { m_bTo = true, m_v3To = new Vector3(10, 0, 0), m_bActionTime = true, m_fActionTime = 1f };
+        move.m_GameObjects.AddRange(new[] { first, second });
+        Scale scale = new Scale { m_bTo = true, m_v3To = new Vector3(2, 2, 2), m_bActionTime = true, m_fActionTime = 1f };
+        scale.m_GameObjects.Add(first);
+        Rotate rotate = new Rotate { m_bBy = true, m_v3By = new Vector3(0, 0, 90), m_bActionTime = true, m_fActionTime = 1f };
+        rotate.m_GameObjects.Add(second);
+        Fade fade = new Fade { m_bTo = true, m_fTo = 0f, m_bSpeed = true, m_fSpeed = 1f };
+        fade.m_GameObjects.Add(faded);
+        SendCallback send = new SendCallback();
+        Scene.Set(send, "m_CallbackScript", callback);
+        Scene.Set(send, "m_CallbackFunction", "PlaySound");
+        Scene.Set(send, "m_CallbackParameter", "0.25");
+        ChangeState chain = new ChangeState { m_sStateGroup = "Light", m_sChangeStateTo = "On" };
+        chain.m_GameObjects.Add(chained.gameObject);
+        GameObjectActiveSwitch hide = new GameObjectActiveSwitch { m_bSet = false };
+        hide.m_GameObjects.Add(hidden);
+        StateManager machine = Machine(move, scale, rotate, fade, send, chain, hide);
+        int finished = 0;
+        move.ActionFinished += args => finished++;
+
+        Assert.False(machine.ChangeState("Move", "C"));
+        Assert.True(machine.ChangeState("Move", "B"));
+        Assert.True(machine.IsCurrentStateActive("Move", "B"));
+
+        // Half-way after half the time, for each of the two objects.
+        Scene.Frames(15);
+        Assert.Equal(5f, first.transform.position.x, 1);
+        Assert.Equal(5f, second.transform.position.x, 1);
+        Assert.Equal(0, finished);
+
+        Scene.Frames(17);
+        Assert.Equal(10f, first.transform.position.x, 3);
+        Assert.Equal(10f, second.transform.position.x, 3);
+        Assert.True(finished > 0);
+        Assert.Equal(2f, first.transform.localScale.x, 3);
+        Assert.Equal(90f, second.transform.eulerAngles.z, 1);
+        Assert.Equal(0f, faded.renderer.sharedMaterial.color.a, 3);
+        Assert.True(fade.m_Done);
+        Assert.Equal(0.25f, callback.GetComponent<AudioSource>().volume);
+        Assert.True(chained.IsCurrentStateActive("Light", "On"));
+        Assert.False(hidden.active);
+    }
+
+    [Fact]
+    public void StateChangeWaitsForAnActionThatCannotBeStopped()
+    {
+        GameObject moved = new GameObject("Moved");
+        Translate move = new Translate { m_bTo = true, m_v3To = new Vector3(10, 0, 0), m_bActionTime = true, m_fActionTime = 1f, m_bStopable = false };
+        move.m_GameObjects.Add(moved);
+        StateManager machine = Machine(move);
+
+        Assert.True(machine.ChangeState("Move", "B"));
+        Scene.Frames(5);
+        Assert.False(machine.ChangeState("Move", "A"));
+        Scene.Frames(30);
+        Assert.True(machine.ChangeState("Move", "A"));
+    }
+
+    [Fact]
+    public void EventRunsItsActionsUntilDone()
+    {
+        GameObject moved = new GameObject("Moved");
+        Translate move = new Translate { m_ActionName = "MoveCharacter", m_bTo = true, m_v3To = new Vector3(0, 4, 0), m_bActionTime = true, m_fActionTime = 0.5f };
+        move.m_GameObjects.Add(moved);
+        ActionEvent moveEvent = new ActionEvent { m_Name = "MoveCharacter" };
+        moveEvent.m_ActionManager.Add(move);
+        EventManager events = Scene.Make<EventManager>(e => Scene.Set(e, "m_Events", new List<ActionEvent> { moveEvent }));
+
+        Assert.Same(move, events.GetEventByName("MoveCharacter").GetActionByName("MoveCharacter"));
+        Assert.False(events.TriggerEvent("Unknown"));
+        Assert.True(events.TriggerEvent("MoveCharacter"));
+        Scene.Frames(5);
+        Assert.True(moveEvent.m_bActive);
+        Scene.Frames(15);
+        Assert.False(moveEvent.m_bActive);
+        Assert.Equal(4f, moved.transform.position.y, 3);
+    }
+
+    [Fact]
+    public void SpriteQuadAnchorAndAnimationFrames()
+    {
+        Sprite sprite = Scene.Make<Sprite>(s =>
+        {
+            s.m_fWidth = 20;
+            s.m_fHeight = 10;
+            s.m_iAnchorPoint = 6;
+            s.m_bSetWidthAndHeight = false;
+            s.GetComponent<MeshRenderer>().sharedMaterial = new Material { mainTexture = new Texture2D(100, 100) { name = "Strip" } };
+        });
+        Vector3[] vertices = sprite.GetComponent<MeshFilter>().sharedMesh.vertices;
+        Assert.Equal(4, vertices.Length);
+        Assert.Equal(20f, vertices.Max(v => v.x) - vertices.Min(v => v.x), 3);
+        Assert.Equal(10f, vertices.Max(v => v.y) - vertices.Min(v => v.y), 3);
+        // Anchored bottom left: the quad lies right of and above its origin.
+        Assert.Equal(0f, vertices.Min(v => v.x), 3);
+        Assert.Equal(0f, vertices.Min(v => v.y), 3);
+
+        // Four frames of 25 pixels in one row, 30 frames a second: the fifth step wraps to 0.
+        SpriteAnimation animation = new SpriteAnimation { m_rSpriteSize = new Rect(0, 0, 25, 25), m_iFrames = 4, m_iPicturesInOneRow = 4, m_iFPS = 30 };
+        animation.m_GameObjects.Add(sprite.gameObject);
+        StateManager machine = Machine(animation);
+        machine.ChangeState("Move", "B");
+        List<float> frames = new List<float>();
+        for (int i = 0; i < 5; i++)
+        {
+            Scene.Frames(1);
+            frames.Add(sprite.m_rUV.x);
+        }
+        Assert.Equal(new[] { 25f, 50f, 75f, 0f, 25f }, frames.ToArray());
+    }
+
+    [Fact]
+    public void LayoutChangePlacesTheObjectByTheNamedSet()
+    {
+        GameObject anchor = new GameObject("Anchor");
+        anchor.transform.position = new Vector3(100, 50, 0);
+        LayoutControl layout = Scene.Make<LayoutControl>(l => l.m_LayoutSets.Add(new LayoutSet
+        {
+            m_LayoutSetName = "Wide",
+            m_v3Position = new Vector3(64, 96, 0),
+            m_goRelativeTo = anchor,
+        }));
+        LayoutChange change = new LayoutChange { m_sChangeToLayoutSet = "Wide" };
+        change.m_GameObjects.Add(layout.gameObject);
+        Machine(change).ChangeState("Move", "B");
+        Scene.Frames(1);
+
+        // 640 x 960 positions scale to the 1024 x 768 screen.
+        Assert.Equal(new Vector3(100 + 64 * 1.6f, 50 + 96 * 0.8f, 0), layout.transform.position);
+    }
+
+    [Fact]
+    public void TrackerCountsSavesAndLoadsAndTextsComeFromTheLocaFile()
+    {
+        Tracker tracker = new Tracker();
+        tracker.Track("battles_won");
+        tracker.Track("Battles_Won", 2);
+        tracker.Track("session_only", 1, false);
+        tracker.SaveStatistics("Profile_1");
+
+        Tracker loaded = new Tracker();
+        Assert.True(loaded.LoadStatistics("Profile_1"));
+        ulong value;
+        Assert.True(loaded.GetStatistic("battles_won", out value));
+        Assert.Equal(3UL, value);
+        Assert.False(loaded.GetStatistic("session_only", out value));
+
+        Assert.Equal("Fullscreen", LocaHelper.Tr("fullscreen", "default"));
+        Assert.Equal("default", LocaHelper.Tr("no_such_key", "default"));
     }
 }
