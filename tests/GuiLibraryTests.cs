@@ -220,4 +220,42 @@ public class GuiLibraryTests
         Assert.Equal("Fullscreen", LocaHelper.Tr("fullscreen", "default"));
         Assert.Equal("default", LocaHelper.Tr("no_such_key", "default"));
     }
+
+    [Fact]
+    public void PointerCallsChangeTheButtonsStates()
+    {
+        InputControl button = Scene.Make<InputControl>(control =>
+        {
+            control.m_StateGroup = "ButtonStates";
+            control.m_MouseEnterState = "Hover";
+            control.m_MouseDownState = "Pressed";
+            control.m_MouseUpAsButtonState = "Normal";
+        });
+        StateManager states = button.gameObject.AddComponent<StateManager>();
+        states.m_StateGroups.Add(Scene.States("ButtonStates:Normal,Hover,Pressed").m_StateGroups[0]);
+
+        button.OnMouseEnter();
+        Assert.True(states.IsCurrentStateActive("ButtonStates", "Hover"));
+        button.OnMouseDown();
+        Assert.True(states.IsCurrentStateActive("ButtonStates", "Pressed"));
+        button.OnMouseExit();
+        Assert.True(states.IsCurrentStateActive("ButtonStates", "Pressed"));
+        button.OnMouseUpAsButton();
+        Assert.True(states.IsCurrentStateActive("ButtonStates", "Normal"));
+    }
+
+    [Fact]
+    public void TimeScaleIndependentAnimationRunsAtRealSpeed()
+    {
+        Animation clip = Scene.Make<Animation>();
+        PlayAnimationEffect play = new PlayAnimationEffect { m_Animation = clip, m_AnimationName = "Bounce", m_TimeScaleIndependent = true };
+        play.m_GameObjects.Add(clip.gameObject);
+        Time.timeScale = 0.5f;
+        Machine(play).ChangeState("Move", "B");
+        Scene.Frames(2);
+        Time.timeScale = 1f;
+
+        Assert.Equal(2f, clip["Bounce"].speed);
+        Assert.Equal(0f, clip["Bounce"].time);
+    }
 }

@@ -270,8 +270,19 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
+        private readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+
         public bool isPlaying { get { return false; } }
-        public AnimationState this[string name] { get { return new AnimationState { name = name }; } }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationState state;
+                if (!m_States.TryGetValue(name, out state)) m_States[name] = state = new AnimationState { name = name };
+                return state;
+            }
+        }
         public bool Play() { return false; }
         public bool Play(string animation) { return false; }
         public void Stop() { }
