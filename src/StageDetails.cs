@@ -200,14 +200,14 @@ public class StageDetails : ComponentElement
         string requirement = string.Empty;
         if (param == "normal")
         {
-            if (m_normalButton.IsCurrentStateActive("LockStates", "Locked"))
+            if (m_normalButton.IsCurrentStateActive("ButtonDifficultyStates", "Locked"))
             {
                 Debug.Log("Normal");
                 requirement = LocaHelper.Tr("desc_difficulty_popup_normal", "Unlock normal mode with level 7");
                 InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>().ShowPopup(requirement, param);
             }
         }
-        else if (m_hardButton.IsCurrentStateActive("LockStates", "Locked"))
+        else if (m_hardButton.IsCurrentStateActive("ButtonDifficultyStates", "Locked"))
         {
             Debug.Log("Hard");
             requirement = LocaHelper.Tr("desc_difficulty_popup_hard", "Unlock hard mode with level 15");
@@ -221,7 +221,7 @@ public class StageDetails : ComponentElement
         StateManager mgr = go.GetComponent<StateManager>();
 
         // Locked buttons or objects without a StateManager are ignored.
-        if (mgr != null && mgr.IsCurrentStateActive("LockStates", "Unlocked"))
+        if (mgr != null && !mgr.IsCurrentStateActive("ButtonDifficultyStates", "Locked"))
         {
             if (go.name.Contains("_Easy"))
             {

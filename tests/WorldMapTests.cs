@@ -59,4 +59,67 @@ public class WorldMapTests
         Assert.Equal(coins + stack.LootCount, m_Hero.Coins);
         Assert.Contains("PlayerCoins;" + m_Hero.Coins + ";", PlayerPrefs.GetString("Profile_2_profile"));
     }
+
+    private StageDetails Details()
+    {
+        Scene.Frames(1);
+        if (InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>() == null)
+        {
+            Scene.Make<DifficultyRequirementsPopupScript>(popup => popup.mainText = Scene.Text());
+        }
+        return Scene.Make<StageDetails>(details =>
+        {
+            details.gameObject.AddComponent<StateManager>().m_StateGroups.Add(Scene.States("StageDetailsStates:Inactive,Active").m_StateGroups[0]);
+            Scene.Set(details, "m_stageName", Scene.Text());
+            Scene.Set(details, "m_PreviewTextureGameObject", Scene.Make<MeshRenderer>().gameObject);
+            Scene.Set(details, "m_PreviewTextureSpriteScript", Scene.Make<Sprite>());
+            Scene.Set(details, "m_enemyPreview", Scene.Make<MeshRenderer>().gameObject);
+            foreach (string button in new[] { "Easy", "Normal", "Hard" })
+            {
+                StateManager states = Scene.States("ButtonDifficultyStates:Normal,Selected,Locked");
+                states.name = "Button_" + button;
+                Scene.Set(details, "m_" + button.ToLower() + "Button", states);
+            }
+            foreach (string star in new[] { "m_easyStar", "m_normalStar", "m_hardStar" })
+            {
+                Scene.Set(details, star, Scene.States("StageIconStates:Undone,Done,Locked"));
+            }
+            details.m_SpecialRuleDescription = Scene.Text();
+        });
+    }
+
+    [Fact]
+    public void StageDetailsShowTheLevelAndGateDifficultiesByHeroLevel()
+    {
+        StageDetails details = Details();
+        StateManager normal = (StateManager)Scene.Get(details, "m_normalButton");
+        StateManager hard = (StateManager)Scene.Get(details, "m_hardButton");
+        m_Hero.SetLevelProgression(0, 3, DifficultLevel.EASY);
+
+        details.Init("Level1-4");
+        Assert.Equal(3, RootStart.Instance.CurrentLevelData.LevelNumber);
+        Assert.Equal("Goblin", ((TextSynchro)Scene.Get(details, "m_stageName")).Text);
+        Assert.True(((StateManager)Scene.Get(details, "m_easyStar")).IsCurrentStateActive("StageIconStates", "Done"));
+        Assert.Equal("No special rules", details.m_SpecialRuleDescription.Text);
+        Assert.True(normal.IsCurrentStateActive("ButtonDifficultyStates", "Locked"));
+
+        // Level 1: normal is refused and its requirement shown.
+        details.SendMessage("SetDifficulty", normal.gameObject);
+        details.ShowDifficultyRequirementPopup("normal");
+        Assert.True(InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>().IsOpen);
+        Assert.Equal("Unlock normal mode with level 7", InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>().mainText.Text);
+        details.SendMessage("LoadStage");
+        Assert.Equal(DifficultLevel.EASY, RootStart.Instance.m_CurrentLevelDifficulty);
+
+        // Level 7 opens normal, not hard.
+        m_Hero.CharacterLevel = 7;
+        details.Init("Level1-4");
+        details.SendMessage("SetDifficulty", hard.gameObject);
+        details.SendMessage("SetDifficulty", normal.gameObject);
+        Assert.True(normal.IsCurrentStateActive("ButtonDifficultyStates", "Selected"));
+        Assert.True(hard.IsCurrentStateActive("ButtonDifficultyStates", "Locked"));
+        details.SendMessage("LoadStage");
+        Assert.Equal(DifficultLevel.MEDIUM, RootStart.Instance.m_CurrentLevelDifficulty);
+        Object.DestroyImmediate(details.gameObject);
+    }
 }
