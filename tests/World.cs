@@ -36,6 +36,7 @@ internal static class World
             m.lootPrefab = LootPrefab();
             m.m_LootParticleEmitter = m.gameObject.AddComponent<ParticleEmitter>();
             m.m_menuStateMgr = Scene.States("WorldMapMenuStates:Active,Inactive");
+            m.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("DialogueState:Off,On").m_StateGroups);
             Scene.Set(m, "m_lootContainer", new GameObject("LootContainer").transform);
             StageUnlockScript stages = m.gameObject.AddComponent<StageUnlockScript>();
             stages.Zone1Stages = Buttons();
@@ -97,5 +98,52 @@ internal static class World
         item.name = "LootItem";
         item.transform.parent = anim.transform;
         return loot;
+    }
+
+    /// <summary>
+    /// The dialogue scene's manager: two portraits that slide in by their "MoveCharacter" events,
+    /// the speech and shout bubbles with their texts.
+    /// </summary>
+    internal static CharacterDialogueMgr Dialogues()
+    {
+        CharacterDialogueMgr dialogues = InfrastructureComponentContainer.Get<CharacterDialogueMgr>();
+        if (dialogues != null)
+        {
+            return dialogues;
+        }
+        return Scene.Make<CharacterDialogueMgr>(d =>
+        {
+            foreach (string side in new[] { "Left", "Right" })
+            {
+                Sprite portrait = Scene.Make<Sprite>();
+                Translate move = new Translate { m_ActionName = "MoveCharacter", m_bActionTime = true, m_fActionTime = 0.2f };
+                move.m_GameObjects.Add(portrait.gameObject);
+                ActionEvent moveEvent = new ActionEvent { m_Name = "MoveCharacter" };
+                moveEvent.m_ActionManager.Add(move);
+                Scene.Set(d, "m_" + side + "CharacterSprite", portrait);
+                Scene.Set(d, "m_" + side + "CharacterStateMgr", Scene.States("Portrait:Out,In"));
+                Scene.Set(d, "m_" + side + "CharacterEventMgr", Scene.Make<EventManager>(e => Scene.Set(e, "m_Events", new System.Collections.Generic.List<ActionEvent> { moveEvent })));
+            }
+            Scene.Set(d, "m_BubbleStateMgr", Scene.States("Side:None,Left,Right", "BubbleType:None,SpeechBubble,ShoutBubble"));
+            foreach (string text in new[] { "m_speechBubbleText", "m_shoutBubbleText", "m_speechNameText", "m_shoutNameText" })
+            {
+                TextSynchro synchro = Scene.Text();
+                synchro.m_stText.maxWidth = 120;
+                synchro.m_stText.characterSize = 10;
+                Scene.Set(d, text, synchro);
+            }
+            foreach (string bubble in new[] { "m_SpeechBubble", "m_ShoutBubble" })
+            {
+                SpriteGridCreator grid = Scene.Make<SpriteGridCreator>();
+                grid.gameObject.AddComponent<Animation>();
+                Scene.Set(d, bubble, grid.gameObject);
+            }
+            Scene.Set(d, "m_speechArrow", Scene.Make<MeshRenderer>().gameObject);
+            Scene.Set(d, "m_shoutArrow", Scene.Make<MeshRenderer>().gameObject);
+            Scene.Set(d, "m_InputMask", new GameObject("InputMask").transform);
+            Scene.Set(d, "m_Background", new GameObject("Background"));
+            d.m_LeftCharacterAnimation = Scene.Make<MeshRenderer>().gameObject.AddComponent<Animation>();
+            d.m_RightCharacterAnimation = Scene.Make<MeshRenderer>().gameObject.AddComponent<Animation>();
+        });
     }
 }

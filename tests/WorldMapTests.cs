@@ -122,4 +122,50 @@ public class WorldMapTests
         Assert.Equal(DifficultLevel.MEDIUM, RootStart.Instance.m_CurrentLevelDifficulty);
         Object.DestroyImmediate(details.gameObject);
     }
+
+    [Fact]
+    public void WelcomeConversationWalksItsLinesToTheEndAndPlaysOnce()
+    {
+        CharacterDialogueMgr dialogues = World.Dialogues();
+        int finished = 0;
+        DialogueFinishedHandler count = (sender, args) => finished++;
+        CharacterDialogueMgr.DialogueFinished += count;
+        Scene.Frames(1);
+        Scene.Set(RootStart.Instance, "m_currentGameState", GameStateEnum.WorldMap);
+
+        m_Map.SendMessage("CheckForWelcomeDialogueAndTutorialSteps");
+        Assert.True(CharacterDialogueMgr.IsDialogueActive);
+        Assert.Equal(1, CharacterDialogueMgr.CurrentDialogueID);
+        for (int step = 1; step <= 5; step++)
+        {
+            Scene.Frames(10);
+            Assert.Equal(step, CharacterDialogueMgr.CurrentDialogueID);
+            Assert.Equal(finished, 0);
+            dialogues.NextDialogueStep();
+        }
+        Assert.Equal(1, finished);
+        Assert.False(CharacterDialogueMgr.IsDialogueActive);
+        CharacterDialogueMgr.DialogueFinished -= count;
+
+        // Recorded on the hero, so the map does not play it again.
+        Assert.True(m_Hero.m_StatisticsTracker.GetStatistic("dialogue_1_started", out ulong started));
+        m_Map.SendMessage("CheckForWelcomeDialogueAndTutorialSteps");
+        Assert.False(CharacterDialogueMgr.IsDialogueActive);
+    }
+
+    [Fact]
+    public void LongLinesArePagedFourAtATime()
+    {
+        CharacterDialogueMgr dialogues = World.Dialogues();
+        TextSynchro speech = (TextSynchro)Scene.Get(dialogues, "m_speechBubbleText");
+        // Eight letters a line: "Letters are my spells, Hero is my name." wraps into five lines.
+        speech.m_stText.maxWidth = 40;
+        Assert.True(dialogues.ShowCharacterDialogue(3));
+        Scene.Frames(10);
+        Assert.Equal("Letters\nare my\nspells,\nHero is\n", speech.Text);
+        dialogues.NextDialogueStep();
+        Assert.Equal("my name.\n", speech.Text);
+        Assert.Equal(3, CharacterDialogueMgr.CurrentDialogueID);
+        speech.m_stText.maxWidth = 120;
+    }
 }
