@@ -27,7 +27,11 @@ internal static class Scene
 
     internal static TextSynchro Text()
     {
-        return Make<TextSynchro>(t => t.m_stText = t.gameObject.AddComponent<SpriteText>());
+        return Make<TextSynchro>(t =>
+        {
+            t.m_stText = t.gameObject.AddComponent<SpriteText>();
+            Set(t, "m_stGlowText", new GameObject("Glow").AddComponent<SpriteText>());
+        });
     }
 
     /// <summary>

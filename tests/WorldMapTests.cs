@@ -168,4 +168,40 @@ public class WorldMapTests
         Assert.Equal(3, CharacterDialogueMgr.CurrentDialogueID);
         speech.m_stText.maxWidth = 120;
     }
+
+    [Fact]
+    public void FirstWinOfTheLastStageShowsTheCreditsWithTheHerosName()
+    {
+        Transform parent = new GameObject("CreditsParent").transform;
+        CreditsLoader loader = Scene.Make<CreditsLoader>();
+        ShowCredits credits = InfrastructureComponentContainer.Get<ShowCredits>() ?? Scene.Make<ShowCredits>(c =>
+        {
+            c.m_CreditsLoader = loader;
+            c.m_CreditsParent = parent;
+            c.m_DefaultCreditsPrefab = Scene.Make<VisualCreditItem>(item =>
+            {
+                item.m_Header = Scene.Text();
+                item.m_Text = Scene.Text();
+                item.m_Header.transform.parent = item.transform;
+                item.m_Text.transform.parent = item.transform;
+            });
+            Scene.Set(c, "m_creditsRoot", new GameObject("CreditsRoot").transform);
+        });
+        Battles last = new Battles("Level5-10", DifficultLevel.EASY);
+        last.Logic.AiPlayerState.SetCurrentHealthWithoutAnimation(-1000);
+        Assert.Equal(WinnerSide.Player, last.Logic.m_WinnerSide);
+
+        last.Logic.SwitchFromBattleToCredits();
+        Scene.Frames(5);
+        Assert.Equal(GameStateEnum.Credits, RootStart.Instance.CurrentGameState);
+        VisualCreditItem[] shown = credits.m_CreditsParent.Cast<Transform>().Select(t => t.GetComponent<VisualCreditItem>()).Where(v => v != null).ToArray();
+        Assert.Equal(3, shown.Length);
+        Assert.Equal("The End", shown[0].m_Header.Text);
+        Assert.Equal("The last stage is won. Thank you, Hero!", shown[0].m_Text.Text);
+        Assert.Equal("Hero", shown[2].m_Text.Text);
+
+        credits.Leave();
+        RootStart.Instance.StopAllCoroutines();
+        Assert.True(last.Hero.m_StatisticsTracker.GetStatistic("credits_shown", out ulong shownFlag));
+    }
 }
