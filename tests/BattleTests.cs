@@ -171,8 +171,7 @@ public class BattleTests
     [Fact]
     public void WinRecordsProgressAndLevelsUpOnceDefeatGivesNothing()
     {
-        PopUpLevelUpMultiEntrys popup = InfrastructureComponentContainer.Get<PopUpLevelUpMultiEntrys>()
-            ?? Scene.Make<PopUpLevelUpMultiEntrys>(p => p.m_Animation = p.gameObject.AddComponent<Animation>());
+        PopUpLevelUpMultiEntrys popup = World.LevelUpPopup();
         popup.LevelUpRewards.Clear();
         Battles won = new Battles("Level1-2", DifficultLevel.EASY);
         won.Hero.SetLevelProgression(0, 0, DifficultLevel.EASY);

@@ -146,4 +146,24 @@ internal static class World
             d.m_RightCharacterAnimation = Scene.Make<MeshRenderer>().gameObject.AddComponent<Animation>();
         });
     }
+
+    /// <summary>
+    /// The level-up popup of the popup scenes.
+    /// </summary>
+    internal static PopUpLevelUpMultiEntrys LevelUpPopup()
+    {
+        return InfrastructureComponentContainer.Get<PopUpLevelUpMultiEntrys>() ?? Scene.Make<PopUpLevelUpMultiEntrys>(p =>
+        {
+            p.m_TitleText = Scene.Text();
+            p.m_MessageText = Scene.Text();
+            p.m_Sprite3Entry = new[] { Scene.Make<Sprite>(), Scene.Make<Sprite>(), Scene.Make<Sprite>() };
+            p.m_Sprite2Entry = new[] { Scene.Make<Sprite>(), Scene.Make<Sprite>() };
+            p.m_DifficultyObjects = new[] { new GameObject("Easy"), new GameObject("Normal"), new GameObject("Hard") };
+            p.m_DifficultyLocks = new[] { new GameObject("EasyLock"), new GameObject("NormalLock"), new GameObject("HardLock") };
+            p.m_DifficultyStarFinished = new[] { new GameObject("EasyStar"), new GameObject("NormalStar"), new GameObject("HardStar") };
+            p.m_Animation = p.gameObject.AddComponent<Animation>();
+            p.m_ParticleChains = new ChainedParticleScript[0];
+            p.m_ParticleChainDelay = new float[0];
+        });
+    }
 }

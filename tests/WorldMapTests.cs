@@ -204,4 +204,35 @@ public class WorldMapTests
         RootStart.Instance.StopAllCoroutines();
         Assert.True(last.Hero.m_StatisticsTracker.GetStatistic("credits_shown", out ulong shownFlag));
     }
+
+    [Fact]
+    public void LevelUpRewardsAreShownOnceOnTheMap()
+    {
+        PopUpLevelUpMultiEntrys popup = World.LevelUpPopup();
+        popup.SendMessage("Leave");
+        Scene.Frames(1);
+        m_Map.m_PreloadingChainWorldMapDone = true;
+        m_Hero.CharacterLevel = 3;
+        popup.LevelUpRewards.AddRange(new[] { "h2", "e1", "f2002", "f2005" });
+
+        Scene.Frames(1);
+        Assert.True(popup.IsOpen);
+        Assert.Empty(popup.LevelUpRewards);
+        Assert.True(popup.m_Sprite2Entry.All(icon => icon.gameObject.active));
+        Assert.False(popup.m_Sprite3Entry.Any(icon => icon.gameObject.active));
+        Assert.False(popup.m_DifficultyObjects.Any(row => row.active));
+
+        // A new difficulty takes the row: easy done, normal open, hard still locked.
+        popup.SendMessage("Leave");
+        popup.LevelUpRewards.AddRange(new[] { "h3", "d1" });
+        Scene.Frames(1);
+        Assert.True(popup.IsOpen);
+        Assert.Equal(new[] { false, false, true }, popup.m_DifficultyLocks.Select(l => l.active).ToArray());
+        Assert.Equal(new[] { true, false, false }, popup.m_DifficultyStarFinished.Select(s => s.active).ToArray());
+
+        popup.SendMessage("Leave");
+        Scene.Frames(1);
+        Assert.False(popup.IsOpen);
+        m_Map.m_PreloadingChainWorldMapDone = false;
+    }
 }
