@@ -235,4 +235,40 @@ public class WorldMapTests
         Assert.False(popup.IsOpen);
         m_Map.m_PreloadingChainWorldMapDone = false;
     }
+
+    [Fact]
+    public void WonStagesShowTheirStateAndOpenTheNextFromSavedProgress()
+    {
+        StageFollowUpUnlockScript[] stages = new StageFollowUpUnlockScript[3];
+        for (int i = 2; i >= 0; i--)
+        {
+            int level = i + 1;
+            StageFollowUpUnlockScript next = i < 2 ? stages[i + 1] : null;
+            stages[i] = Scene.Make<StageFollowUpUnlockScript>(stage =>
+            {
+                stage.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(
+                    Scene.States("LevelStageStates:Locked,Unlocked,PlayedEasy,PlayedNormal,PlayedHard").m_StateGroups);
+                stage.m_ZoneIndex = 1;
+                stage.m_LevelIndex = level;
+                stage.m_NextStages = next == null ? new StageFollowUpUnlockScript[0] : new[] { next };
+            });
+        }
+        StateManager[] states = stages.Select(stage => stage.GetComponent<StateManager>()).ToArray();
+        m_Hero.SetLevelProgression(0, 0, DifficultLevel.EASY);
+        m_Hero.SetLevelProgression(0, 0, DifficultLevel.HARD);
+
+        stages[0].SetStageAfterMainMenu();
+        Assert.True(states[0].IsCurrentStateActive("LevelStageStates", "PlayedNormal"));
+        Assert.True(states[1].IsCurrentStateActive("LevelStageStates", "Unlocked"));
+        Assert.True(states[2].IsCurrentStateActive("LevelStageStates", "Locked"));
+
+        // A win on the second stage, saved and loaded again, opens the third at the next load.
+        m_Hero.SetLevelProgression(0, 1, DifficultLevel.MEDIUM);
+        m_Hero.SaveCurrentSelectedCharacter();
+        DIContainer.GetPlayerService().ResetPlayerPool();
+        DIContainer.GetPlayerService().GetPlayer<HumanCharacter>("Profile_2").LoadPlayerData("Profile_2");
+        stages[0].SetStageAfterMainMenu();
+        Assert.True(states[1].IsCurrentStateActive("LevelStageStates", "PlayedEasy"));
+        Assert.True(states[2].IsCurrentStateActive("LevelStageStates", "Unlocked"));
+    }
 }
