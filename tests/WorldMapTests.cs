@@ -271,4 +271,51 @@ public class WorldMapTests
         Assert.True(states[1].IsCurrentStateActive("LevelStageStates", "PlayedEasy"));
         Assert.True(states[2].IsCurrentStateActive("LevelStageStates", "Unlocked"));
     }
+
+    [Fact]
+    public void HeroDetailsShowTheHeroAndTheMapMenuContinuesTogglesAndLeaves()
+    {
+        HeroDetails details = Scene.Make<HeroDetails>(d =>
+        {
+            foreach (string field in new[] { "m_HeroName", "m_ExperienceLevel", "m_Stars", "m_StarsNeededForLeveUp", "m_MoreToNextText",
+                "m_Health", "m_Energy", "m_Cash", "m_BoostBoardValue", "m_NextBoostBoardValue", "m_BoostBoardBonus" })
+            {
+                Scene.Set(d, field, Scene.Text());
+            }
+            Scene.Set(d, "m_iconBonusSprite", Scene.Make<Sprite>());
+            Scene.Set(d, "spellManager", Enumerable.Range(0, 6).Select(i => Scene.States("CancelButtonStates:Locked,Normal")).ToArray());
+        });
+        m_Hero.SetLevelProgression(0, 0, DifficultLevel.EASY);
+        m_Hero.AddSpell(100);
+
+        Assert.True(details.FillInInfos());
+        Assert.Equal("Hero", ((TextSynchro)Scene.Get(details, "m_HeroName")).Text);
+        Assert.Equal(m_Hero.MaxHealth.ToString(), ((TextSynchro)Scene.Get(details, "m_Health")).Text);
+        Assert.Equal("1", ((TextSynchro)Scene.Get(details, "m_Stars")).Text);
+        Assert.Equal("1", ((TextSynchro)Scene.Get(details, "m_StarsNeededForLeveUp")).Text);
+        Assert.Equal("10", ((TextSynchro)Scene.Get(details, "m_NextBoostBoardValue")).Text);
+        StateManager[] spells = (StateManager[])Scene.Get(details, "spellManager");
+        Assert.True(spells[0].IsCurrentStateActive("CancelButtonStates", "Normal"));
+        Assert.True(spells[1].IsCurrentStateActive("CancelButtonStates", "Locked"));
+
+        World.Dialogues();
+        m_Hero.m_StatisticsTracker.Track("dialogue_1_started", 1, true);
+        IngameMapMenu menu = Scene.Make<IngameMapMenu>(m =>
+        {
+            m.MusicToggleMgr = Scene.States("MusicToggleStates:MusicOn,MusicOff");
+            m.SoundToggleMgr = Scene.States("SoundToggleStates:SoundOn,SoundOff");
+        });
+        Scene.Frames(1);
+        menu.SendMessage("ToggleMusic");
+        Assert.False(SoundManager.Instance.m_MusicEnabled);
+        menu.SendMessage("ToggleMusic");
+        Assert.True(SoundManager.Instance.m_MusicEnabled);
+
+        menu.SendMessage("Continue");
+        Assert.Equal(WorldMapState.WorldMap, m_Map.m_worldMapState);
+        menu.SendMessage("BackToMain");
+        Assert.Equal(WorldMapState.OffFocus, m_Map.m_worldMapState);
+        Assert.Equal(GameStateEnum.Loading, RootStart.Instance.CurrentGameState);
+        RootStart.Instance.StopAllCoroutines();
+    }
 }
