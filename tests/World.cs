@@ -166,4 +166,28 @@ internal static class World
             p.m_ParticleChainDelay = new float[0];
         });
     }
+
+    /// <summary>
+    /// The loading screen and the info popups that entering it closes.
+    /// </summary>
+    internal static void LoadingScreen()
+    {
+        if (InfrastructureComponentContainer.Get<LoadingScreen>() != null)
+        {
+            return;
+        }
+        Scene.Make<SquareInfoPopUpScript>();
+        Scene.Make<SpellInfoPopUpScript>();
+        Scene.Make<PopupLevelUp>(p => p.m_ParticleChainDelay = new float[0]);
+        Scene.Make<LoadingScreen>(l =>
+        {
+            l.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("ActivationState:Inactive,Active").m_StateGroups);
+            l.m_Rotater = new GameObject("Rotater").transform;
+            l.m_LoadingDisplayObjects = new GameObject[0];
+            l.m_StandardLoader = new Transform[0];
+            Scene.Set(l, "m_loadingTextureMaterial", new[] { new Material() });
+            Scene.Set(l, "m_loadingScreen", Scene.Make<Sprite>());
+        });
+        Scene.Frames(1);
+    }
 }

@@ -103,13 +103,24 @@ public class WorldMapTests
         Assert.Equal("No special rules", details.m_SpecialRuleDescription.Text);
         Assert.True(normal.IsCurrentStateActive("ButtonDifficultyStates", "Locked"));
 
-        // Level 1: normal is refused and its requirement shown.
+        // Level 1: normal is refused and its requirement shown; without the dialogue scene the
+        // screen only closes.
+        CharacterDialogueMgr loaded = InfrastructureComponentContainer.Get<CharacterDialogueMgr>();
+        if (loaded != null)
+        {
+            InfrastructureComponentContainer.RemoveComponent(loaded);
+        }
         details.SendMessage("SetDifficulty", normal.gameObject);
         details.ShowDifficultyRequirementPopup("normal");
         Assert.True(InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>().IsOpen);
         Assert.Equal("Unlock normal mode with level 7", InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>().mainText.Text);
         details.SendMessage("LoadStage");
         Assert.Equal(DifficultLevel.EASY, RootStart.Instance.m_CurrentLevelDifficulty);
+
+        if (loaded != null)
+        {
+            InfrastructureComponentContainer.Add(loaded);
+        }
 
         // Level 7 opens normal, not hard.
         m_Hero.CharacterLevel = 7;
@@ -118,8 +129,17 @@ public class WorldMapTests
         details.SendMessage("SetDifficulty", normal.gameObject);
         Assert.True(normal.IsCurrentStateActive("ButtonDifficultyStates", "Selected"));
         Assert.True(hard.IsCurrentStateActive("ButtonDifficultyStates", "Locked"));
+        // Chosen on the stage screen, the level's intro plays and its end starts the battle.
+        World.LoadingScreen();
+        CharacterDialogueMgr dialogues = World.Dialogues();
+        m_Map.m_worldMapState = WorldMapState.Stage;
         details.SendMessage("LoadStage");
         Assert.Equal(DifficultLevel.MEDIUM, RootStart.Instance.m_CurrentLevelDifficulty);
+        Assert.Equal(104, CharacterDialogueMgr.CurrentDialogueID);
+        Scene.Frames(10);
+        dialogues.NextDialogueStep();
+        Assert.Equal(GameStateEnum.LoadingFromWorldToBattle, RootStart.Instance.CurrentGameState);
+        RootStart.Instance.StopAllCoroutines();
         Object.DestroyImmediate(details.gameObject);
     }
 
