@@ -149,6 +149,43 @@ public class GuiLibraryTests
     }
 
     [Fact]
+    public void SpriteTakesItsFrameFromTheCssForm()
+    {
+        Sprite sprite = AtlasSprite("CssAtlascss", "<html>\n<style type=\"text/css\">\n#Star {\n\tleft: 32px;\n\ttop: 0px;\n\twidth: 16px;\n\theight: 16px;\n}\n</style>\n</html>\n");
+        sprite.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name = "CssAtlas";
+        sprite.ReadTextureAtlasXML();
+
+        sprite.ChangeTextureAtlasTexture("Star");
+        Assert.Equal(new Rect(32, 0, 16, 16), sprite.m_rUV);
+    }
+
+    [Fact]
+    public void GridLaysOutFixedAndPercentCells()
+    {
+        SpriteGridCreator grid = Scene.Make<SpriteGridCreator>(g =>
+        {
+            g.m_fWidth = 100;
+            g.m_fHeight = 50;
+            g.m_inewCol = 3;
+            g.m_inewRow = 2;
+        });
+        grid.UpdateTable();
+        grid.m_Cols[1].bPercent = true;
+        grid.m_Cols[1].fSize = 100;
+        grid.m_Rows[0].fSize = 5;
+        grid.m_Rows[1].bPercent = true;
+        grid.m_Rows[1].fSize = 100;
+        grid.UpdateCells();
+
+        Assert.Equal(6, grid.m_Cells.Count);
+        Sprite middle = grid.m_Cells[4].m_goSpriteObject.GetComponent<Sprite>();
+        Assert.Equal(80f, middle.m_fWidth);
+        Assert.Equal(45f, middle.m_fHeight);
+        Assert.Equal(new Vector3(10, -5, 0), middle.transform.localPosition);
+        Assert.Equal(new Vector3(90, 0, 0), grid.m_Cells[2].m_goSpriteObject.transform.localPosition);
+    }
+
+    [Fact]
     public void SpriteQuadAnchorAndAnimationFrames()
     {
         Sprite sprite = Scene.Make<Sprite>(s =>
