@@ -295,4 +295,62 @@ public class GuiLibraryTests
         Assert.Equal(2f, clip["Bounce"].speed);
         Assert.Equal(0f, clip["Bounce"].time);
     }
+
+    private static GameObject Quad(float width, float height)
+    {
+        return Scene.Make<Sprite>(sprite =>
+        {
+            sprite.m_fWidth = width;
+            sprite.m_fHeight = height;
+            sprite.m_bSetWidthAndHeight = false;
+            sprite.GetComponent<MeshRenderer>().sharedMaterial = new Material { mainTexture = new Texture2D(64, 64) { name = "Plain" } };
+        }).gameObject;
+    }
+
+    [Fact]
+    public void ListStacksItsElementsFromTheTopAndScrolls()
+    {
+        ListControl list = Scene.Make<ListControl>(l =>
+        {
+            ContainerControler container = l.GetComponent<ContainerControler>();
+            container.m_Size = new Vector3(100, 50, 0);
+            container.m_bMeshClip = true;
+        });
+        Scene.Frames(1);
+        GameObject[] rows = { Quad(80, 20), Quad(80, 20), Quad(80, 20) };
+        foreach (GameObject row in rows)
+        {
+            list.AddListElement(row);
+        }
+
+        Assert.Equal(80f, list.m_fListContentHeight);
+        Assert.Equal(new[] { 15f, -15f, -45f }, rows.Select(row => row.transform.localPosition.y).ToArray());
+
+        list.m_v2ScrollPosition.y = 30;
+        Scene.Frames(1);
+        Assert.Equal(new[] { 45f, 15f, -15f }, rows.Select(row => row.transform.localPosition.y).ToArray());
+    }
+
+    [Fact]
+    public void ContainerClipsAChildMeshToItsBox()
+    {
+        ContainerControler container = Scene.Make<ContainerControler>(c =>
+        {
+            c.m_Size = new Vector3(10, 10, 0);
+            c.m_bMeshClip = true;
+            c.m_bClipChilds = true;
+        });
+        Scene.Frames(1);
+        GameObject child = Quad(10, 10);
+        container.AddClipObject(child);
+        // Half of it moves out of the box on the right.
+        child.transform.localPosition = new Vector3(5, 0, 0);
+        Scene.Frames(1);
+
+        Mesh mesh = child.GetComponent<MeshFilter>().sharedMesh;
+        Assert.Equal(0f, mesh.vertices.Max(v => v.x), 3);
+        Assert.Equal(-5f, mesh.vertices.Min(v => v.x), 3);
+        // The quad shows 32 of the texture's 64 pixels (u 0 to 0.5); its visible half ends at 0.25.
+        Assert.Equal(0.25f, mesh.uv.Max(uv => uv.x), 3);
+    }
 }

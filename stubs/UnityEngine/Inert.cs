@@ -66,14 +66,15 @@ namespace UnityEngine
         private Vector3[] m_Vertices = new Vector3[0];
 
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); } }
-        public Vector2[] uv { get; set; }
-        public Vector2[] uv2 { get; set; }
-        public Color[] colors { get; set; }
-        public Vector3[] normals { get; set; }
-        public int[] triangles { get; set; }
+        // Unset channels read as empty arrays, as the engine gives them.
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector2[] uv2 { get; set; } = new Vector2[0];
+        public Color[] colors { get; set; } = new Color[0];
+        public Vector3[] normals { get; set; } = new Vector3[0];
+        public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
 
-        public void Clear() { m_Vertices = new Vector3[0]; uv = null; uv2 = null; triangles = null; }
+        public void Clear() { m_Vertices = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; triangles = new int[0]; }
 
         public void RecalculateNormals() { }
 
