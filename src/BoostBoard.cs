@@ -787,7 +787,8 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
     {
         DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).ResetCurrentLetterCount();
         ClearBoard();
-        int tempOldValue = m_oldBoostValue;
+        // The saved power stays until a new board is placed, which then compares against it.
+        int tempOldValue = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostPower;
         CalculateBoostBoardPower();
         UpdateLetterBar();
         DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostPower = tempOldValue;
