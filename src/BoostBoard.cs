@@ -246,8 +246,11 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
         }
         m_boostBoardLogic = new BoostBoardLogic(RootStart.Instance.m_GameLogic);
         m_currentGridBasedLogic = m_boostBoardLogic;
-        // A new stage for each init, so the board holds the profile selected now.
-        m_stage = new BoostBoardStage(m_boostBoardLogic);
+        if (m_stage == null)
+        {
+            m_stage = new BoostBoardStage(m_boostBoardLogic);
+        }
+        // Set on every init, so the board holds the profile selected now.
         m_stage.PlayerState = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile);
 
         m_boostSize = new Vector3(555f, 555f, 0);

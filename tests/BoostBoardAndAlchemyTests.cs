@@ -25,6 +25,7 @@ public class BoostBoardAndAlchemyTests
         Assert.True(InfrastructureComponentContainer.Get<BoostErrorPopUpScript>().IsOpen);
         Assert.Equal(0, hero.BoostPower);
 
+        InfrastructureComponentContainer.Get<BoostErrorPopUpScript>().SendMessage("Leave");
         board.ResetBoard();
         Lay(stage, "CHATS", 5);
         int health = hero.MaxHealth;
@@ -34,6 +35,23 @@ public class BoostBoardAndAlchemyTests
         Assert.Equal(health + 2, hero.MaxHealth);
         Assert.Contains("_____CHATS_____", hero.BoostBoardString);
         Assert.Contains("_____CHATS_____", PlayerPrefs.GetString("Profile_2_profile"));
+        Scene.Frames(1);
+        BoostUpPopUpScript boostUp = InfrastructureComponentContainer.Get<BoostUpPopUpScript>();
+        Assert.True(boostUp.IsOpen);
+        Assert.Equal("2", boostUp.m_SoloText.Text);
+        boostUp.SendMessage("Leave");
+
+        // The board and its power come back with the profile.
+        int power = hero.BoostPower;
+        DIContainer.GetPlayerService().ResetPlayerPool();
+        HumanCharacter reloaded = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>("Profile_2");
+        reloaded.LoadPlayerData("Profile_2");
+        Assert.Equal(power, reloaded.BoostPower);
+        Assert.Contains("_____CHATS_____", reloaded.BoostBoardString);
+        board.InitBoostBoard();
+        stage = (BoostBoardStage)Scene.Get(board, "m_stage");
+        Assert.Equal('C', stage.Squares[7 * 15 + 5].Letter.Character);
+        hero = reloaded;
 
         // A weaker board takes the reward back.
         board.ResetBoard();

@@ -26,9 +26,31 @@ internal static class BoostBoardScene
             p.mainText = Scene.Text();
             p.icon = Scene.Make<Sprite>();
         });
+        Scene.Make<BoostUpPopUpScript>(p =>
+        {
+            p.headerText = Scene.Text();
+            p.mainText = Scene.Text();
+            p.m_HealthContainer = new GameObject("Health");
+            p.m_HealthIcon = Scene.Make<Sprite>();
+            p.m_HealthText = Scene.Text();
+            p.m_EnergyContainer = new GameObject("Energy");
+            p.m_EnergyIcon = Scene.Make<Sprite>();
+            p.m_EnergyText = Scene.Text();
+            p.m_SpellContainer = new GameObject("Spell");
+            p.m_SpellIcon = Scene.Make<Sprite>();
+            p.m_SpellText = Scene.Text();
+            p.m_SoloContainer = new GameObject("Solo");
+            p.m_SoloIcon = Scene.Make<Sprite>();
+            p.m_SoloText = Scene.Text();
+            p.m_Animation = p.gameObject.AddComponent<Animation>();
+            p.m_ParticleChains = new ChainedParticleScript[0];
+            p.m_ParticleChainDelay = new float[0];
+        });
+        World.LoadingScreen();
         return Scene.Make<BoostBoard>(b =>
         {
-            b.m_BoostBoard = new GameObject("BoostBoardContainer");
+            b.m_BoostBoard = Scene.Make<ContainerControler>().gameObject;
+            b.m_BoostBoard.name = "BoostBoardContainer";
             b.gridRoot = new GameObject("GridRoot");
             b.letterRoot = new GameObject("LetterRoot");
             b.keyboardLetterPrefab = Scene.Letter().gameObject;
