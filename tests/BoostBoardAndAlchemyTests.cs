@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -75,5 +76,81 @@ public class BoostBoardAndAlchemyTests
         {
             stage.SetLetterOnSquare(7 * 15 + column + i, LetterHelper.GetLetter(word[i]));
         }
+    }
+
+    private static StateManager Resource()
+    {
+        StateManager resource = Scene.States("ResourceStates:Available,Unavailable");
+        resource.gameObject.AddComponent<Sprite>();
+        return resource;
+    }
+
+    private static Alchemy Laboratory()
+    {
+        return Scene.Make<Alchemy>(a =>
+        {
+            a.m_AvailableIngredients = new[] { "strawberry", "water", "vial" }.Select(name => Scene.Make<IngredientView>(view =>
+            {
+                view.m_IngredientName = name;
+                view.m_Amount = Scene.Text();
+            })).ToArray();
+            a.m_FormulaButtons = Enumerable.Range(0, 20).Select(i => Scene.Make<SpellScript>(button =>
+            {
+                button.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(
+                    Scene.States("SpellbookListElementStates:Unused,Disabled,Locked").m_StateGroups);
+                button.m_Resource1StateMgr = Resource();
+                button.m_Resource2StateMgr = Resource();
+                button.m_Resource3StateMgr = Resource();
+                button.name = Scene.Text();
+                button.description = Scene.Text();
+                button.m_AvailableAmount = Scene.Text();
+                button.m_Resource1 = Scene.Text();
+                button.m_Resource2 = Scene.Text();
+                button.m_Resource3 = Scene.Text();
+                button.unavaible = Scene.Text();
+                button.m_IconSprite = Scene.Make<Sprite>();
+            })).ToArray();
+            a.m_MixingPopup = Scene.States("PerfectState:Normal,Perfect", "MixingPopupState:Idle,Mixing");
+            a.m_MixingHeader = Scene.Text();
+            a.m_MixingResult = Scene.Text();
+            a.m_MixingResultValue = Scene.Text();
+            a.m_MixingResultIcon = Scene.Make<Sprite>();
+            a.m_PerfectResultIcon1 = Scene.Make<Sprite>();
+            a.m_PerfectResultIcon2 = Scene.Make<Sprite>();
+            a.m_ParticleChainDelay = new float[0];
+        });
+    }
+
+    [Fact]
+    public void AlchemyListsIngredientsAndRecipesAndMixesWhenTheIngredientsAreThere()
+    {
+        HumanCharacter hero = World.Hero();
+        World.Map();
+        hero.m_Inventory.AddItem("strawberry", 2, ItemType.NonMixingIngredient, 2016);
+        hero.m_Inventory.AddItem("water", 1, ItemType.NonMixingIngredient, 2502);
+        hero.m_Inventory.AddItem("vial", 1, ItemType.NonMixingIngredient, 2503);
+        Alchemy alchemy = Laboratory();
+
+        alchemy.UpdateIngredients(hero);
+        alchemy.UpdateFormulas(hero);
+        Assert.Equal("02", alchemy.m_AvailableIngredients[0].m_Amount.Text);
+        SpellScript small = alchemy.m_FormulaButtons.First(b => b.alchemyItem != null && b.alchemyItem.ID == "2001");
+        SpellScript healing = alchemy.m_FormulaButtons.First(b => b.alchemyItem != null && b.alchemyItem.ID == "2002");
+        SpellScript energy = alchemy.m_FormulaButtons.First(b => b.alchemyItem != null && b.alchemyItem.ID == "2004");
+        Assert.True(small.GetComponent<StateManager>().IsCurrentStateActive("SpellbookListElementStates", "Unused"));
+        Assert.True(energy.GetComponent<StateManager>().IsCurrentStateActive("SpellbookListElementStates", "Disabled"));
+        // Healing potion is learnt at level 3.
+        Assert.True(healing.GetComponent<StateManager>().IsCurrentStateActive("SpellbookListElementStates", "Locked"));
+
+        Assert.True(alchemy.MixFormula(small.gameObject));
+        int made = hero.m_Inventory.GetItemCount("smallhealingpotion");
+        Assert.Contains(made, new[] { 1, 2 });
+        Assert.Equal("+" + made, alchemy.m_MixingResultValue.Text);
+        Assert.Equal(0, hero.m_Inventory.GetItemCount("strawberry"));
+        Assert.Equal(0, hero.m_Inventory.GetItemCount("vial"));
+        Assert.Contains("smallhealingpotion|" + made + "|consumable|2001|", PlayerPrefs.GetString("Profile_2_inventory"));
+
+        Assert.False(alchemy.MixFormula(small.gameObject));
+        Assert.Equal(made, hero.m_Inventory.GetItemCount("smallhealingpotion"));
     }
 }
