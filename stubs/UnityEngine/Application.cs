@@ -175,6 +175,5 @@ namespace UnityEngine
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
     }
 }

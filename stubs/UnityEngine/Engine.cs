@@ -206,19 +206,6 @@ namespace UnityEngine
             s_Routines.RemoveAll(r => r.Owner == (object)owner);
         }
 
-        internal static void InvokeLater(MonoBehaviour owner, string method, float time)
-        {
-            StartCoroutine(owner, Delayed(owner, method, time));
-        }
-
-        internal static void CancelInvokes(MonoBehaviour owner) { StopCoroutines(owner); }
-
-        private static IEnumerator Delayed(MonoBehaviour owner, string method, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Invoke(owner, method);
-        }
-
         private static bool Ready(Routine r)
         {
             object w = r.Waiting;
@@ -324,15 +311,12 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public bool allowSceneActivation { get; set; }
     }
 
     public static class Time
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float realtimeSinceStartup { get { return Engine.s_Time; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }

@@ -159,16 +159,12 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static bool anyKeyDown { get { return false; } }
 
         public static float GetAxis(string axisName) { return 0; }
-        public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
-        public static Touch GetTouch(int index) { return touches[index]; }
     }
 
     public enum EventType { MouseDown, MouseUp, MouseDrag, KeyDown, KeyUp, Repaint, Layout }
@@ -185,7 +181,6 @@ namespace UnityEngine
     public static class GUI
     {
         public static bool Button(Rect position, string text) { return false; }
-        public static void Label(Rect position, string text) { }
     }
 
     public static class Gizmos
@@ -248,7 +243,6 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null; }
@@ -294,7 +288,6 @@ namespace UnityEngine
     {
         public bool emit { get; set; }
         public void Emit() { }
-        public void ClearParticles() { }
     }
 
     public class ParticleAnimator : Component

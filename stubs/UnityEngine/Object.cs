@@ -38,8 +38,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { if (obj != null) Engine.QueueDestroy(obj); }
 
-        public static void Destroy(Object obj, float t) { Destroy(obj); }
-
         public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target) { }
@@ -91,8 +89,6 @@ namespace UnityEngine
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value) { m_GameObject.BroadcastMessage(methodName, value); }
-        public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -122,19 +118,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
-            return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
-        public void Invoke(string methodName, float time) { Engine.InvokeLater(this, methodName, time); }
-
-        public void CancelInvoke() { Engine.CancelInvokes(this); }
-
-        public bool useGUILayout { get; set; }
     }
 
     public class GameObject : Object
@@ -273,12 +258,6 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in m_Transform.Children.ToArray()) child.gameObject.BroadcastMessage(methodName, value);
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -296,7 +275,6 @@ namespace UnityEngine
             return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
     }
 
     public enum Space { World, Self }
@@ -328,15 +306,6 @@ namespace UnityEngine
             if (value != null) value.Children.Add(this);
         }
 
-        public void SetParent(Transform value) { parent = value; }
-
-        public void SetParent(Transform value, bool worldPositionStays)
-        {
-            if (worldPositionStays) parent = value; else SetParentKeepLocal(value);
-        }
-
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-
         public int childCount { get { return Children.Count; } }
 
         public Transform GetChild(int index) { return Children[index]; }
@@ -355,17 +324,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
-        public Vector3 lossyScale
-        {
-            get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
-        }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
         public Transform Find(string name)
         {
             Transform current = this;
@@ -378,12 +336,6 @@ namespace UnityEngine
         }
 
         public Transform FindChild(string name) { return Find(name); }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == other) return true;
-            return false;
-        }
 
         public IEnumerator GetEnumerator() { return Children.ToList().GetEnumerator(); }
 
@@ -401,16 +353,6 @@ namespace UnityEngine
 
         public void RotateAroundLocal(Vector3 axis, float angle) { Rotate(axis, angle * Mathf.Rad2Deg); }
 
-        public void LookAt(Vector3 worldPosition) { }
-
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            Vector3 s = lossyScale;
-            Vector3 local = Quaternion.Inverse(rotation) * (p - position);
-            return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
-        }
     }
 
     [AttributeUsage(AttributeTargets.All)]
