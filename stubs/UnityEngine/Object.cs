@@ -52,8 +52,6 @@ namespace UnityEngine
             return clone;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
         public static Object FindObjectOfType(Type type)
         {
             return Engine.AllComponents().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
@@ -77,7 +75,6 @@ namespace UnityEngine
         public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
         public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
@@ -198,8 +195,6 @@ namespace UnityEngine
         {
             return m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
         }
-
-        public Component GetComponent(string type) { return m_Components.FirstOrDefault(c => !c.m_Destroyed && c.GetType().Name == type); }
 
         public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
