@@ -18,14 +18,14 @@ public class ShopControl : ComponentElement
     }
 
     /// <summary>
-    /// The boost tab: switches the map to the boost shop unless it shows it already.
+    /// The boost tab: switches the map to the boost shop unless the boost tab is shown already,
+    /// as it is when the map's own switch to the boost shop calls this after setting the tabs.
     /// </summary>
     public void BoostBoardSelected(string param)
     {
-        WorldMapControl worldMap = DIContainer.GetGameComponentService().Get<WorldMapControl>();
-        if (worldMap.m_worldMapState != WorldMapState.ShopBoosts)
+        if (!m_BoostButtonStateManager.IsCurrentStateActive("DisabledState", "Enabled"))
         {
-            worldMap.SwitchMapState(WorldMapState.ShopBoosts);
+            DIContainer.GetGameComponentService().Get<WorldMapControl>().SwitchMapState(WorldMapState.ShopBoosts);
         }
     }
 }

@@ -37,6 +37,23 @@ public class BattleTests
     }
 
     [Fact]
+    public void SquareInfoPopupNamesAndDescribesTheSquare()
+    {
+        Battles battle = new Battles("Level2-2", DifficultLevel.EASY);
+        SquareInfoPopUpScript popup = Scene.Make<SquareInfoPopUpScript>(p =>
+        {
+            Scene.Set(p, "m_Icon", Scene.Make<Sprite>());
+            Scene.Set(p, "m_NameText", Scene.Text());
+            Scene.Set(p, "m_DescriptionText", Scene.Text());
+        });
+
+        RootStart.Instance.ShowSquarePopUp(battle.At(6, 6));
+        Assert.Equal("Letter circle", ((TextSynchro)Scene.Get(popup, "m_NameText")).Text);
+        Assert.Equal("A letter laid here counts 2 times.", ((TextSynchro)Scene.Get(popup, "m_DescriptionText")).Text);
+        RootStart.Instance.HideSquarePopUp();
+    }
+
+    [Fact]
     public void ValidWordDownAColumnIsScoredWithEveryWordItMakes()
     {
         Battles battle = new Battles("Level1-1", DifficultLevel.EASY);

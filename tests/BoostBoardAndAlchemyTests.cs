@@ -141,6 +141,7 @@ public class BoostBoardAndAlchemyTests
         Assert.True(energy.GetComponent<StateManager>().IsCurrentStateActive("SpellbookListElementStates", "Disabled"));
         // Healing potion is learnt at level 3.
         Assert.True(healing.GetComponent<StateManager>().IsCurrentStateActive("SpellbookListElementStates", "Locked"));
+        Assert.Equal("An ingredient for strong potions.", alchemy.m_FormulaButtons.First(b => b.alchemyItem != null && b.alchemyItem.ID == "2019").description.Text);
 
         Assert.True(alchemy.MixFormula(small.gameObject));
         int made = hero.m_Inventory.GetItemCount("smallhealingpotion");

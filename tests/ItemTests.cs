@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,11 +17,22 @@ public class ItemTests
         m_Map = World.Map();
     }
 
+    /// <summary>
+    /// The shop's scenes (the tabs and the lists), opened by the map menu's shop button.
+    /// </summary>
     private ItemShopLogic Shop()
     {
-        ItemShopLogic shop = Scene.Make<ItemShopLogic>();
-        shop.UpdateItemShopList();
-        shop.UpdateBoostShopList();
+        Scene.Make<ShopControl>(tabs =>
+        {
+            tabs.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("MenuShopControlStates:Inactive,Active").m_StateGroups);
+            tabs.m_BoostButtonStateManager = Scene.States("DisabledState:Disabled,Enabled");
+            tabs.m_ItemButtonStateManager = Scene.States("DisabledState:Disabled,Enabled");
+        });
+        ItemShopLogic shop = Scene.Make<ItemShopLogic>(lists =>
+            lists.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("MenuShopStates:Inactive,Active").m_StateGroups));
+        m_Map.GetComponentElement<WorldMapMenu>("WorldMapMenu").ShopButtonPressed(string.Empty);
+        Assert.Equal(WorldMapState.ShopBoosts, m_Map.m_worldMapState);
+        Assert.True(shop.m_StateMgr.IsCurrentStateActive("MenuShopStates", "Active"));
         return shop;
     }
 
@@ -31,12 +43,15 @@ public class ItemTests
         // Level 1 lists only what level 1 may buy.
         Assert.Contains(shop.m_ShopItems, item => item.ID == "2001");
         Assert.DoesNotContain(shop.m_ShopItems, item => item.ID == "2003");
+        Assert.Contains(shop.m_BoostItems, item => item.ID == "3001");
 
+        PopUpShopScript popup = InfrastructureComponentContainer.Get<PopUpShopScript>();
+        popup.ButtonPressed(string.Empty);
         m_Hero.SetCurrentGoldWithoutAnimation(30);
         shop.BuyButtonPressed("2001");
         Assert.Equal(10, m_Hero.Coins);
         Assert.Equal(1, m_Hero.m_Inventory.GetItemCount(2001));
-        Assert.True(InfrastructureComponentContainer.Get<PopUpShopScript>().IsOpen);
+        Assert.True(popup.IsOpen);
         Assert.Equal("10", m_Map.GetComponentElement<WorldMapMenu>("WorldMapMenu").m_Coins.Text);
         Assert.Contains("smallhealingpotion|1|consumable|2001|", PlayerPrefs.GetString("Profile_2_inventory"));
 
@@ -53,7 +68,9 @@ public class ItemTests
 
         shop.BuyButtonPressed("3001");
         Assert.Equal(1, m_Hero.GetLetterCount('A'));
-        Assert.Equal(1, m_Hero.GetLetterCount('U'));
+        Assert.Equal(1, m_Hero.GetLetterCount('I'));
+        // The popup shows every letter of the pack.
+        Assert.Equal(new[] { 'A', 'E', 'I' }, InfrastructureComponentContainer.Get<PopUpShopScript>().m_Letter.Select(l => l.letter.Character).ToArray());
         Assert.Equal(940, m_Hero.Coins);
 
         m_Hero.CharacterLevel = 3;
