@@ -59,11 +59,12 @@ public class TutorialManager : InfrastructureComponentMonoBehaviour
     }
 
     /// <summary>
-    /// Shows the step unless it is done or tutorials are off. Returns true when the step is shown.
+    /// Shows the step unless it is done, another step is shown or tutorials are off. Returns true
+    /// when the step is shown.
     /// </summary>
     public bool CheckForTutorialStep(HumanCharacter player, int step)
     {
-        if (!m_tutorialOn || IsStepDone(player, step))
+        if (!m_tutorialOn || IsStepDone(player, step) || (m_tutorialActive && m_tutorialStep != step))
         {
             return false;
         }
