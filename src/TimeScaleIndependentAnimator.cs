@@ -13,5 +13,6 @@ public static class TimeScaleIndependentAnimator
     {
         state.time = 0f;
         state.speed = 1f / Mathf.Max(Time.timeScale, 0.01f);
+        state.enabled = true;
     }
 }

@@ -293,7 +293,7 @@ public class GuiLibraryTests
         Time.timeScale = 1f;
 
         Assert.Equal(2f, clip["Bounce"].speed);
-        Assert.Equal(0f, clip["Bounce"].time);
+        Assert.True(clip["Bounce"].enabled);
     }
 
     private static GameObject Quad(float width, float height)

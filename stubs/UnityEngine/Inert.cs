@@ -257,10 +257,9 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public string name { get; set; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
-        public float length { get { return 0; } }
+        public bool enabled { get; set; }
     }
 
     public class Animation : Behaviour
@@ -274,7 +273,7 @@ namespace UnityEngine
             get
             {
                 AnimationState state;
-                if (!m_States.TryGetValue(name, out state)) m_States[name] = state = new AnimationState { name = name };
+                if (!m_States.TryGetValue(name, out state)) m_States[name] = state = new AnimationState();
                 return state;
             }
         }
