@@ -271,6 +271,7 @@ public class WorldMapTests
                 stage.m_ZoneIndex = 1;
                 stage.m_LevelIndex = level;
                 stage.m_NextStages = next == null ? new StageFollowUpUnlockScript[0] : new[] { next };
+                Scene.Make<MeshRenderer>().transform.parent = stage.transform;
             });
         }
         StateManager[] states = stages.Select(stage => stage.GetComponent<StateManager>()).ToArray();

@@ -28,7 +28,7 @@ namespace UnityEngine
         public Material(Material source) { if (source != null) { m_Properties = new Dictionary<string, object>(source.m_Properties); shader = source.shader; } }
         public Material(Shader shader) { this.shader = shader; }
 
-        public Shader shader { get; set; }
+        public Shader shader { get; set; } = new Shader();
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { m_Properties["_MainTex"] = value; } }
 
