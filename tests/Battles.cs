@@ -19,6 +19,7 @@ internal class Battles
     internal Battles(string levelName, DifficultLevel difficulty)
     {
         Hero = World.Hero();
+        Scene.Set(RootStart.Instance, "m_currentGameState", GameStateEnum.Battle);
         TextAsset file = (TextAsset)Resources.Load("StageConfig/Live/" + levelName);
         LevelData level = new WorldMapLogic(RootStart.Instance.m_GameLogic).LoadLevelData(file.text, 0);
         RootStart.Instance.CurrentLevelData = level;

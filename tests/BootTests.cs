@@ -3,7 +3,7 @@ using Xunit;
 public class BootTests
 {
     [Fact]
-    public void BootLoadsSkillsDictionaryLettersAndItems()
+    public void BootLoadsTheDataAndEndsInTheMainMenuWhosePlayOpensTheProfiles()
     {
         RootStart root = TestGame.Boot();
 
@@ -18,5 +18,10 @@ public class BootTests
         Assert.Equal(1, DIContainer.GetTreasureRepositoryService().GetItem(1).ID);
         // The first start stores the version it wiped the preferences for.
         Assert.Equal("1.0.0", UnityEngine.PlayerPrefs.GetString("version_number"));
+
+        // The menu chain ends in the main menu, whose Play opens the profiles.
+        Assert.Equal(GameStateEnum.MainMenu, TestGame.StateAfterBoot);
+        Menus.Selection();
+        Assert.Equal(GameStateEnum.CharacterSelection, root.CurrentGameState);
     }
 }

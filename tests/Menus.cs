@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The menu scenes' objects: the profile selection with its three slot buttons, the delete
-/// confirmation and the on-screen log.
+/// The menu scenes' objects: the main menu, the profile selection with its three slot buttons and
+/// the delete confirmation.
 /// </summary>
 internal static class Menus
 {
@@ -35,7 +35,27 @@ internal static class Menus
     }
 
     /// <summary>
-    /// A fresh selection screen, entered from the splash state as the menu would enter it.
+    /// The main menu scene's menu; the world map chain destroys it, and a way back loads it again.
+    /// </summary>
+    internal static MainMenu Main()
+    {
+        MainMenu main = DIContainer.GetGameComponentService().Get<MainMenu>();
+        if (main != null)
+        {
+            return main;
+        }
+        return Scene.Make<MainMenu>(menu =>
+        {
+            menu.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("DialogueStates:Off,On").m_StateGroups);
+            menu.MusicToggleMgr = Scene.States("MusicToggleStates:MusicOn,MusicOff");
+            menu.SoundToggleMgr = Scene.States("SoundToggleStates:SoundOn,SoundOff");
+            menu.m_FullscreenText = Scene.Text();
+            Scene.Set(menu, "m_SceneCam", Scene.Make<Camera>());
+        });
+    }
+
+    /// <summary>
+    /// A fresh selection screen, entered by the main menu's Play.
     /// </summary>
     internal static CharacterSelection Selection()
     {
@@ -69,8 +89,9 @@ internal static class Menus
                 });
             }
         });
-        Scene.Set(RootStart.Instance, "m_currentGameState", GameStateEnum.SplashScreen);
-        RootStart.Instance.SwitchGameState(GameStateEnum.SplashScreen, GameStateEnum.CharacterSelection);
+        MainMenu main = Main();
+        Scene.Set(RootStart.Instance, "m_currentGameState", GameStateEnum.MainMenu);
+        main.SendMessage("Play");
         return selection;
     }
 }

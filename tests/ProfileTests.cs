@@ -153,13 +153,7 @@ public class ProfileTests
     [Fact]
     public void MenuTogglesMusicSoundAndFullscreen()
     {
-        MainMenu menu = Scene.Make<MainMenu>(m =>
-        {
-            m.MusicToggleMgr = Scene.States("MusicToggleStates:MusicOn,MusicOff");
-            m.SoundToggleMgr = Scene.States("SoundToggleStates:SoundOn,SoundOff");
-            m.m_FullscreenText = Scene.Text();
-            Scene.Set(m, "m_SceneCam", Scene.Make<Camera>());
-        });
+        MainMenu menu = Menus.Main();
         Scene.Frames(1);
         SoundManager sound = SoundManager.Instance;
         AudioClip clip = new AudioClip();
@@ -185,6 +179,5 @@ public class ProfileTests
         Assert.Equal("Fullscreen", menu.m_FullscreenText.Text);
         menu.SendMessage("SetFullscreen");
         Assert.Equal(0, PlayerPrefs.GetInt("fullscreen_flag", 0));
-        Object.DestroyImmediate(menu.gameObject);
     }
 }
