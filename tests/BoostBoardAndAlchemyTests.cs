@@ -42,24 +42,23 @@ public class BoostBoardAndAlchemyTests
         Assert.Equal("2", boostUp.m_SoloText.Text);
         boostUp.SendMessage("Leave");
 
+        // A weaker board laid right after a reset takes the reward back.
+        board.ResetBoard();
+        Lay(stage, "CAT", 6);
+        board.PlaceWords();
+        Assert.True(hero.BoostPower < 10);
+        Assert.Equal(health, hero.MaxHealth);
+
         // The board and its power come back with the profile.
         int power = hero.BoostPower;
         DIContainer.GetPlayerService().ResetPlayerPool();
         HumanCharacter reloaded = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>("Profile_2");
         reloaded.LoadPlayerData("Profile_2");
         Assert.Equal(power, reloaded.BoostPower);
-        Assert.Contains("_____CHATS_____", reloaded.BoostBoardString);
+        Assert.Contains("______CAT______", reloaded.BoostBoardString);
         board.InitBoostBoard();
         stage = (BoostBoardStage)Scene.Get(board, "m_stage");
-        Assert.Equal('C', stage.Squares[7 * 15 + 5].Letter.Character);
-        hero = reloaded;
-
-        // A weaker board takes the reward back.
-        board.ResetBoard();
-        Lay(stage, "CAT", 6);
-        board.PlaceWords();
-        Assert.True(hero.BoostPower < 10);
-        Assert.Equal(health, hero.MaxHealth);
+        Assert.Equal('C', stage.Squares[7 * 15 + 6].Letter.Character);
 
         // Another profile's board comes with that profile.
         HumanCharacter other = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>("Profile_1");
