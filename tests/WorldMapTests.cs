@@ -129,6 +129,10 @@ public class WorldMapTests
         details.SendMessage("SetDifficulty", normal.gameObject);
         Assert.True(normal.IsCurrentStateActive("ButtonDifficultyStates", "Selected"));
         Assert.True(hard.IsCurrentStateActive("ButtonDifficultyStates", "Locked"));
+        details.HideDifficultyRequirementPopup("normal");
+        Assert.False(InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>().IsOpen);
+        details.ShowDifficultyRequirementPopup("hard");
+        Assert.Equal("Unlock hard mode with level 15", InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>().mainText.Text);
         // Chosen on the stage screen, the level's intro plays and its end starts the battle.
         World.LoadingScreen();
         CharacterDialogueMgr dialogues = World.Dialogues();
