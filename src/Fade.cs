@@ -107,8 +107,9 @@ public class Fade : StateAction
 	// Act, fading all parameters
 	public override void Act(GameObject goObject)
 	{
-		// Nothing to do when action has finished
-		if(m_Done == true)
+		// Nothing to do when action has finished; with action time all objects share one clock,
+		// so the objects after the one that finished the action still get their end value.
+		if(m_Done == true && m_bActionTime == false)
 			return;
 		
 		// Receive object infos
@@ -169,7 +170,10 @@ public class Fade : StateAction
 			if(fFactor > 1.0f)
 			{
 				fFactor = 1.0f;
-				m_Done = true;
+				if(m_Done == false)
+				{
+					StopAction();
+				}
 				
 				int nCounter = 0;
 				for(int i = 0; i < m_GameObjects.Count; i++)

@@ -73,7 +73,9 @@ public class Rotate:StateAction
 	
 	public override void Act ( GameObject goObject )
 	{
-		if (m_Done)
+		// With action time all objects share one clock, so the objects after the one that
+		// finished the action are still placed on their end in that frame.
+		if (m_Done && !m_bActionTime)
 		{
 			return;
 		}
@@ -127,7 +129,10 @@ public class Rotate:StateAction
 			if(fFactor > 1.0f) 
 			{	
 				fFactor = 1.0f;
-				m_Done = true;
+				if(!m_Done)
+				{
+					StopAction();
+				}
 			}	
 			
 			

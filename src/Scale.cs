@@ -65,7 +65,9 @@ public class Scale:StateAction
 	
 	public override void Act ( GameObject goObject )
 	{
-		if (m_Done)
+		// With action time all objects share one clock, so the objects after the one that
+		// finished the action are still placed on their end in that frame.
+		if (m_Done && !m_bActionTime)
 		{
 			return;
 		}
@@ -110,7 +112,10 @@ public class Scale:StateAction
 			if(fFactor > 1.0f) 
 			{	
 				fFactor = 1.0f;
-				m_Done = true;
+				if(!m_Done)
+				{
+					StopAction();
+				}
 			}	
 			
 			

@@ -25,6 +25,11 @@ public abstract class StateAction
 	/// </summary>
 	private bool _Done = true;
 	
+	/// <summary>
+	/// The frame whose time was last added to the action's clock.
+	/// </summary>
+	private int m_iTimeFrame = -1;
+	
 	internal event Action<StateActionFinishedArgs> ActionFinished;
 	
 	public StateAction()
@@ -165,8 +170,6 @@ public abstract class StateAction
 	{
 		m_Delayed = m_Delay;
 	}
-
-	private int m_iTimeFrame = -1;
 
 	/// <summary>
 	/// Adds the frame's time to the action's clock once per frame, however many objects the action

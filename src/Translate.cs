@@ -156,7 +156,10 @@ public class Translate:StateAction
 			{	
 				fFactor = 1.0f;
 				// Factor is clamped so the final position lands exactly on the end.
-				if(!m_Done) StopAction();
+				if(!m_Done)
+				{
+					StopAction();
+				}
 			}	
 			
 			if(m_UseWorldCoordinates)

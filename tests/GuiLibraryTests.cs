@@ -73,11 +73,18 @@ public class GuiLibraryTests
         Translate move = new Translate { m_bTo = true, m_v3To = new Vector3(10, 0, 0), m_bActionTime = true, m_fActionTime = 1f };
         move.m_GameObjects.AddRange(new[] { first, second });
         Scale scale = new Scale { m_bTo = true, m_v3To = new Vector3(2, 2, 2), m_bActionTime = true, m_fActionTime = 1f };
-        scale.m_GameObjects.Add(first);
+        scale.m_GameObjects.AddRange(new[] { first, second });
         Rotate rotate = new Rotate { m_bBy = true, m_v3By = new Vector3(0, 0, 90), m_bActionTime = true, m_fActionTime = 1f };
-        rotate.m_GameObjects.Add(second);
+        rotate.m_GameObjects.AddRange(new[] { first, second });
         Fade fade = new Fade { m_bTo = true, m_fTo = 0f, m_bSpeed = true, m_fSpeed = 1f };
         fade.m_GameObjects.Add(faded);
+        GameObject[] timedFaded = { Scene.Make<MeshRenderer>().gameObject, Scene.Make<MeshRenderer>().gameObject };
+        Fade timedFade = new Fade { m_bTo = true, m_fTo = 0f, m_bActionTime = true, m_fActionTime = 1f };
+        foreach (GameObject go in timedFaded)
+        {
+            go.renderer.sharedMaterial = new Material { color = new Color(1, 1, 1, 1) };
+            timedFade.m_GameObjects.Add(go);
+        }
         SendCallback send = new SendCallback();
         Scene.Set(send, "m_CallbackScript", callback);
         Scene.Set(send, "m_CallbackFunction", "PlaySound");
@@ -86,9 +93,14 @@ public class GuiLibraryTests
         chain.m_GameObjects.Add(chained.gameObject);
         GameObjectActiveSwitch hide = new GameObjectActiveSwitch { m_bSet = false };
         hide.m_GameObjects.Add(hidden);
-        StateManager machine = Machine(move, scale, rotate, fade, send, chain, hide);
-        int finished = 0;
-        move.ActionFinished += args => finished++;
+        StateManager machine = Machine(move, scale, rotate, fade, timedFade, send, chain, hide);
+        StateAction[] timed = { move, scale, rotate, timedFade };
+        int[] finished = new int[timed.Length];
+        for (int i = 0; i < timed.Length; i++)
+        {
+            int index = i;
+            timed[i].ActionFinished += args => finished[index]++;
+        }
 
         Assert.False(machine.ChangeState("Move", "C"));
         Assert.True(machine.ChangeState("Move", "B"));
@@ -98,14 +110,22 @@ public class GuiLibraryTests
         Scene.Frames(15);
         Assert.Equal(5f, first.transform.position.x, 1);
         Assert.Equal(5f, second.transform.position.x, 1);
-        Assert.Equal(0, finished);
+        Assert.Equal(new[] { 0, 0, 0, 0 }, finished);
 
         Scene.Frames(17);
         Assert.Equal(10f, first.transform.position.x, 3);
         Assert.Equal(10f, second.transform.position.x, 3);
-        Assert.True(finished > 0);
-        Assert.Equal(2f, first.transform.localScale.x, 3);
-        Assert.Equal(90f, second.transform.eulerAngles.z, 1);
+        // Each timed action places both its objects on their end and finishes once.
+        Assert.Equal(new[] { 1, 1, 1, 1 }, finished);
+        foreach (GameObject go in new[] { first, second })
+        {
+            Assert.Equal(2f, go.transform.localScale.x, 3);
+            Assert.Equal(90f, go.transform.eulerAngles.z, 1);
+        }
+        foreach (GameObject go in timedFaded)
+        {
+            Assert.Equal(0f, go.renderer.sharedMaterial.color.a, 3);
+        }
         Assert.Equal(0f, faded.renderer.sharedMaterial.color.a, 3);
         Assert.True(fade.m_Done);
         Assert.Equal(0.25f, callback.GetComponent<AudioSource>().volume);
