@@ -18,7 +18,7 @@ public class SoundManager : MonoBehaviour
         get { return m_instance; }
     }
 
-    protected virtual void Awake()
+    private void Awake()
     {
         m_instance = this;
     }

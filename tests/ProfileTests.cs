@@ -158,8 +158,9 @@ public class ProfileTests
         SoundManager sound = SoundManager.Instance;
         AudioClip clip = new AudioClip();
 
-        menu.SendMessage("ToggleMusic");
         sound.PlayMusic(clip);
+        Assert.True(sound.m_MusicPlayer.isPlaying);
+        menu.SendMessage("ToggleMusic");
         Scene.Frames(1);
         Assert.False(sound.m_MusicEnabled);
         Assert.False(sound.m_MusicPlayer.isPlaying);
@@ -167,11 +168,16 @@ public class ProfileTests
         Scene.Frames(1);
         Assert.True(sound.m_MusicPlayer.isPlaying);
 
+        sound.m_SfxPlayer.Stop();
         menu.SendMessage("ToggleSound");
         Assert.False(sound.m_SFXEnabled);
+        sound.PlaySound(clip);
+        Assert.False(sound.m_SfxPlayer.isPlaying);
         Assert.False(new PlaySoundEffect().StartAction());
         menu.SendMessage("ToggleSound");
         Assert.True(sound.m_SFXEnabled);
+        sound.PlaySound(clip);
+        Assert.True(sound.m_SfxPlayer.isPlaying);
 
         menu.SendMessage("SetFullscreen");
         Assert.Equal(1, PlayerPrefs.GetInt("fullscreen_flag", 0));

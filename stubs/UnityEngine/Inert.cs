@@ -247,7 +247,7 @@ namespace UnityEngine
 
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip) { isPlaying = clip != null; }
     }
 
     public class AudioListener : Behaviour
