@@ -86,17 +86,35 @@ public class ItemTests
     [Fact]
     public void TreasureChestIsLootedOnce()
     {
+        // The chest's lootable event runs until the chest is opened.
+        Rotate wobble = new Rotate { m_bBy = true, m_v3By = new Vector3(0, 0, 10), m_bActionTime = true, m_fActionTime = 100f };
+        ActionEvent lootable = new ActionEvent { m_Name = "ChestLootable" };
+        lootable.m_ActionManager.Add(wobble);
         EventManager chestEvents = Scene.Make<EventManager>(events =>
-            Scene.Set(events, "m_Events", new List<ActionEvent> { new ActionEvent { m_Name = "ChestLootable" } }));
+            Scene.Set(events, "m_Events", new List<ActionEvent> { lootable }));
         GameObject chest = chestEvents.gameObject;
+        wobble.m_GameObjects.Add(chest);
         chest.name = "Prefab_TreasureChest_01";
+        chestEvents.TriggerEvent("ChestLootable");
+        Scene.Frames(1);
 
         Transform lootContainer = (Transform)Scene.Get(m_Map, "m_lootContainer");
 
         m_Map.LootTreasureMap(chest);
+        Assert.False(lootable.m_bActive);
+        Assert.True(wobble.m_Done);
         Assert.True(m_Hero.IsTreasureChestLooted(1));
-        Assert.Equal(4, lootContainer.childCount);
-        Assert.Equal(30, lootContainer.GetChild(0).GetComponentInChildren<CollectLootItem>().LootCount);
+        Assert.Contains("lootedchest1|", PlayerPrefs.GetString("Profile_2_Statistics"));
+        // The table's gold and items, each with its count.
+        Dictionary<string, int> counts = new Dictionary<string, int>();
+        foreach (CollectLootItem item in lootContainer.GetComponentsInChildren<CollectLootItem>())
+        {
+            string id = item.IsCoinLoot ? "gold" : item.ItemData.ID;
+            int count;
+            counts.TryGetValue(id, out count);
+            counts[id] = count + item.LootCount;
+        }
+        Assert.Equal(new Dictionary<string, int> { { "gold", 30 }, { "2016", 2 }, { "2502", 1 }, { "2503", 1 } }, counts);
 
         m_Map.LootTreasureMap(chest);
         Assert.Equal(4, lootContainer.childCount);
