@@ -32,9 +32,10 @@ public class GuiLibraryTests
     [Fact]
     public void SpriteTakesItsFrameFromTheAtlasXml()
     {
-        Sprite sprite = AtlasSprite("XmlAtlas", "<?xml version=\"1.0\"?>\n<Atlas>\n  <Texture Name=\"Coin\" XPos=\"0\" YPos=\"0\" Width=\"32\" Height=\"32\"/>\n  <Texture Name=\"Gem\" XPos=\"64\" YPos=\"32\" Width=\"128\" Height=\"64\"></Texture>\n</Atlas>\n");
+        Sprite sprite = AtlasSprite("XmlAtlas", "<?xml version=\"1.0\"?>\n<Atlas>\n  <Texture Name=\"Coin\" XPos=\"0\" YPos=\"0\" Width=\"32\" Height=\"32\"/>\n  <Texture Name=\"Gem\" XPos=\"64\" YPos=\"32\" Width=\"128\" Height=\"64\"></Texture>\n  <Texture Name=\"Star\" XPos=\"0\" YPos=\"32\" Width=\"16\" Height=\"16\"/>\n</Atlas>\n");
 
-        Assert.Equal(2, sprite.m_AtlasTextures.Count);
+        // The entry after a closed one is its sibling.
+        Assert.Equal(new[] { "Coin", "Gem", "Star" }, sprite.m_AtlasTextures.Select(t => t.m_Name).ToArray());
         sprite.ChangeTextureAtlasTexture("Gem");
 
         Assert.Equal(new Rect(64, 32, 128, 64), sprite.m_rUV);
