@@ -1,4 +1,3 @@
-
 /// <summary>
 /// Gender step of profile creation; stores the choice and then loads the name entry screen.
 /// </summary>

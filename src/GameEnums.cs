@@ -292,8 +292,8 @@ public enum WorldMapState
 /// </summary>
 public enum EventAnimationEnum
 {
-    BattleEnd_Victory,
-    BattleEnd_Defeat,
+    BattleEnd_Victory = 0,
+    BattleEnd_Defeat = 1,
 }
 
 /// <summary>

@@ -1163,7 +1163,7 @@ internal class Inventory
 	/// </returns>
 	internal static ItemType GetItemTypeFromName (string nameOfType)
 	{
-		// Only these four strings map to a type. Any other name becomes Unknown.
+		// Only these six strings map to a type. Any other name becomes Unknown.
 		switch (nameOfType.ToLower ()) {
 		case "ingredient":
 			return ItemType.Ingredient;

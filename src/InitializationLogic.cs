@@ -29,9 +29,6 @@ public class InitializationLogic : StateLogic
         FormulaManager.m_Instance.Init();
 
         TreasureConfigCSVParser.Init();
-
-        Debug.Log("Loaded " + DIContainer.GetDictionaryService().GetWordCount() + " words, " + GameLogic.SkillPool.Count + " skills, "
-            + DIContainer.GetItemRepositoryService().GetAlchemyRepositoryItemList().Count + " formulas");
     }
 
     /// <summary>

@@ -23,11 +23,6 @@ public class TextSynchro : MonoBehaviour
         set
         {
             m_Text = value;
-            // Without an inspector link the text on the same object is used.
-            if (m_stText == null)
-            {
-                m_stText = GetComponent<SpriteText>();
-            }
             if (m_stText != null)
             {
                 m_stText.Text = value;

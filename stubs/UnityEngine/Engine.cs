@@ -290,7 +290,6 @@ namespace UnityEngine
             foreach (Object o in s_DestroyQueue.ToArray()) DestroyNow(o);
             s_DestroyQueue.Clear();
             s_Time += deltaTime;
-            Time.time = s_Time;
             Time.frameCount++;
         }
     }
@@ -316,7 +315,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }

@@ -15,18 +15,11 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
         private readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
-
-        public Material() { }
-        public Material(Material source) { if (source != null) { m_Properties = new Dictionary<string, object>(source.m_Properties); shader = source.shader; } }
-        public Material(Shader shader) { this.shader = shader; }
 
         public Shader shader { get; set; } = new Shader();
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -36,7 +29,6 @@ namespace UnityEngine
         public Color GetColor(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? (Color)v : Color.white; }
         public void SetColor(string propertyName, Color color) { m_Properties[propertyName] = color; }
         public Texture GetTexture(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? (Texture)v : null; }
-        public void SetTexture(string propertyName, Texture texture) { m_Properties[propertyName] = texture; }
         public void SetFloat(string propertyName, float value) { m_Properties[propertyName] = value; }
         public void SetVector(string propertyName, Vector4 vector) { m_Properties[propertyName] = vector; }
         public Vector2 GetTextureOffset(string propertyName) { object v; return m_Properties.TryGetValue(propertyName + "_ST", out v) ? (Vector2)v : Vector2.zero; }
@@ -55,8 +47,6 @@ namespace UnityEngine
             get { return m_Material ?? (m_Material = new Material()); }
             set { m_Material = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { m_Material = value.Length > 0 ? value[0] : null; } }
-        public Bounds bounds { get { MeshFilter f = GetComponent<MeshFilter>(); return f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(transform.position, Vector3.zero); } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -69,12 +59,8 @@ namespace UnityEngine
         // Unset channels read as empty arrays, as the engine gives them.
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
-        public Color[] colors { get; set; } = new Color[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
-
-        public void Clear() { m_Vertices = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; triangles = new int[0]; }
 
         public void RecalculateNormals() { }
 
@@ -105,7 +91,6 @@ namespace UnityEngine
         public static Camera mainCamera { get { return main; } }
         public int cullingMask { get; set; } = -1;
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
 
         /// <summary>A straight ray into the scene from the point (the screen mapped one to one onto the world).</summary>
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(position), Vector3.forward); }
@@ -115,20 +100,12 @@ namespace UnityEngine
             float unitsPerPixel = 2 * orthographicSize / Screen.height;
             return transform.position + new Vector3((position.x - Screen.width / 2f) * unitsPerPixel, (position.y - Screen.height / 2f) * unitsPerPixel, position.z);
         }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            float pixelsPerUnit = Screen.height / (2 * orthographicSize);
-            Vector3 d = position - transform.position;
-            return new Vector3(d.x * pixelsPerUnit + Screen.width / 2f, d.y * pixelsPerUnit + Screen.height / 2f, d.z);
-        }
     }
 
     public struct Resolution
     {
         public int width;
         public int height;
-        public int refreshRate;
     }
 
     public static class Screen
@@ -136,22 +113,21 @@ namespace UnityEngine
         public static int width { get; private set; } = 1024;
         public static int height { get; private set; } = 768;
         public static bool fullScreen { get; set; }
-        public static Resolution currentResolution { get { return new Resolution { width = 1024, height = 768, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = 1024, height = 768 }; } }
 
         public static void SetResolution(int w, int h, bool fullscreen) { fullScreen = fullscreen; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Ended }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27 }
 
     /// <summary>No device: nothing is pressed, the pointer rests at the origin.</summary>
     public static class Input
@@ -167,7 +143,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return false; }
     }
 
-    public enum EventType { MouseDown, MouseUp, MouseDrag, KeyDown, KeyUp, Repaint, Layout }
+    public enum EventType { MouseDown, MouseUp, KeyDown, Repaint }
 
     public class Event
     {
@@ -204,8 +180,6 @@ namespace UnityEngine
     {
         public Collider collider { get; set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
     }
 
     /// <summary>No physics: a ray hits nothing.</summary>
@@ -307,10 +281,7 @@ namespace UnityEngine
     /// <summary>No network: the download finishes at once with no texture.</summary>
     public class WWW
     {
-        public WWW(string url) { this.url = url; }
-        public string url { get; private set; }
-        public bool isDone { get { return true; } }
-        public string error { get { return "no network"; } }
+        public WWW(string url) { }
         public Texture2D texture { get { return null; } }
     }
 }

@@ -65,30 +65,18 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
-        public T[] GetComponents<T>() where T : Component { return m_GameObject.GetComponents<T>(); }
         public Component[] GetComponentsInChildren(Type t) { return m_GameObject.GetComponentsInChildren(t); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
         public T[] GetComponentsInChildren<T>() where T : Component { return m_GameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Behaviour : Component
     {
@@ -142,10 +130,6 @@ namespace UnityEngine
         public string tag { get; set; }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         /// <summary>The object's own flag (the engine's legacy <c>active</c>).</summary>
         public bool active
@@ -166,7 +150,6 @@ namespace UnityEngine
             get { return m_Active && (m_Transform == null || m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy); }
         }
 
-        public void SetActive(bool value) { active = value; }
 
         public void SetActiveRecursively(bool state)
         {
@@ -230,13 +213,11 @@ namespace UnityEngine
             foreach (Transform child in go.m_Transform.Children) Collect(child.gameObject, t, includeInactive, found);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
+        public void SendMessage(string methodName) { SendMessage(methodName, null, false); }
 
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true); }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, options, true); }
-
-        private void SendMessage(string methodName, object value, SendMessageOptions options, bool hasValue)
+        private void SendMessage(string methodName, object value, bool hasValue)
         {
             bool received = false;
             foreach (Component c in m_Components.ToArray())
@@ -247,7 +228,7 @@ namespace UnityEngine
                 received = true;
                 m.Invoke(c, m.GetParameters().Length == 1 ? new[] { hasValue ? value : null } : null);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
@@ -272,7 +253,6 @@ namespace UnityEngine
 
     }
 
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -338,13 +318,7 @@ namespace UnityEngine
 
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
-        public void Translate(Vector3 translation, Space relativeTo) { Translate(translation); }
-
-        public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
-
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public void RotateAroundLocal(Vector3 axis, float angle) { Rotate(axis, angle * Mathf.Rad2Deg); }
 
@@ -352,9 +326,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.All)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class HideInInspector : Attribute { }
 
     [AttributeUsage(AttributeTargets.All)]
     public sealed class ExecuteInEditMode : Attribute { }
@@ -370,7 +341,4 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Types = new[] { requiredComponent }; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Types = new[] { requiredComponent, requiredComponent2 }; }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }
