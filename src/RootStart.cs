@@ -807,6 +807,7 @@ public class RootStart : MonoBehaviour
                 if (InfrastructureComponentContainer.Get<LoadingScreen>() != null) { InfrastructureComponentContainer.Get<LoadingScreen>().Leave(); }
                 break;
             case GameStateEnum.MainMenu:
+            case GameStateEnum.MainMenuFromWorldMap:
                 DIContainer.GetGameComponentService().Get<MainMenu>().Leave();
                 break;
             case GameStateEnum.CharacterSelection:

@@ -183,6 +183,21 @@ public class BattleTests
         Assert.True(battle.Logic.UsePlayerSpell(BattleLogic.CONST_FREE_SKILL_INDEX));
         battle.Stage.UseSpellEffects(true, battle.Casts.Last());
         Assert.Equal(7, exchanged);
+
+        // The boost board's spells: Lionheart gives three letters magic, Trap lays three traps,
+        // Joker shortens the opponent's next word and lets it pass by chance.
+        foreach (int spell in new[] { 102, 103, 105 })
+        {
+            battle.Hero.AddSpell(spell);
+            battle.Hero.SetCurrentEnergyWithoutAnimation(10);
+            Assert.True(battle.Logic.UsePlayerSpell(spell));
+            battle.Stage.UseSpellEffects(true, battle.Casts.Last());
+        }
+        Assert.Equal(3, battle.Hero.LetterPool.Count(letter => letter.MagicDamage == 2));
+        Assert.Equal(3, battle.Stage.Squares.Count(square => square.MagicCircle == SquareAttribute.TempMagicWord0));
+        AICharacter enemy = (AICharacter)battle.Logic.AiPlayerState;
+        Assert.Equal(3, enemy.TempMaxWordLength);
+        Assert.Equal(50, enemy.TempPassChance);
     }
 
     [Fact]

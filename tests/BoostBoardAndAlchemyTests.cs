@@ -24,6 +24,7 @@ public class BoostBoardAndAlchemyTests
         stage.SetLetterOnSquare(2 * 15 + 4, LetterHelper.GetLetter('T'));
         board.PlaceWords();
         Assert.True(InfrastructureComponentContainer.Get<BoostErrorPopUpScript>().IsOpen);
+        Assert.Equal("A word must lie on the centre square.", InfrastructureComponentContainer.Get<BoostErrorPopUpScript>().mainText.Text);
         Assert.Equal(0, hero.BoostPower);
 
         InfrastructureComponentContainer.Get<BoostErrorPopUpScript>().SendMessage("Leave");
@@ -59,6 +60,26 @@ public class BoostBoardAndAlchemyTests
         board.InitBoostBoard();
         stage = (BoostBoardStage)Scene.Get(board, "m_stage");
         Assert.Equal('C', stage.Squares[7 * 15 + 6].Letter.Character);
+
+        // A level-5 board past 100: saved, every reward on the way granted, the next one shown.
+        foreach (char c in "SUPPLYING")
+        {
+            reloaded.AddPermanentLetter(c);
+        }
+        reloaded.BoostLevel = 5;
+        health = reloaded.MaxHealth;
+        board.ResetBoard();
+        Lay(stage, "SUPPLYING", 3);
+        board.PlaceWords();
+        Assert.Equal(136, reloaded.BoostPower);
+        Assert.Contains("___SUPPLYING___", PlayerPrefs.GetString("Profile_2_profile"));
+        Assert.Equal(health + 2 + 3 + 4, reloaded.MaxHealth);
+        Assert.Equal(new[] { 1000, 100, 101, 104 }, reloaded.SkillPool.Select(skill => skill.Index).ToArray());
+        Assert.Equal("140", board.nextText.Text);
+        HeroDetails details = World.HeroDetails();
+        Assert.True(details.FillInInfos());
+        Assert.Equal("140", ((TextSynchro)Scene.Get(details, "m_NextBoostBoardValue")).Text);
+        Object.DestroyImmediate(details.gameObject);
 
         // Another profile's board comes with that profile.
         HumanCharacter other = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>("Profile_1");

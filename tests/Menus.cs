@@ -59,6 +59,17 @@ internal static class Menus
     /// </summary>
     internal static CharacterSelection Selection()
     {
+        CharacterSelection selection = SelectionScreen();
+        Scene.Set(RootStart.Instance, "m_currentGameState", GameStateEnum.MainMenu);
+        Main().SendMessage("Play");
+        return selection;
+    }
+
+    /// <summary>
+    /// The selection scene's screen with its slot buttons and the delete confirmation.
+    /// </summary>
+    internal static CharacterSelection SelectionScreen()
+    {
         // A loading chain left running by an earlier test would clear the screens it finds, and
         // objects it destroyed unregister their type at the end of the frame.
         RootStart.Instance.StopAllCoroutines();
@@ -89,9 +100,6 @@ internal static class Menus
                 });
             }
         });
-        MainMenu main = Main();
-        Scene.Set(RootStart.Instance, "m_currentGameState", GameStateEnum.MainMenu);
-        main.SendMessage("Play");
         return selection;
     }
 }

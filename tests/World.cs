@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -38,6 +39,10 @@ internal static class World
             m.m_menuStateMgr = Scene.States("WorldMapMenuStates:Active,Inactive");
             m.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("DialogueState:Off,On").m_StateGroups);
             Scene.Set(m, "m_lootContainer", new GameObject("LootContainer").transform);
+            m.obj = Enumerable.Range(0, 5).Select(i => new GameObject("Layer" + i).transform).ToArray();
+            m.horizont = new GameObject("Horizont").transform;
+            m.parallaxLayers = new ParallaxLayer[0];
+            m.m_CurrentFloor = Scene.Text();
             StageUnlockScript stages = m.gameObject.AddComponent<StageUnlockScript>();
             stages.Zone1Stages = Buttons();
             stages.Zone2Stages = Buttons();
@@ -144,6 +149,23 @@ internal static class World
             Scene.Set(d, "m_Background", new GameObject("Background"));
             d.m_LeftCharacterAnimation = Scene.Make<MeshRenderer>().gameObject.AddComponent<Animation>();
             d.m_RightCharacterAnimation = Scene.Make<MeshRenderer>().gameObject.AddComponent<Animation>();
+        });
+    }
+
+    /// <summary>
+    /// The hero details panel with its texts and spell slots.
+    /// </summary>
+    internal static HeroDetails HeroDetails()
+    {
+        return Scene.Make<HeroDetails>(d =>
+        {
+            foreach (string field in new[] { "m_HeroName", "m_ExperienceLevel", "m_Stars", "m_StarsNeededForLeveUp", "m_MoreToNextText",
+                "m_Health", "m_Energy", "m_Cash", "m_BoostBoardValue", "m_NextBoostBoardValue", "m_BoostBoardBonus" })
+            {
+                Scene.Set(d, field, Scene.Text());
+            }
+            Scene.Set(d, "m_iconBonusSprite", Scene.Make<Sprite>());
+            Scene.Set(d, "spellManager", Enumerable.Range(0, 6).Select(i => Scene.States("CancelButtonStates:Locked,Normal")).ToArray());
         });
     }
 

@@ -31,6 +31,20 @@ public class WorldMapTests
     }
 
     [Fact]
+    public void MapLayersArePlacedAfterTheStartForAHeroInZoneZero()
+    {
+        World.Dialogues();
+        World.LoadingScreen();
+        GenerateLoot("Level1-1");
+        Scene.Frames(1);
+        m_Map.m_PreloadingChainWorldMapDone = true;
+        Scene.Frames(1);
+        Assert.All(m_Map.obj.Concat(new[] { m_Loot }), layer => Assert.False(float.IsNaN(layer.position.y)));
+        // A quarter of the map's height between layers.
+        Assert.Equal(37.5f, m_Map.obj[1].position.y - m_Map.obj[0].position.y, 3);
+    }
+
+    [Fact]
     public void LootOfAWinIsTheLevelsCoinsSplitIntoItemsAndGoldAndCollectingCreditsIt()
     {
         // The first loot ever is the fixed items, one each.
@@ -300,16 +314,7 @@ public class WorldMapTests
     [Fact]
     public void HeroDetailsShowTheHeroAndTheMapMenuContinuesTogglesAndLeaves()
     {
-        HeroDetails details = Scene.Make<HeroDetails>(d =>
-        {
-            foreach (string field in new[] { "m_HeroName", "m_ExperienceLevel", "m_Stars", "m_StarsNeededForLeveUp", "m_MoreToNextText",
-                "m_Health", "m_Energy", "m_Cash", "m_BoostBoardValue", "m_NextBoostBoardValue", "m_BoostBoardBonus" })
-            {
-                Scene.Set(d, field, Scene.Text());
-            }
-            Scene.Set(d, "m_iconBonusSprite", Scene.Make<Sprite>());
-            Scene.Set(d, "spellManager", Enumerable.Range(0, 6).Select(i => Scene.States("CancelButtonStates:Locked,Normal")).ToArray());
-        });
+        HeroDetails details = World.HeroDetails();
         m_Hero.SetLevelProgression(0, 0, DifficultLevel.EASY);
         m_Hero.AddSpell(100);
 
@@ -341,6 +346,14 @@ public class WorldMapTests
         menu.SendMessage("BackToMain");
         Assert.Equal(WorldMapState.OffFocus, m_Map.m_worldMapState);
         Assert.Equal(GameStateEnum.Loading, RootStart.Instance.CurrentGameState);
-        RootStart.Instance.StopAllCoroutines();
+        // The main menu is shown again, and its Play leaves it for the profiles.
+        MainMenu main = Menus.Main();
+        Scene.Frames(5);
+        Assert.Equal(GameStateEnum.MainMenuFromWorldMap, RootStart.Instance.CurrentGameState);
+        Assert.Equal(0f, main.transform.position.x);
+        Menus.SelectionScreen();
+        main.SendMessage("Play");
+        Assert.Equal(GameStateEnum.CharacterSelection, RootStart.Instance.CurrentGameState);
+        Assert.Equal(2000f, main.transform.position.x);
     }
 }

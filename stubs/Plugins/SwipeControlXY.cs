@@ -25,8 +25,8 @@ public class SwipeControlXY : MonoBehaviour
 
     public void Setup()
     {
-        currentValue = startValue;
         smoothValue = currentValue;
+        currentValue = startValue;
     }
 
     private void Update()
