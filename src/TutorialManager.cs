@@ -123,22 +123,22 @@ public class TutorialManager : InfrastructureComponentMonoBehaviour
 }
 
 /// <summary>
-/// Numbers of the tutorial steps of the world map. The loot steps share the numbers the map's
-/// rules test (Stage.cs refuses stage clicks while 6, 11 or 18 is shown).
+/// Numbers of the tutorial steps of the world map: each is the number that the code which follows
+/// the step closes (Stage.cs refuses stage clicks while 6, 11 or 18 is shown).
 /// </summary>
 public static class TutorialStep
 {
     public const int first_loot_stage = 1;
+    public const int mixing_full_screen_desc = 2;
     public const int loottutorial_one_coins = 6;
-    public const int loottutorial_chest_pressed = 11;
-    public const int loottutorial_two_coins_pressed = 18;
-    public const int second_loot_stage_treasure_desc = 19;
-    public const int lab_seek_instructions = 20;
-    public const int mixing_full_screen_desc = 21;
-    public const int querfeldein_stibitz_speech_begin = 22;
-    public const int select_purple_basic_spell = 23;
-    public const int select_purple_upgrade = 24;
-    public const int select_purple_upgrade_2 = 25;
-    public const int fireworks_look_at_book = 26;
-    public const int fireworks_take_book_to_stibitz = 27;
+    public const int lab_seek_instructions = 7;
+    public const int fireworks_look_at_book = 8;
+    public const int fireworks_take_book_to_stibitz = 9;
+    public const int querfeldein_stibitz_speech_begin = 10;
+    public const int second_loot_stage_treasure_desc = 11;
+    public const int loottutorial_two_coins_pressed = 12;
+    public const int select_purple_basic_spell = 13;
+    public const int select_purple_upgrade = 14;
+    public const int select_purple_upgrade_2 = 16;
+    public const int loottutorial_chest_pressed = 18;
 }

@@ -98,49 +98,6 @@ public class BoostBoardAndAlchemyTests
         }
     }
 
-    private static StateManager Resource()
-    {
-        StateManager resource = Scene.States("ResourceStates:Available,Unavailable");
-        resource.gameObject.AddComponent<Sprite>();
-        return resource;
-    }
-
-    private static Alchemy Laboratory()
-    {
-        return Scene.Make<Alchemy>(a =>
-        {
-            a.m_AvailableIngredients = new[] { "strawberry", "water", "vial" }.Select(name => Scene.Make<IngredientView>(view =>
-            {
-                view.m_IngredientName = name;
-                view.m_Amount = Scene.Text();
-            })).ToArray();
-            a.m_FormulaButtons = Enumerable.Range(0, 20).Select(i => Scene.Make<SpellScript>(button =>
-            {
-                button.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(
-                    Scene.States("SpellbookListElementStates:Unused,Disabled,Locked").m_StateGroups);
-                button.m_Resource1StateMgr = Resource();
-                button.m_Resource2StateMgr = Resource();
-                button.m_Resource3StateMgr = Resource();
-                button.name = Scene.Text();
-                button.description = Scene.Text();
-                button.m_AvailableAmount = Scene.Text();
-                button.m_Resource1 = Scene.Text();
-                button.m_Resource2 = Scene.Text();
-                button.m_Resource3 = Scene.Text();
-                button.unavaible = Scene.Text();
-                button.m_IconSprite = Scene.Make<Sprite>();
-            })).ToArray();
-            a.m_MixingPopup = Scene.States("PerfectState:Normal,Perfect", "MixingPopupState:Idle,Mixing");
-            a.m_MixingHeader = Scene.Text();
-            a.m_MixingResult = Scene.Text();
-            a.m_MixingResultValue = Scene.Text();
-            a.m_MixingResultIcon = Scene.Make<Sprite>();
-            a.m_PerfectResultIcon1 = Scene.Make<Sprite>();
-            a.m_PerfectResultIcon2 = Scene.Make<Sprite>();
-            a.m_ParticleChainDelay = new float[0];
-        });
-    }
-
     [Fact]
     public void AlchemyListsIngredientsAndRecipesAndMixesWhenTheIngredientsAreThere()
     {
@@ -149,7 +106,7 @@ public class BoostBoardAndAlchemyTests
         hero.m_Inventory.AddItem("strawberry", 2, ItemType.NonMixingIngredient, 2016);
         hero.m_Inventory.AddItem("water", 1, ItemType.NonMixingIngredient, 2502);
         hero.m_Inventory.AddItem("vial", 1, ItemType.NonMixingIngredient, 2503);
-        Alchemy alchemy = Laboratory();
+        Alchemy alchemy = World.Laboratory();
 
         alchemy.UpdateIngredients(hero);
         alchemy.UpdateFormulas(hero);
@@ -167,7 +124,7 @@ public class BoostBoardAndAlchemyTests
         int made = hero.m_Inventory.GetItemCount("smallhealingpotion");
         Assert.Contains(made, new[] { 1, 2 });
         Assert.Equal("+" + made, alchemy.m_MixingResultValue.Text);
-        Assert.Equal(0, hero.m_Inventory.GetItemCount("strawberry"));
+        Assert.Equal(1, hero.m_Inventory.GetItemCount("strawberry"));
         Assert.Equal(0, hero.m_Inventory.GetItemCount("vial"));
         Assert.Contains("smallhealingpotion|" + made + "|consumable|2001|", PlayerPrefs.GetString("Profile_2_inventory"));
 

@@ -63,6 +63,7 @@ internal static class BoostBoardScene
             b.keyboardStateManager = Scene.States("BoostKeyboardStates:Inactive,Active");
             b.placementButtons = Scene.States("AcceptCancelStates:Inactive,Active");
             b.showKeyboardButton = Scene.States("CheckLettersStates:Active,Inactive");
+            b.m_StateMgr = Scene.States("MenuBoostStates:Inactive,Active");
         });
     }
 

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class TutorialTests
@@ -69,5 +72,132 @@ public class TutorialTests
         Assert.True(tutorial.CheckToSetTutorialStepDone(hero, TutorialManager.CONST_TUTORIAL_STEP17_CHANGED_BATTLE_UI, true));
         Assert.True(hero.m_StatisticsTracker.GetStatistic("tutorial_step_17", out done));
         Assert.True(tutorial.IsTutorialListEmpty);
+    }
+
+    private static void Shown(int step)
+    {
+        Assert.True(TutorialManager.IsTutorialActive);
+        Assert.Equal(step, TutorialManager.TutorialStep);
+    }
+
+    private static void EndDialogue(CharacterDialogueMgr dialogues)
+    {
+        while (CharacterDialogueMgr.IsDialogueActive)
+        {
+            Scene.Frames(10);
+            dialogues.NextDialogueStep();
+        }
+    }
+
+    private static CollectLootItem GenerateLoot(WorldMapControl map, string level)
+    {
+        TextAsset file = (TextAsset)Resources.Load("StageConfig/Live/" + level);
+        RootStart.Instance.CurrentLevelData = new WorldMapLogic(RootStart.Instance.m_GameLogic).LoadLevelData(file.text, 0);
+        LootGenerator.m_GenerateLevelReward = true;
+        map.SendMessage("GenerateLoot");
+        return ((Transform)Scene.Get(map, "m_lootContainer")).GetComponentInChildren<CollectLootItem>();
+    }
+
+    [Fact]
+    public void NewProfileIsLedFromTheWelcomeThroughLootLabAndChestToTheBoostBoard()
+    {
+        HumanCharacter hero = World.Hero();
+        WorldMapControl map = World.Map();
+        CharacterDialogueMgr dialogues = World.Dialogues();
+        World.LoadingScreen();
+        TutorialManager tutorial = InfrastructureComponentContainer.Get<TutorialManager>();
+        tutorial.EndAllUncompletedTutorials();
+        Scene.Make<ItemShopLogic>(shop => shop.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("MenuShopStates:Inactive,Active").m_StateGroups));
+        World.HeroDetails();
+        MenuHero menuHero = Scene.Make<MenuHero>(m =>
+        {
+            m.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("MenuHeroStates:Inactive,Active").m_StateGroups);
+            m.m_HeroStateManager = Scene.States("NormalButtonStates:Normal,Selected", "DisabledState:Disabled,Enabled");
+            m.m_BoostStateManager = Scene.States("NormalButtonStates:Normal,Selected", "DisabledState:Disabled,Enabled");
+            m.m_AlchemyStateManager = Scene.States("NormalButtonStates:Normal,Selected", "DisabledState:Disabled,Enabled");
+        });
+        Alchemy lab = World.Laboratory();
+        BoostBoard board = BoostBoardScene.Board();
+        Scene.Frames(1);
+        Scene.Set(RootStart.Instance, "m_currentGameState", GameStateEnum.WorldMap);
+        map.m_worldMapState = WorldMapState.WorldMap;
+
+        // The welcome dialogue's end, then a stage click and the stage's start.
+        map.SendMessage("CheckForWelcomeDialogueAndTutorialSteps");
+        EndDialogue(dialogues);
+        Shown(TutorialStep.first_loot_stage);
+        map.SwitchMapState(WorldMapState.Stage);
+        Shown(TutorialStep.mixing_full_screen_desc);
+        StageDetails details = World.StageDetails();
+        details.Init("Level1-1");
+        details.SendMessage("LoadStage");
+        Assert.False(TutorialManager.IsTutorialActive);
+        Object.DestroyImmediate(details.gameObject);
+        EndDialogue(dialogues);
+
+        // The battle, as Battle.cs calls the steps, is won.
+        Assert.True(tutorial.CheckForTutorialStep(hero, TutorialManager.CONST_TUTORIAL_STEP3_EXCHANGE_LETTERS));
+        Assert.True(tutorial.CheckToSetTutorialStepDone(hero, 3, false));
+        Assert.True(tutorial.CheckForTutorialStep(hero, 4));
+        Assert.True(tutorial.CheckToSetTutorialStepDone(hero, TutorialManager.CONST_TUTORIAL_STEP4_BUY_LETTERS, false));
+        Assert.True(tutorial.CheckForTutorialStep(hero, 5));
+        Assert.True(tutorial.CheckToSetTutorialStepDone(hero, TutorialManager.CONST_TUTORIAL_STEP5_POSSIBLE_WORD_PLACEMENT, false));
+        tutorial.SaveAccumulated(hero);
+        ulong done;
+        Assert.True(new[] { 1, 2, 3, 4, 5 }.All(step => hero.m_StatisticsTracker.GetStatistic("tutorial_step_" + step, out done)));
+
+        // Back on the map: the first loot, its dialogue, the hero, the lab.
+        map.m_worldMapState = WorldMapState.WorldMap;
+        CollectLootItem coins = GenerateLoot(map, "Level1-1");
+        Shown(TutorialStep.loottutorial_one_coins);
+        coins.CollectLoot(string.Empty);
+        Assert.False(TutorialManager.IsTutorialActive);
+        EndDialogue(dialogues);
+        Shown(TutorialStep.lab_seek_instructions);
+        map.GetComponentElement<WorldMapMenu>("WorldMapMenu").HeroButtonPressed(string.Empty);
+        Shown(TutorialStep.fireworks_look_at_book);
+        menuHero.ItemsSelected(string.Empty);
+        Shown(TutorialStep.fireworks_take_book_to_stibitz);
+        Assert.True(lab.MixFormula(lab.m_FormulaButtons.First(b => b.alchemyItem != null && b.alchemyItem.ID == "2001").gameObject));
+        Assert.False(TutorialManager.IsTutorialActive);
+        lab.SendMessage("MixingDone");
+        Shown(TutorialStep.querfeldein_stibitz_speech_begin);
+        menuHero.ExitSubmenu(string.Empty);
+        Assert.False(TutorialManager.IsTutorialActive);
+        Assert.Equal(10001, CharacterDialogueMgr.CurrentDialogueID);
+        EndDialogue(dialogues);
+
+        // The second stage's loot and its chest.
+        GenerateLoot(map, "Level1-2");
+        Shown(TutorialStep.second_loot_stage_treasure_desc);
+        EventManager chest = Scene.Make<EventManager>(events => Scene.Set(events, "m_Events", new List<ActionEvent> { new ActionEvent { m_Name = "ChestLootable" } }));
+        chest.name = "Prefab_TreasureChest_01";
+        map.LootTreasureMap(chest.gameObject);
+        Shown(TutorialStep.loottutorial_chest_pressed);
+        ((Transform)Scene.Get(map, "m_lootContainer")).GetComponentInChildren<CollectLootItem>().CollectLoot(string.Empty);
+        Assert.False(TutorialManager.IsTutorialActive);
+        Assert.Equal(10002, CharacterDialogueMgr.CurrentDialogueID);
+        EndDialogue(dialogues);
+
+        // The hero again, the boost board, its letter bar and a word laid.
+        Shown(TutorialStep.loottutorial_two_coins_pressed);
+        map.GetComponentElement<WorldMapMenu>("WorldMapMenu").HeroButtonPressed(string.Empty);
+        Shown(TutorialStep.select_purple_basic_spell);
+        menuHero.BoostBoardSelected(string.Empty);
+        Shown(TutorialStep.select_purple_upgrade);
+        board.ShowLetterBar(string.Empty);
+        Shown(TutorialStep.select_purple_upgrade_2);
+        foreach (char c in "CAT")
+        {
+            hero.AddPermanentLetter(c);
+        }
+        BoostBoardStage stage = (BoostBoardStage)Scene.Get(board, "m_stage");
+        for (int i = 0; i < 3; i++)
+        {
+            stage.SetLetterOnSquare(7 * 15 + 6 + i, LetterHelper.GetLetter("CAT"[i]));
+        }
+        board.PlaceWords();
+        Assert.False(TutorialManager.IsTutorialActive);
+        Assert.True(hero.m_StatisticsTracker.GetStatistic("tutorial_boostboard_opened", out done));
     }
 }

@@ -153,12 +153,91 @@ internal static class World
     }
 
     /// <summary>
+    /// The stage screen with its difficulty buttons and stars, and the requirement popup.
+    /// </summary>
+    internal static StageDetails StageDetails()
+    {
+        Scene.Frames(1);
+        if (InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>() == null)
+        {
+            Scene.Make<DifficultyRequirementsPopupScript>(popup => popup.mainText = Scene.Text());
+        }
+        return Scene.Make<StageDetails>(details =>
+        {
+            details.gameObject.AddComponent<StateManager>().m_StateGroups.Add(Scene.States("StageDetailsStates:Inactive,Active").m_StateGroups[0]);
+            Scene.Set(details, "m_stageName", Scene.Text());
+            Scene.Set(details, "m_PreviewTextureGameObject", Scene.Make<MeshRenderer>().gameObject);
+            Scene.Set(details, "m_PreviewTextureSpriteScript", Scene.Make<Sprite>());
+            Scene.Set(details, "m_enemyPreview", Scene.Make<MeshRenderer>().gameObject);
+            foreach (string button in new[] { "Easy", "Normal", "Hard" })
+            {
+                StateManager states = Scene.States("ButtonDifficultyStates:Normal,Selected,Locked");
+                states.name = "Button_" + button;
+                Scene.Set(details, "m_" + button.ToLower() + "Button", states);
+            }
+            foreach (string star in new[] { "m_easyStar", "m_normalStar", "m_hardStar" })
+            {
+                Scene.Set(details, star, Scene.States("StageIconStates:Undone,Done,Locked"));
+            }
+            details.m_SpecialRuleDescription = Scene.Text();
+        });
+    }
+
+    private static StateManager Resource()
+    {
+        StateManager resource = Scene.States("ResourceStates:Available,Unavailable");
+        resource.gameObject.AddComponent<Sprite>();
+        return resource;
+    }
+
+    /// <summary>
+    /// The laboratory: the ingredients, twenty recipe buttons and the mixing popup.
+    /// </summary>
+    internal static Alchemy Laboratory()
+    {
+        return Scene.Make<Alchemy>(a =>
+        {
+            a.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("MenuAlchemyStates:Inactive,Active").m_StateGroups);
+            a.m_AvailableIngredients = new[] { "strawberry", "water", "vial" }.Select(name => Scene.Make<IngredientView>(view =>
+            {
+                view.m_IngredientName = name;
+                view.m_Amount = Scene.Text();
+            })).ToArray();
+            a.m_FormulaButtons = Enumerable.Range(0, 20).Select(i => Scene.Make<SpellScript>(button =>
+            {
+                button.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(
+                    Scene.States("SpellbookListElementStates:Unused,Disabled,Locked").m_StateGroups);
+                button.m_Resource1StateMgr = Resource();
+                button.m_Resource2StateMgr = Resource();
+                button.m_Resource3StateMgr = Resource();
+                button.name = Scene.Text();
+                button.description = Scene.Text();
+                button.m_AvailableAmount = Scene.Text();
+                button.m_Resource1 = Scene.Text();
+                button.m_Resource2 = Scene.Text();
+                button.m_Resource3 = Scene.Text();
+                button.unavaible = Scene.Text();
+                button.m_IconSprite = Scene.Make<Sprite>();
+            })).ToArray();
+            a.m_MixingPopup = Scene.States("PerfectState:Normal,Perfect", "MixingPopupState:Idle,Mixing");
+            a.m_MixingHeader = Scene.Text();
+            a.m_MixingResult = Scene.Text();
+            a.m_MixingResultValue = Scene.Text();
+            a.m_MixingResultIcon = Scene.Make<Sprite>();
+            a.m_PerfectResultIcon1 = Scene.Make<Sprite>();
+            a.m_PerfectResultIcon2 = Scene.Make<Sprite>();
+            a.m_ParticleChainDelay = new float[0];
+        });
+    }
+
+    /// <summary>
     /// The hero details panel with its texts and spell slots.
     /// </summary>
     internal static HeroDetails HeroDetails()
     {
         return Scene.Make<HeroDetails>(d =>
         {
+            d.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("HeroDetailsStates:Inactive,Active").m_StateGroups);
             foreach (string field in new[] { "m_HeroName", "m_ExperienceLevel", "m_Stars", "m_StarsNeededForLeveUp", "m_MoreToNextText",
                 "m_Health", "m_Energy", "m_Cash", "m_BoostBoardValue", "m_NextBoostBoardValue", "m_BoostBoardBonus" })
             {

@@ -74,38 +74,10 @@ public class WorldMapTests
         Assert.Contains("PlayerCoins;" + m_Hero.Coins + ";", PlayerPrefs.GetString("Profile_2_profile"));
     }
 
-    private StageDetails Details()
-    {
-        Scene.Frames(1);
-        if (InfrastructureComponentContainer.Get<DifficultyRequirementsPopupScript>() == null)
-        {
-            Scene.Make<DifficultyRequirementsPopupScript>(popup => popup.mainText = Scene.Text());
-        }
-        return Scene.Make<StageDetails>(details =>
-        {
-            details.gameObject.AddComponent<StateManager>().m_StateGroups.Add(Scene.States("StageDetailsStates:Inactive,Active").m_StateGroups[0]);
-            Scene.Set(details, "m_stageName", Scene.Text());
-            Scene.Set(details, "m_PreviewTextureGameObject", Scene.Make<MeshRenderer>().gameObject);
-            Scene.Set(details, "m_PreviewTextureSpriteScript", Scene.Make<Sprite>());
-            Scene.Set(details, "m_enemyPreview", Scene.Make<MeshRenderer>().gameObject);
-            foreach (string button in new[] { "Easy", "Normal", "Hard" })
-            {
-                StateManager states = Scene.States("ButtonDifficultyStates:Normal,Selected,Locked");
-                states.name = "Button_" + button;
-                Scene.Set(details, "m_" + button.ToLower() + "Button", states);
-            }
-            foreach (string star in new[] { "m_easyStar", "m_normalStar", "m_hardStar" })
-            {
-                Scene.Set(details, star, Scene.States("StageIconStates:Undone,Done,Locked"));
-            }
-            details.m_SpecialRuleDescription = Scene.Text();
-        });
-    }
-
     [Fact]
     public void StageDetailsShowTheLevelAndGateDifficultiesByHeroLevel()
     {
-        StageDetails details = Details();
+        StageDetails details = World.StageDetails();
         StateManager normal = (StateManager)Scene.Get(details, "m_normalButton");
         StateManager hard = (StateManager)Scene.Get(details, "m_hardButton");
         m_Hero.SetLevelProgression(0, 3, DifficultLevel.EASY);
