@@ -89,15 +89,6 @@ public class TutorialTests
         }
     }
 
-    private static CollectLootItem GenerateLoot(WorldMapControl map, string level)
-    {
-        TextAsset file = (TextAsset)Resources.Load("StageConfig/Live/" + level);
-        RootStart.Instance.CurrentLevelData = new WorldMapLogic(RootStart.Instance.m_GameLogic).LoadLevelData(file.text, 0);
-        LootGenerator.m_GenerateLevelReward = true;
-        map.SendMessage("GenerateLoot");
-        return ((Transform)Scene.Get(map, "m_lootContainer")).GetComponentInChildren<CollectLootItem>();
-    }
-
     [Fact]
     public void NewProfileIsLedFromTheWelcomeThroughLootLabAndChestToTheBoostBoard()
     {
@@ -148,7 +139,7 @@ public class TutorialTests
 
         // Back on the map: the first loot, its dialogue, the hero, the lab.
         map.m_worldMapState = WorldMapState.WorldMap;
-        CollectLootItem coins = GenerateLoot(map, "Level1-1");
+        CollectLootItem coins = World.Loot(map, "Level1-1").First();
         Shown(TutorialStep.loottutorial_one_coins);
         coins.CollectLoot(string.Empty);
         Assert.False(TutorialManager.IsTutorialActive);
@@ -168,7 +159,7 @@ public class TutorialTests
         EndDialogue(dialogues);
 
         // The second stage's loot and its chest.
-        GenerateLoot(map, "Level1-2");
+        World.Loot(map, "Level1-2");
         Shown(TutorialStep.second_loot_stage_treasure_desc);
         EventManager chest = Scene.Make<EventManager>(events => Scene.Set(events, "m_Events", new List<ActionEvent> { new ActionEvent { m_Name = "ChestLootable" } }));
         chest.name = "Prefab_TreasureChest_01";

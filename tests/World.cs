@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -71,6 +72,19 @@ internal static class World
         return map;
     }
 
+    /// <summary>
+    /// The loot of a won level on the map, as the map generates it after the battle.
+    /// </summary>
+    internal static List<CollectLootItem> Loot(WorldMapControl map, string level)
+    {
+        TextAsset file = (TextAsset)Resources.Load("StageConfig/Live/" + level);
+        RootStart.Instance.CurrentLevelData = new WorldMapLogic(RootStart.Instance.m_GameLogic).LoadLevelData(file.text, 0);
+        RootStart.Instance.m_CurrentLevelDifficulty = DifficultLevel.EASY;
+        LootGenerator.m_GenerateLevelReward = true;
+        map.SendMessage("GenerateLoot");
+        return ((Transform)Scene.Get(map, "m_lootContainer")).Cast<Transform>().Select(loot => loot.GetComponentInChildren<CollectLootItem>()).ToList();
+    }
+
     private static StateManager[] Buttons()
     {
         StateManager[] buttons = new StateManager[10];
@@ -127,7 +141,7 @@ internal static class World
                 moveEvent.m_ActionManager.Add(move);
                 Scene.Set(d, "m_" + side + "CharacterSprite", portrait);
                 Scene.Set(d, "m_" + side + "CharacterStateMgr", Scene.States("Portrait:Out,In"));
-                Scene.Set(d, "m_" + side + "CharacterEventMgr", Scene.Make<EventManager>(e => Scene.Set(e, "m_Events", new System.Collections.Generic.List<ActionEvent> { moveEvent })));
+                Scene.Set(d, "m_" + side + "CharacterEventMgr", Scene.Make<EventManager>(e => Scene.Set(e, "m_Events", new List<ActionEvent> { moveEvent })));
             }
             Scene.Set(d, "m_BubbleStateMgr", Scene.States("Side:None,Left,Right", "BubbleType:None,SpeechBubble,ShoutBubble"));
             foreach (string text in new[] { "m_speechBubbleText", "m_shoutBubbleText", "m_speechNameText", "m_shoutNameText" })

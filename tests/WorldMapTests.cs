@@ -20,22 +20,13 @@ public class WorldMapTests
         m_Loot = (Transform)Scene.Get(m_Map, "m_lootContainer");
     }
 
-    private List<CollectLootItem> GenerateLoot(string level)
-    {
-        TextAsset file = (TextAsset)Resources.Load("StageConfig/Live/" + level);
-        RootStart.Instance.CurrentLevelData = new WorldMapLogic(RootStart.Instance.m_GameLogic).LoadLevelData(file.text, 0);
-        RootStart.Instance.m_CurrentLevelDifficulty = DifficultLevel.EASY;
-        LootGenerator.m_GenerateLevelReward = true;
-        m_Map.SendMessage("GenerateLoot");
-        return m_Loot.Cast<Transform>().Select(loot => loot.GetComponentInChildren<CollectLootItem>()).ToList();
-    }
-
     [Fact]
     public void MapLayersArePlacedAfterTheStartForAHeroInZoneZero()
     {
         World.Dialogues();
         World.LoadingScreen();
-        GenerateLoot("Level1-1");
+        // The stage just won is in zone 0.
+        World.Loot(m_Map, "Level1-1");
         Scene.Frames(1);
         m_Map.m_PreloadingChainWorldMapDone = true;
         Scene.Frames(1);
@@ -48,7 +39,7 @@ public class WorldMapTests
     public void LootOfAWinIsTheLevelsCoinsSplitIntoItemsAndGoldAndCollectingCreditsIt()
     {
         // The first loot ever is the fixed items, one each.
-        List<CollectLootItem> first = GenerateLoot("Level1-3");
+        List<CollectLootItem> first = World.Loot(m_Map, "Level1-3");
         Assert.Equal(new[] { "2016", "2502", "2503" }, first.Select(item => item.ItemData.ID).ToArray());
         Assert.All(first, item => Assert.Equal(1, item.LootCount));
         m_Map.DestroyAllLoot();
@@ -60,7 +51,7 @@ public class WorldMapTests
         {
             m_Map.DestroyAllLoot();
             Scene.Frames(1);
-            loot = GenerateLoot("Level1-3");
+            loot = World.Loot(m_Map, "Level1-3");
             int gold = loot.Where(item => item.IsCoinLoot).Sum(item => item.LootCount);
             int items = loot.Where(item => !item.IsCoinLoot).Sum(item => item.LootCount * item.ItemData.Price);
             Assert.All(loot.Where(item => !item.IsCoinLoot), item => Assert.Equal(1, item.LootCount));
