@@ -650,8 +650,6 @@ public class AICharacter : Character, ICharacter
                         break;
                     case SquareAttribute.MagicLetter0:
                     case SquareAttribute.TempMagicLetter0:
-                        // The letter multiplier is never reset to 1 after a bonus square, so it
-                        // applies to every later letter of the same word too.
                         letterMulti = 0;
                         break;
                     case SquareAttribute.MagicLetter1:
@@ -842,6 +840,7 @@ public class AICharacter : Character, ICharacter
                 //we have to do this after the switch, 
                 //otherwise the letter multiplicator for one given char wont work
                 wordPower += LetterHelper.GetCharacterPower(w.WordString[j]) * letterMulti;
+                letterMulti = 1;
 
                 if (w.Direction == Directions.Left || w.Direction == Directions.Right)
                 {
@@ -861,6 +860,7 @@ public class AICharacter : Character, ICharacter
             }
             else
             {
+                wordPower *= wordMulti;
                 // Squaring widens the gap between words: powers 3 and 6 become 9 and 36, so the
                 // stronger word is picked four times as often.
                 wordPowers.Add(wordPower * wordPower);

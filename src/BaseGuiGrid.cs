@@ -444,12 +444,12 @@ public abstract class BaseGuiGrid : InfrastructureComponentMonoBehaviour
 
         LetterScript ls = (o as GameObject).GetComponent(typeof(LetterScript)) as LetterScript;
 
-        HighlightRequirementSquares(ls.letter.Character.ToString());
-
         if (ls.letter.HighlightState == HighlightState.Blocked)
         {
             return;
         }
+
+        HighlightRequirementSquares(ls.letter.Character.ToString());
 
         UnityEngine.Debug.Log("set drag letter for highlight state " + ls.letter.HighlightState.ToString());
 

@@ -836,9 +836,11 @@ public class BaseStage
 		
 		bool isValid = true;
 		
+        // With no word on the board no played letter is used.
         if (wArray.Length == 0)
         {
             isValid = false;
+            return 1;
         }
         int orgColumnIndex = wArray[0].Squares[0].ColumnIndex;
         int orgRowIndex = wArray[0].Squares[0].RowIndex;
@@ -881,7 +883,7 @@ public class BaseStage
                 RootStart.Instance.ScreenLog("JOKER WORD : " + w.WordString);
                 foreach (Square sq in w.Squares)
                 {
-                    if (sq.Letter.Character == '?')
+                    if (sq.Letter.Character == '?' || sq.Letter.Character == '*')
                         jokerSquare = sq.GridIndex;
                 }
 

@@ -761,16 +761,14 @@ public class Battle : BaseGuiGrid
                     {
                         return false;
                     }
-                    m_wordEffectStep++;
-
-                    // When obsolete letters are removed, the step has already advanced to
-                    // ResetStep, so after the 0.5 second delay NextPlayerTurn is not called from
-                    // here for this word.
+                    // When obsolete letters are removed, this step waits the 0.5 second delay and
+                    // then moves on to the next turn.
                     if (m_CurrentBattleLogic.Stage.RemoveObsolteLetters())
                     {
                         SpellDelay = 0.5f;
                         return false;
                     }
+                    m_wordEffectStep++;
 
                     //enable next turn before jumping back
                     m_CurrentBattleLogic.Stage.NextPlayerTurn();

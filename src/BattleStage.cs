@@ -384,7 +384,9 @@ public class BattleStage : BaseStage
         this.m_PlayerState.SetStartValues();
         this.m_AiPlayerState.SetStartValues();
 
-        // The hero outlives the battle; BattleLogic removes this handler when the battle is left.
+        // The hero outlives the battle; BattleLogic removes this handler when the battle is left,
+        // and a stage that is set up again removes its own first.
+        m_PlayerState.PlayerDiedChanged -= new PlayerDied(this.OnPlayerDied);
         m_PlayerState.PlayerDiedChanged += new PlayerDied(this.OnPlayerDied);
         m_AiPlayerState.PlayerDiedChanged += new PlayerDied(this.OnPlayerDied);
 
@@ -1206,6 +1208,8 @@ public class BattleStage : BaseStage
             {
                 wordEnergyTimes.Clear();
                 wordDamageTimes.Clear();
+                wordEnergyAnimationAreas.Clear();
+                wordDamageAnimationAreas.Clear();
             }
             else if (wordScore > 1)
             {

@@ -1052,8 +1052,8 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
         if (m_draggedLetter != null) return;
         SoundManager.Instance.PlaySound(Resources.Load("SFX/sfx_letter_pick_up") as AudioClip);
         LetterScript ls = (LetterScript)((GameObject)o).GetComponent(typeof(LetterScript));
-        HighlightRequirementSquares(ls.letter.Character.ToString());
         if (ls.GetLetter().HighlightState == HighlightState.Blocked) return;
+        HighlightRequirementSquares(ls.letter.Character.ToString());
         m_oldPos = Input.mousePosition;
         // A letter whose parent is on the grid layer is moved itself. A keyboard letter is instead
         // copied into the shared letterPrefab, and its count is lowered straight away. That count

@@ -52,7 +52,7 @@ public class LetterEffectAnimationScript : MonoBehaviour
 		trail.transform.parent = transform;
 		trail.transform.localPosition = new Vector3( 0, 0, -1);
 
-		Vector3 distance = end - start;
+		Vector3 distance = m_End - start;
 		// Speed per second, e.g. a distance of 100 over time 2 gives 50 units per second; a time
 		// of zero would divide by zero.
 		m_StepSize = distance / (float)time;

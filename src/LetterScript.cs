@@ -179,11 +179,12 @@ public class LetterScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Handlers are added on every call while the previous letter's are not removed, so an old
-	/// letter can still drive this tile.
+	/// The previous letter's handlers are removed before the new letter's are added.
 	/// </summary>
 	public void SetLetter(Letter l, bool addToDelegate = false)
 	{
+		// removes the old letter's call backs
+		OnDestroy();
 		letter = l;
 		
 		// just in case awake wasn't called

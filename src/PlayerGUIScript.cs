@@ -114,7 +114,8 @@ public class PlayerGUIScript : MonoBehaviour
             m_playerStatsDelta[index].Text = "+";
         }
         m_playerStatsDelta[index].Text += Mathf.Abs(m_currentDeltaStats[index]).ToString();
-        m_playerStatsDelta[index].gameObject.SetActiveRecursively(true);
+        // Changes that cancel out leave nothing to count down, so the label hides.
+        m_playerStatsDelta[index].gameObject.SetActiveRecursively(m_currentDeltaStats[index] != 0);
 
         // Chooses the effect from this single change's sign, not from the accumulated total.
         PlayFX(index, value);

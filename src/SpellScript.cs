@@ -130,7 +130,7 @@ public class SpellScript : MonoBehaviour {
                     stateManager.ChangeState("SpellbookListElementStates", "Unused");
                     m_Resource3Sprite.ChangeTextureAtlasTexture("Gen_Icon_Time");
                     m_Resource2Sprite.ChangeTextureAtlasTexture("Gen_Icon_Energy");
-                    m_Resource2StateMgr.ChangeState("Ressource03States", "Available");
+                    m_Resource2StateMgr.ChangeState("Ressource02States", "Available");
                 }
             }
             description.Text = s.Description;

@@ -577,11 +577,10 @@ public class Word
         if (index + (m_Stage.SizeX) < (m_Stage.SizeX) * (m_Stage.SizeY))
             if (m_Stage.Squares[index + (m_Stage.SizeX)].Letter != null)
                 return false;
-        // Index 0 never checks a left or upper neighbour, since both tests need a result above 0.
-        if (index - 1 > 0)
-            if (m_Stage.Squares[index - 1].Letter != null)
-                return false;
-        if (index - (m_Stage.SizeX) > 0)
+        // A square at the start of a row has no left neighbour.
+        if ((index % m_Stage.SizeX != 0) && (m_Stage.Squares[index - 1].Letter != null))
+            return false;
+        if (index - (m_Stage.SizeX) >= 0)
             if (m_Stage.Squares[index - (m_Stage.SizeX)].Letter != null)
                 return false;
 

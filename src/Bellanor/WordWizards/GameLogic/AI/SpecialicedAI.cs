@@ -34,7 +34,7 @@ namespace Bellanor.WordWizards.GameLogic.AI
         public int Commoness { get; set; }
 
         /// <summary>
-        /// Holds the list passed to Initialize, not a copy, so changes by the caller show up here.
+        /// Holds a copy of the list passed to Initialize, so the caller's list is never cleared.
         /// </summary>
         internal List<int> m_SkillChanceList = new List<int>();
 
@@ -46,10 +46,8 @@ namespace Bellanor.WordWizards.GameLogic.AI
 
         internal void Initialize(AISettings aiSettings, List<int> skillChanceList, int letterChangeChance)
         {
-            // Clears the old list before the reference is replaced; if the caller passes the list
-            // this field already holds, it ends up empty.
             m_SkillChanceList.Clear();
-            m_SkillChanceList = skillChanceList;
+            m_SkillChanceList = new List<int>(skillChanceList);
 
             maxWordValue = aiSettings.m_iMaxWordPower;
             maxWordChance = aiSettings.m_iMaxWordChance;

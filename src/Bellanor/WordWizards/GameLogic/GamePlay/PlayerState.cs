@@ -186,6 +186,7 @@ namespace Bellanor.WordWizards.GameLogic.GamePlay
 
         internal void DrainEnergy(int drain)
         {
+            m_Energy -= drain;
             if (m_Energy < 0)
                 m_Energy = 0;
             SetEnergy(m_Energy);
