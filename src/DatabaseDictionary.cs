@@ -47,9 +47,7 @@ public class DatabaseDictionary : IDictionaryService
     {
         if (m_showDebugLogs)
             Debug.Log("DatabaseDictionary: GetCommoness for " + word);
-        // This query reads the column comonness, while GetWordRange and GetMatchingWords filter on
-        // commonness.
-        List<object[]> result = DIContainer.GetDatabaseService().ExecuteQuery("SELECT comonness FROM Words WHERE word='" + EscapeSqlString(word) + "';");
+        List<object[]> result = DIContainer.GetDatabaseService().ExecuteQuery("SELECT commonness FROM Words WHERE word='" + EscapeSqlString(word) + "';");
         if (result.Count > 0)
             return Convert.ToInt32(result[0][0]);
 

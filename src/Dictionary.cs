@@ -69,9 +69,10 @@ public abstract class Dictionary : IDictionaryService
 
     public int GetCommoness(string word)
     {
-        // Throws KeyNotFoundException for unknown words, and the lookup is not uppercased the way
-        // CheckWord does.
-        return words[word].commoness;
+        // Upper-cased like CheckWord; an unknown word gives 0, as the database dictionary does.
+        DictionaryWordProperties wordProp;
+        words.TryGetValue(word.ToUpper(), out wordProp);
+        return wordProp == null ? 0 : wordProp.commoness;
     }
 
     public bool CheckWord(string word)

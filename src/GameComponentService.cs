@@ -42,7 +42,10 @@ public class GameComponentService : IGameComponentService
 
     public void RemoveComponent(IGameComponent gameComponent)
     {
-        ComponentDictionary.Remove(gameComponent.GetType());
+        // Only the registered component is removed, so a rejected duplicate leaves it.
+        IGameComponent item;
+        if (ComponentDictionary.TryGetValue(gameComponent.GetType(), out item) && item == gameComponent)
+            ComponentDictionary.Remove(gameComponent.GetType());
     }
 
     public void Clear()

@@ -818,7 +818,7 @@ public class HumanCharacter : Character, ICharacter
 								char[] c = {
 										'_'
 								};
-								string[] splittedString = strSavegame [i + 1].Split (c);
+								string[] splittedString = strSavegame [i + 1].Split (c, StringSplitOptions.RemoveEmptyEntries);
 
 								for (int j = 0; j < splittedString.Length; j++) {
 										int id = Convert.ToInt32 (splittedString [j]);

@@ -68,9 +68,10 @@ public static class InfrastructureComponentContainer
 
     public static void RemoveComponent(InfrastructureComponentMonoBehaviour infrastructureComponent)
     {
-        // Removes by type, so a rejected duplicate being destroyed also drops the registered
-        // instance.
-        ComponentDictionary.Remove(infrastructureComponent.GetType());
+        // Only the registered instance is removed, so a rejected duplicate being destroyed leaves it.
+        InfrastructureComponentMonoBehaviour instance;
+        if (ComponentDictionary.TryGetValue(infrastructureComponent.GetType(), out instance) && instance == infrastructureComponent)
+            ComponentDictionary.Remove(infrastructureComponent.GetType());
     }
 
     public static void Clear()

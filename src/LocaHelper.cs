@@ -115,11 +115,11 @@ class LocaHelper
 		{
 			string[] splitbuffer = line.Split( splitter );
 			// Only lines with exactly one '=' are kept, so values can't contain '='. Keys aren't
-			// trimmed, and a "\r" from CRLF files stays on the value. A duplicate key makes Add
-			// throw.
+			// trimmed, and a "\r" from CRLF files stays on the value. A duplicate key takes the
+			// later value.
 			if ( splitbuffer.Length == 2 )
 			{
-				locaDict.Add(splitbuffer[0], splitbuffer[1].Replace("\\n", "\n") );
+				locaDict[splitbuffer[0]] = splitbuffer[1].Replace("\\n", "\n");
 			}
 		}				
 		

@@ -167,9 +167,9 @@ internal class LvlUpData
         int ret = 0;
         for (int i = 0; i < m_Level2Stars.Length; i++)
         {
-            // The last match wins, so this returns the highest level whose star entry is at least
+            // The last match wins, so this returns the highest level whose star entry is at most
             // the given amount, or 0 if none is.
-            if (m_Level2Stars[i] >= Stars)
+            if (m_Level2Stars[i] <= Stars)
             {
                 ret = i + 1;
             }
@@ -236,10 +236,10 @@ internal class LvlUpData
     {
         string txtFileName = characterClass;
         TextAsset t = Resources.Load(txtFileName) as TextAsset;
-        string txt = t.text;
+        string txt = t.text.Replace("\r", "");
         char[] chars = new char[1];
         chars[0] = '\n';
-        // Lines are split on '\n' only, so a trailing '\r' stays in the last field of each line.
+        // Windows line ends lose their '\r' above, so lines are split on '\n' only.
         string[] lines = txt.Split(chars);
         bool gotMaxLvl = false;
         for (int i = 0; i < lines.Length; i++)
@@ -281,7 +281,7 @@ internal class LvlUpData
     {
         string txtFileName = m_LevelRewardsTXTFileName;
         TextAsset t = Resources.Load(txtFileName) as TextAsset;
-        string txt = t.text;
+        string txt = t.text.Replace("\r", "");
         char[] chars = new char[1];
         chars[0] = '\n';
         string[] lines = txt.Split(chars);
@@ -309,7 +309,7 @@ internal class LvlUpData
     {
         string txtFileName = m_BoostBoardRewardsTXTFileName;
         TextAsset t = Resources.Load(txtFileName) as TextAsset;
-        string txt = t.text;
+        string txt = t.text.Replace("\r", "");
         char[] chars = new char[1];
         chars[0] = '\n';
         string[] lines = txt.Split(chars);
@@ -335,7 +335,7 @@ internal class LvlUpData
     {
         string txtFileName = m_KeyIDPairTXTFileName;
         TextAsset t = Resources.Load(txtFileName) as TextAsset;
-        string txt = t.text;
+        string txt = t.text.Replace("\r", "");
         char[] chars = new char[1];
         chars[0] = '\n';
         string[] lines = txt.Split(chars);

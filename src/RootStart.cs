@@ -484,8 +484,9 @@ public class RootStart : MonoBehaviour
         this.DestroyOldAndCreateNewRootObject(ref m_LoadedMenuRoot);
         this.DestroyOldAndCreateNewRootObject(ref m_LoadedWorldRoot);
         // Components registered by the destroyed scenes are cleared so Get lookups return null and
-        // trigger reloads.
+        // trigger reloads; the menu chain is then loaded again before its state is switched to.
         DIContainer.GetGameComponentService().Clear();
+        this.m_isAsyncLoadingMenuChainLoaded = false;
         Resources.UnloadUnusedAssets();
     }
     
@@ -493,6 +494,7 @@ public class RootStart : MonoBehaviour
     {
         this.DestroyOldAndCreateNewRootObject(ref m_LoadedMenuRoot);        
         DIContainer.GetGameComponentService().Clear();
+        this.m_isAsyncLoadingMenuChainLoaded = false;
         Resources.UnloadUnusedAssets();
     }
     

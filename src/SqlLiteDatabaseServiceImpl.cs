@@ -86,6 +86,7 @@ class SqlLiteDatabaseServiceImpl : IDatabaseService
                 reader.GetValues(dbRow);
                 dbResult.Add(dbRow);
             }
+            reader.Close();
         }
         catch (Exception ex)
         {
@@ -93,6 +94,7 @@ class SqlLiteDatabaseServiceImpl : IDatabaseService
             // than an exception.
             Debug.Log("ERROR: SQL command " + sql + " failed! " + ex.Message);
         }
+        dbcmd.Dispose();
 
         return dbResult;
     }
@@ -113,6 +115,7 @@ class SqlLiteDatabaseServiceImpl : IDatabaseService
         try
         {
             int rowsAffected = dbcmd.ExecuteNonQuery();
+            dbcmd.Dispose();
         }
         catch (Exception ex)
         {
