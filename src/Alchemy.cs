@@ -479,10 +479,10 @@ public class Alchemy : ComponentElement
 		
 		bool CheckForPerfectMixingResult()
 		{
-				// Range(0, 100) gives 0 to 99 inclusive, and the test uses <=. So a balancing
-				// value of 10 hits on 11 of the 100 rolls, and 0 still hits on a roll of 0.
+				// Range(0, 100) gives 0 to 99 inclusive, so a balancing value of 10 hits on 10 of
+				// the 100 rolls, and 0 never hits.
 				int random = Random.Range(0, 100);
-				if (random <= BalancingMgr.Instance.GetValue("perfect_mixing_chance"))
+				if (random < BalancingMgr.Instance.GetValue("perfect_mixing_chance"))
 				{
 						return true;
 				}

@@ -1125,12 +1125,20 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
                 if (!(contPos.x + contSize.x > letterPos.x - letterTrash && contPos.x - contSize.x < letterPos.x + letterTrash))
                 {
                     ls.ResetToStartPossition();
+                    // a keyboard letter gets its count back
+                    if (m_draggedLetter.transform.parent.gameObject.layer != 8)
+                        DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).AddLetterCountCurrent(ls.GetLetter().Character, 1);
+                    UpdateLetterBar();
                     m_draggedLetter = null;
                     return;
                 }
                 if (!(contPos.y + contSize.y > letterPos.y - letterTrash && contPos.y - contSize.y < letterPos.y + letterTrash))
                 {
                     ls.ResetToStartPossition();
+                    // a keyboard letter gets its count back
+                    if (m_draggedLetter.transform.parent.gameObject.layer != 8)
+                        DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).AddLetterCountCurrent(ls.GetLetter().Character, 1);
+                    UpdateLetterBar();
                     m_draggedLetter = null;
                     return;
                 }

@@ -89,8 +89,9 @@ public class CollectLootItem : MonoBehaviour
         bool triggerTutorialEnd = false;
         HumanCharacter player = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile);
         // Either branch ends the first-loot tutorial: the step-6 check succeeding, or the
-        // collect_first_loot statistic already existing.
-        if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, 6) || player.m_StatisticsTracker.GetStatistic("collect_first_loot", out m_trackerValue))
+        // collect_first_loot statistic existing while that tutorial has not ended yet.
+        if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, 6) || (player.m_StatisticsTracker.GetStatistic("collect_first_loot", out m_trackerValue)
+            && !player.m_StatisticsTracker.GetStatistic("tutorial_first_loottutorial_end", out m_trackerValue)))
         {
             // just the first loot stuff finished - go to tutorial map
             triggerTutorialEnd = true;

@@ -106,8 +106,7 @@ public class IngameMapMenu : ComponentElement
 
     #region ComponentElementFuncs
     /// <summary>
-    /// Only off states are pushed to the toggles; if a toggle already shows off while the setting
-    /// is on, it is not switched back.
+    /// The toggles show the current settings.
     /// </summary>
     public void Enter()
     {
@@ -115,9 +114,17 @@ public class IngameMapMenu : ComponentElement
         {
             MusicToggleMgr.ChangeState("MusicToggleStates", "MusicOff");
         }
+        else
+        {
+            MusicToggleMgr.ChangeState("MusicToggleStates", "MusicOn");
+        }
         if (!SoundManager.Instance.m_SFXEnabled)
         {
             SoundToggleMgr.ChangeState("SoundToggleStates", "SoundOff");
+        }
+        else
+        {
+            SoundToggleMgr.ChangeState("SoundToggleStates", "SoundOn");
         }
         AudioClip sound = Resources.Load(@"SFX/sfx_ui_open_ui_main_element") as AudioClip;
         SoundManager.Instance.PlaySound(sound);

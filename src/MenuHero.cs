@@ -75,7 +75,7 @@ public class MenuHero : ComponentElement
         m_HeroStateManager.ChangeState("DisabledState", "Disabled");
         m_BoostStateManager.ChangeState("DisabledState", "Disabled");
         m_AlchemyStateManager.ChangeState("DisabledState", "Enabled");
-        // List scrolling is enabled only for alchemy and turned off again in ExitSubmenu.
+        // List scrolling is enabled only for alchemy and turned off again when alchemy is left.
         RootStart.Instance.ListScrollAllowed = true;
         DIContainer.GetGameComponentService().Get<WorldMapControl>().SwitchMapState(WorldMapState.Alchemy);
         DIContainer.GetGameComponentService().Get<WorldMapControl>().GetComponentElement<Alchemy>("Alchemy").m_StateMgr.ChangeState("MenuAlchemyStates", "Active");
@@ -109,9 +109,11 @@ public class MenuHero : ComponentElement
                 break;
             case WorldMapState.BoostBoard:
                 InfrastructureComponentContainer.Get<BoostBoard>().m_StateMgr.ChangeState("MenuBoostStates", "Inactive");
+                InfrastructureComponentContainer.Get<BoostBoard>().Active = false;
                 break;
             case WorldMapState.Alchemy:
                 DIContainer.GetGameComponentService().Get<WorldMapControl>().GetComponentElement<Alchemy>("Alchemy").m_StateMgr.ChangeState("MenuAlchemyStates", "Inactive");
+                RootStart.Instance.ListScrollAllowed = false;
                 break;
             default:
                 break;

@@ -117,12 +117,12 @@ public class PopUpLevelUpMultiEntrys : InfrastructureComponentMonoBehaviour
     }
 
     /// <summary>
-    /// Reads the single digit after the prefix of entry 0. Example: "d2" marks slots 0 and 1
+    /// Reads the single digit after the prefix of the "d" entry. Example: "d2" marks slots 0 and 1
     /// finished, opens slot 2 and locks the rest.
     /// </summary>
     private void SetDifficultyUnlockReward(List<string> rewardList)
     {
-        int newDiff = System.Convert.ToInt32(rewardList[0].Substring(1, 1));
+        int newDiff = System.Convert.ToInt32(rewardList.Find(reward => reward.StartsWith("d")).Substring(1, 1));
         foreach (var icon in m_Sprite2Entry)
         {
             icon.gameObject.active = false;

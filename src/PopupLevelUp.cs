@@ -80,7 +80,7 @@ public class PopupLevelUp : MonoBehaviour
     //Something Pressed
     public void ButtonPressed(string param)
     {
-        if(RootStart.Instance.CurrentGameState == GameStateEnum.WorldMap && m_LevelUpRewards.Count > 0)
+        if(RootStart.Instance != null && RootStart.Instance.CurrentGameState == GameStateEnum.WorldMap && m_LevelUpRewards.Count > 0)
         {
             m_LevelUpRewards.RemoveAt(0);
         }

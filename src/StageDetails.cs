@@ -100,6 +100,7 @@ public class StageDetails : ComponentElement
         TextAsset stageInfoTextAsset = Resources.Load(filepath + levelName) as TextAsset;
 		
         m_levelFile = levelName;
+        m_levelDifficulty = selectedDiff;
 		RootStart.Instance.CurrentLevelData = m_stageDetailsLogic.LoadLevelData(stageInfoTextAsset.text, 0);
         // ZoneNumber is zero-based, so zone 0 uses StagePreview_1.
         string previewTextureName = "StagePreview_" + (RootStart.Instance.CurrentLevelData.ZoneNumber + 1).ToString();
@@ -147,14 +148,6 @@ public class StageDetails : ComponentElement
 			m_easyStar.ChangeState("StageIconStates", "Done");
         }
 
-        // Normal needs character level 7 and hard needs 15; locks are applied after the selected
-        // state, so a locked button overrides Selected.
-        if (!unlockDifficulty && DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).CharacterLevel < 7)
-        {
-			m_normalStar.ChangeState("StageIconStates", "Locked");
-			m_normalButton.ChangeState("ButtonDifficultyStates", "Locked");
-		}
-
 		levelPlayed = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).GetLevelProgression(RootStart.Instance.CurrentLevelData.ZoneNumber, RootStart.Instance.CurrentLevelData.LevelNumber, DifficultLevel.MEDIUM);
 		if (levelPlayed)
 		{
@@ -165,10 +158,12 @@ public class StageDetails : ComponentElement
 			m_normalStar.ChangeState("StageIconStates", "Undone");
         }
 
-        if (!unlockDifficulty && DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).CharacterLevel < 15)
+        // Normal needs character level 7 and hard needs 15; locks are applied after the selected
+        // and played states, so a locked button overrides Selected and a locked star Done/Undone.
+        if (!unlockDifficulty && DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).CharacterLevel < 7)
         {
-			m_hardStar.ChangeState("StageIconStates", "Locked");
-			m_hardButton.ChangeState("ButtonDifficultyStates", "Locked");
+			m_normalStar.ChangeState("StageIconStates", "Locked");
+			m_normalButton.ChangeState("ButtonDifficultyStates", "Locked");
 		}
 
 		levelPlayed = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).GetLevelProgression(RootStart.Instance.CurrentLevelData.ZoneNumber, RootStart.Instance.CurrentLevelData.LevelNumber, DifficultLevel.HARD);
@@ -180,6 +175,12 @@ public class StageDetails : ComponentElement
 		{
 			m_hardStar.ChangeState("StageIconStates", "Undone");
         }
+
+        if (!unlockDifficulty && DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).CharacterLevel < 15)
+        {
+			m_hardStar.ChangeState("StageIconStates", "Locked");
+			m_hardButton.ChangeState("ButtonDifficultyStates", "Locked");
+		}
         SetSpecialRule(selectedDiff);
 	}
 

@@ -248,13 +248,13 @@ public class StageFollowUpUnlockScript : MonoBehaviour
 				unlockedStar = m_GainStarEasy.gameObject;
 				break;
 			case "PlayedNormal":
-				m_GainStarHard.Play("Enter");
-				unlockedStar = m_GainStarHard.gameObject;
+				m_GainStarNormal.Play("Enter");
+				unlockedStar = m_GainStarNormal.gameObject;
 
 				break;
 			case "PlayedHard":
-				m_GainStarNormal.Play("Enter");
-				unlockedStar = m_GainStarNormal.gameObject;
+				m_GainStarHard.Play("Enter");
+				unlockedStar = m_GainStarHard.gameObject;
 				break;
 		}
 		

@@ -62,8 +62,7 @@ public class StageUnlockScript : MonoBehaviour
     foreach (Transform child in trans.transform) // iterate over all difficulty children of a stage
     {
       StateManager stateManager = child.GetComponent<StateManager>();
-      // The chest index comes from the third '_'-separated part of the child's name. Once a looted
-      // chest is found, the method returns at once and leaves any later chests unchecked.
+      // The chest index comes from the third '_'-separated part of the child's name.
       if(stateManager != null && stateManager.name.Contains("Prefab_TreasureChest"))
       {
         char[] delimiterChars = { '_' };
@@ -74,7 +73,7 @@ public class StageUnlockScript : MonoBehaviour
         if(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).IsTreasureChestLooted(chestIndex))
         {
           stateManager.ChangeState("TreasureChestStates", "Looted");
-          return;
+          continue;
         }
         else
         {

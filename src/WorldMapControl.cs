@@ -156,9 +156,8 @@ public class WorldMapControl : GameComponentMonoBehaviour
             m_firstStageButton.SetStageAfterBattle();
         }
 
-        // Because of the "||", this branch is taken whenever RootStart.Instance exists, so loot is
-        // always deferred to Update. If Instance is null, the right-hand call throws.
-        if (RootStart.Instance != null || RootStart.Instance.IsAnyPopUpOpen())
+        // While a popup is open, loot is deferred to Update.
+        if (RootStart.Instance != null && RootStart.Instance.IsAnyPopUpOpen())
         {
             // Update calls GenerateLoot once no popup is open, and GenerateLoot clears this flag.
             m_delayedLoot = true;

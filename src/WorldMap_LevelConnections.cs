@@ -50,12 +50,12 @@ public class WorldMap_LevelConnections : MonoBehaviour
     {
         if (pathPoints != null)
         {
-            pathPoints.Clear();
             List<GameObject> toDestroy = new List<GameObject>();
             // Destroyed right away rather than at frame end, so old dots are gone before the new
             // ones are placed.
-            foreach (Transform child in transform)
+            foreach (Transform child in pathPoints)
                 toDestroy.Add(child.gameObject);
+            pathPoints.Clear();
 
             for (int i = 0; i < toDestroy.Count; i++)
                 DestroyImmediate(toDestroy[i]);
@@ -71,8 +71,8 @@ public class WorldMap_LevelConnections : MonoBehaviour
         foreach (Transform level in pathPoints)
         {
             // Places dot i at fraction i/count along the path, from 0 at the start to 1 at the
-            // end.
-            iTween.PutOnPath(level.gameObject, path.nodes.ToArray(), 1f / count * m_iPos);
+            // end; a path shorter than offset gets its one dot at the start.
+            iTween.PutOnPath(level.gameObject, path.nodes.ToArray(), count == 0 ? 0f : 1f / count * m_iPos);
             m_iPos++;
         }
         // Reset so the next rebuild starts placing from the path start again.
