@@ -37,6 +37,8 @@ public class Fade : StateAction
 		/// first frame after StartAction.
 		/// </summary>
 		public bool		m_bActionStarted;
+		// Set in speed mode once this object has reached its end
+		public bool		m_bDone;
 		
 		// Constructor
 		public FadeObject(GameObject go)
@@ -115,6 +117,10 @@ public class Fade : StateAction
 		// Receive object infos
 		FadeObject cFadeObject = GetFadeObject(goObject);
 		
+		// In speed mode an object that reached its end waits there for the others.
+		if(cFadeObject.m_bDone)
+			return;
+		
 		// calculate from fade value
 		if(m_bFrom == true)
 		{
@@ -147,15 +153,19 @@ public class Fade : StateAction
 			// Receive value to fade
 			// Change color
 			cColor.a += Time.deltaTime * (Mathf.Sign(fDir) * m_fSpeed);
-			goObject.renderer.sharedMaterial.color = cColor;
 			// Finishes once the alpha is within one frame's step of the target, and snaps it to
-			// fEnd so it does not overshoot.
-			if(Mathf.Abs(Mathf.Abs(goObject.renderer.sharedMaterial.color.a) - Mathf.Abs(fEnd)) < (m_fSpeed * Time.deltaTime))
+			// fEnd so it does not overshoot. The action is done once every object has.
+			if(Mathf.Abs(Mathf.Abs(cColor.a) - Mathf.Abs(fEnd)) < (m_fSpeed * Time.deltaTime))
 			{
 				cColor.a = fEnd;
-				goObject.renderer.sharedMaterial.color = cColor;
-				m_Done = true;
+				GetFadeObject(goObject).m_bDone = true;
+				m_Done = m_FadeObjects.TrueForAll(o => o.m_bDone);
 			}
+			// Written to the material the alpha was read from.
+			if(m_bInstantiateMaterial)
+				goObject.renderer.material.color = cColor;
+			else
+				goObject.renderer.sharedMaterial.color = cColor;
 		}
 		// Calculate alpha value over action time from start 
 		// to end seconds

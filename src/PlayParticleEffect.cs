@@ -61,6 +61,11 @@ public class PlayParticleEffect : StateAction
 		
 		if(m_Loop)
 		{
+			// Each loop emits for m_EmitTime, then waits for the next one.
+			m_EmitTimer -= Time.deltaTime;
+			if(m_EmitTimer < 0f)
+				m_ParticleEmitter.emit = false;
+			
 			// Once the timer goes below zero without being reset, looping stops for good.
 			if(m_LoopTimer >= 0)
 			{

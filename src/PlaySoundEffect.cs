@@ -36,7 +36,7 @@ public class PlaySoundEffect : StateAction
 		if(m_AudioSourcePlayer == null)
 		{
 			// Is default SFX Player there?
-			if(SoundManager.Instance.m_SfxPlayer != null)
+			if(SoundManager.Instance != null && SoundManager.Instance.m_SfxPlayer != null)
 			{
 				// Keeps the default player for later starts, so the fallback is assigned only
 				// once.
@@ -110,6 +110,7 @@ public class PlaySoundEffect : StateAction
 		// The int overload of Random.Range excludes the upper bound, so the index is always a
 		// valid one.
 		m_CurrentAudioClip = m_AudioClipsList[Random.Range(0, m_AudioClipsList.Count)];
-		SoundManager.Instance.PlaySound(m_CurrentAudioClip);
+		// Played on the given audio source, or on the sound manager's one when none was given.
+		m_AudioSourcePlayer.PlayOneShot(m_CurrentAudioClip);
 	}
 }

@@ -82,6 +82,12 @@ public class Rotate:StateAction
 		
 		RotateObject actObject = GetRotateObject(goObject);
 		
+		// In speed mode an object that reached its end waits there for the others.
+		if (actObject.m_bDone)
+		{
+			return;
+		}
+		
 		// These checks are not exclusive, so with several flags set TransformAct can run more than
 		// once per frame.
 		if(m_bFrom)
@@ -115,7 +121,9 @@ public class Rotate:StateAction
 			if(Vector3.Distance(goObject.transform.eulerAngles,v3End)<m_fSpeed*Time.deltaTime)
 			{
 				goObject.transform.eulerAngles = v3End;
-				m_Done = true;
+				GetRotateObject(goObject).m_bDone = true;
+				// The action is done once every object has reached its end.
+				m_Done = m_RotateObjects.TrueForAll(o => o.m_bDone);
 			}
 		}
 		else if ( m_bActionTime )
@@ -172,5 +180,6 @@ public class Rotate:StateAction
 		public Vector3 m_v3Dir;
 		public Vector3 m_v3Rotate;
 		public bool m_bActionStarted;
+		public bool m_bDone;
 	}
 }

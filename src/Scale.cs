@@ -74,6 +74,12 @@ public class Scale:StateAction
 		
 		ScaleObject actObject = GetScaleObject(goObject);
 		
+		// In speed mode an object that reached its end waits there for the others.
+		if (actObject.m_bDone)
+		{
+			return;
+		}
+		
 		if(m_bFrom)
 		{
 			TransformAct(goObject,m_v3From,actObject.m_v3Scale,actObject.m_v3Dir);
@@ -99,7 +105,9 @@ public class Scale:StateAction
 			if(Vector3.Distance(goObject.transform.localScale,v3End)<m_fSpeed*Time.deltaTime)
 			{
 				goObject.transform.localScale = v3End;
-				m_Done = true;
+				GetScaleObject(goObject).m_bDone = true;
+				// The action is done once every object has reached its end.
+				m_Done = m_ScaleObjects.TrueForAll(o => o.m_bDone);
 			}
 		}
 		else if ( m_bActionTime )
@@ -153,5 +161,6 @@ public class Scale:StateAction
 		public Vector3 m_v3Dir;
 		public Vector3 m_v3Scale;
 		public bool m_bActionStarted;
+		public bool m_bDone;
 	}
 }

@@ -138,6 +138,9 @@ public abstract class StateAction
 	{
 		for(int i=0; i<m_GameObjects.Count; i++)
 		{
+			// A destroyed object is passed over.
+			if(m_GameObjects[i] == null)
+				continue;
 			if(m_ActivateOrDeactivateChildrenToo)
 			{
 				m_GameObjects[i].SetActiveRecursively(activate);
@@ -155,6 +158,8 @@ public abstract class StateAction
 		
 		for(int i=0; i<m_TagGameObjects.Length; i++)
 		{
+			if(m_TagGameObjects[i] == null)
+				continue;
 			if(m_ActivateOrDeactivateChildrenToo)
 			{
 				m_TagGameObjects[i].SetActiveRecursively(activate);

@@ -93,6 +93,12 @@ public class Translate:StateAction
 		
 		TranslateObject actObject = GetTranslateObject(goObject);
 		
+		// In speed mode an object that reached its end waits there for the others.
+		if (actObject.m_bDone)
+		{
+			return;
+		}
+		
 		// From alone runs From back to the captured position.
 		if(m_bFrom && !m_bTo)
 		{
@@ -143,7 +149,12 @@ public class Translate:StateAction
 				{
 					goObject.transform.localPosition = v3End;
 				}
-				StopAction();
+				GetTranslateObject(goObject).m_bDone = true;
+				// The action is done once every object has reached its end.
+				if(m_TranslateObjects.TrueForAll(o => o.m_bDone))
+				{
+					StopAction();
+				}
 			}
 		}
 		else if ( m_bActionTime )
@@ -220,5 +231,6 @@ public class Translate:StateAction
 		public Vector3 m_v3Dir;
 		public Vector3 m_v3Position;
 		public bool m_bActionStarted;
+		public bool m_bDone;
 	}
 }
