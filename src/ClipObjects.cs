@@ -27,8 +27,7 @@ public class ClipObjects
 
         for(i = 0; i < count; i++)
         { // Check if Gameobjekt already exist #
-            // A duplicate rebuilds a fresh ClipObject, but it is never stored: the loop breaks
-            // with bAdd false, so the list keeps its old entry.
+            // A duplicate rebuilds a fresh ClipObject, which takes the place of the old entry.
             if (go == this.m_ClipObjects[i].m_GO)
             { // Give it some new Values to not have a shared Material#
                 bAdd = false; // #        if Object was already in, set it false of create a new ClipObject
@@ -67,6 +66,7 @@ public class ClipObjects
                     CO.m_OV = CO.m_SpriteText.vertices;
                     CO.m_OUV = CO.m_SpriteText.UVs;
                 }
+                this.m_ClipObjects[i] = CO;
                 break;
             }
         }

@@ -67,6 +67,8 @@ public class ContainerControler : MonoBehaviour
             float xScreenRatio = (float)Screen.width / (float)Screen.height;
             m_Size.x = (Camera.mainCamera.orthographicSize * xScreenRatio)*2.0f;
             m_Size.y = (Camera.mainCamera.orthographicSize) * 2.0f;
+            // The box keeps its anchor at the new size.
+            UpdateOffset();
         }
 
 
@@ -512,8 +514,7 @@ public class ContainerControler : MonoBehaviour
                 Modi = j - 1;
             }
             
-            // Unlike the left edge, this branch does not check that the UV array is non-empty.
-            if (Modi < CO.m_V.Length && Modi >= 0)
+            if (Modi < CO.m_V.Length && Modi >= 0 && CO.m_UV.Length > 0)
             {
                 if (CO.m_OUV2.Length == 0)
                 {

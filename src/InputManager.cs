@@ -87,6 +87,16 @@ public class InputManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// On iPhone and Android players touches are handled once a frame.
+	/// </summary>
+	public void Update()
+	{
+		if (m_InputEnabled && (Application.platform == RuntimePlatform.IPhonePlayer ||
+		   Application.platform == RuntimePlatform.Android))
+			UpdateIOsInput();
+	}
+
+	/// <summary>
 	/// Updates the editor input.
 	/// </summary>
 	void UpdateEditorInput()

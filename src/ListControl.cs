@@ -58,14 +58,15 @@ public class ListControl : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Iterates forward while removing, so the element after a removed match is skipped on that
-	/// pass.
+	/// Removes every entry of go; the index steps back after a removal so the next entry is not
+	/// skipped.
 	/// </summary>
 	public void RemoveListElement(GameObject go){
 		
 		for(int a = 0; a < m_ListElements.Count; a++){
 			if(m_ListElements[a].goElement == go){
 				RemoveListElement(a);
+				a--;
 			}
 		}
 	}

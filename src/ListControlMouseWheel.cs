@@ -13,15 +13,15 @@ public class ListControlMouseWheel : MonoBehaviour {
 
 	void LateUpdate () {
 		
-		// Scroll input is ignored while the global flag disallows list scrolling.
-		if(!RootStart.Instance.ListScrollAllowed){
+		// Scroll input is ignored while the global flag disallows list scrolling, and for an
+		// empty list, which has no step.
+		if(!RootStart.Instance.ListScrollAllowed || m_ListControlScrollbar.m_ListControl.m_ListElements.Count == 0){
 			return;
 		}
 
 		if(Input.GetAxis("Mouse ScrollWheel") > 0){			
 			
 			Vector3 pos = transform.position;
-			// Divides by the element count, so an empty list gives an infinite step.
 			pos.y += scrollSpeed*(150f/m_ListControlScrollbar.m_ListControl.m_ListElements.Count);
 			
 			transform.position = pos;

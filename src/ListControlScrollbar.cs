@@ -216,8 +216,8 @@ public class ListControlScrollbar : MonoBehaviour {
 			
 			
 			
-			// Clamp after any click so the scroll stays within 0 to overflow (vertical) or
-			// overflow negated to 0 (horizontal).
+			// Clamp after any click so the scroll stays within 0 to overflow, the range the slider
+			// maps and drags.
 			if(m_ListControl.m_bVertical){
 				if(m_ListControl.m_fListContentHeight < m_ListControl.m_Container.m_Size.y){
 					m_ListControl.m_v2ScrollPosition.y = 0;
@@ -236,12 +236,12 @@ public class ListControlScrollbar : MonoBehaviour {
 					m_ListControl.m_v2ScrollPosition.x = 0;
 				} else{
 					
-					if(m_ListControl.m_v2ScrollPosition.x > 0){
+					if(m_ListControl.m_v2ScrollPosition.x < 0){
 						m_ListControl.m_v2ScrollPosition.x = 0;
 					}
 					
-					if(m_ListControl.m_v2ScrollPosition.x < -m_ListControl.m_fListContentHeight + m_ListControl.m_Container.m_Size.x){
-						m_ListControl.m_v2ScrollPosition.x = -m_ListControl.m_fListContentHeight + m_ListControl.m_Container.m_Size.x;
+					if(m_ListControl.m_v2ScrollPosition.x > m_ListControl.m_fListContentHeight - m_ListControl.m_Container.m_Size.x){
+						m_ListControl.m_v2ScrollPosition.x = m_ListControl.m_fListContentHeight - m_ListControl.m_Container.m_Size.x;
 					}					
 				}
 			}

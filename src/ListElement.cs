@@ -45,8 +45,11 @@ public class ListElement
             v3BoundsExtents.y = SubMeshFilterList[i].sharedMesh.bounds.extents.y * goElement.transform.localScale.y;
             v3BoundsExtents.z = SubMeshFilterList[i].sharedMesh.bounds.extents.z * goElement.transform.localScale.z;
 
-            // Adds the mesh-local bounds center to the world position without transforming it.
-            v3TempExtents = SubMeshFilterList[i].gameObject.transform.position + SubMeshFilterList[i].sharedMesh.bounds.center;
+            // The mesh-local bounds center is scaled like the extents before it is added to the
+            // world position.
+            Vector3 v3Center = SubMeshFilterList[i].sharedMesh.bounds.center;
+            v3TempExtents = SubMeshFilterList[i].gameObject.transform.position + new Vector3(v3Center.x * goElement.transform.localScale.x,
+                v3Center.y * goElement.transform.localScale.y, v3Center.z * goElement.transform.localScale.z);
 
             if (v3NewMin.x > (v3TempExtents.x - v3BoundsExtents.x))
             {

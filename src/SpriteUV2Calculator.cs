@@ -77,10 +77,10 @@ public class SpriteUV2Calculator : MonoBehaviour
 
     void CalcGridSize()
     {
-        // Lower bounds start at infinity so the first sprite sets them. Upper bounds start at
-        // zero, so they never go below the origin.
+        // Lower bounds start at infinity and upper bounds at minus infinity, so the first sprite
+        // sets both.
         m_v3LowerBounds = Vector3.one * Mathf.Infinity;
-        m_v3UpperBounds = Vector3.zero;
+        m_v3UpperBounds = Vector3.one * Mathf.NegativeInfinity;
         Vector3 CenterOfSprite = new Vector3();
         for (int i = 0; i < m_SpriteObjects.Count; i++)
         {
