@@ -135,6 +135,57 @@ public class GuiLibraryTests
     }
 
     [Fact]
+    public void SpeedActionsWaitForEveryObjectToReachItsEnd()
+    {
+        // The near object is half-way to every end already; the far one starts at the beginning.
+        GameObject near = Scene.Make<MeshRenderer>().gameObject, far = Scene.Make<MeshRenderer>().gameObject;
+        near.transform.position = new Vector3(5, 0, 0);
+        near.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
+        near.transform.eulerAngles = new Vector3(0, 0, 45);
+        near.renderer.sharedMaterial = new Material { color = new Color(1, 1, 1, 0.5f) };
+        far.renderer.sharedMaterial = new Material { color = new Color(1, 1, 1, 1) };
+        Translate move = new Translate { m_bTo = true, m_v3To = new Vector3(10, 0, 0), m_bSpeed = true, m_fSpeed = 10f };
+        Scale scale = new Scale { m_bTo = true, m_v3To = new Vector3(2, 2, 2), m_bSpeed = true, m_fSpeed = 1f };
+        Rotate rotate = new Rotate { m_bTo = true, m_v3To = new Vector3(0, 0, 90), m_bSpeed = true, m_fSpeed = 90f };
+        Fade fade = new Fade { m_bTo = true, m_fTo = 0f, m_bSpeed = true, m_fSpeed = 1f };
+        StateAction[] actions = { move, scale, rotate, fade };
+        foreach (StateAction action in actions)
+        {
+            action.m_GameObjects.AddRange(new[] { near, far });
+        }
+        Machine(actions).ChangeState("Move", "B");
+
+        Scene.Frames(75);
+        foreach (GameObject go in new[] { near, far })
+        {
+            Assert.Equal(10f, go.transform.position.x, 3);
+            Assert.Equal(2f, go.transform.localScale.x, 3);
+            Assert.Equal(90f, go.transform.eulerAngles.z, 1);
+            Assert.Equal(0f, go.renderer.sharedMaterial.color.a, 3);
+        }
+        Assert.All(actions, action => Assert.True(action.m_Done));
+    }
+
+    [Fact]
+    public void EffectActionsPlayOnTheirOwnSourceAndEmitForTheirEmitTime()
+    {
+        SoundManager.Instance.m_SFXEnabled = true;
+        AudioSource source = Scene.Make<AudioSource>();
+        PlaySoundEffect sound = new PlaySoundEffect { m_AudioSourcePlayer = source };
+        sound.m_AudioClipsList.Add(new AudioClip());
+        ParticleEmitter emitter = Scene.Make<ParticleEmitter>();
+        PlayParticleEffect particles = new PlayParticleEffect { m_ParticleEmitter = emitter, m_Loop = true, m_EmitTime = 0.2f, m_LoopTime = 1f, m_StateGroupNeeded = "Glow", m_StateNeeded = "On" };
+        particles.m_GameObjects.Add(Scene.States("Glow:On").gameObject);
+        Machine(sound, particles).ChangeState("Move", "B");
+
+        Scene.Frames(2);
+        Assert.True(source.isPlaying);
+        Assert.True(emitter.emit);
+        Scene.Frames(6);
+        Assert.False(emitter.emit);
+    }
+
+    [Fact]
     public void StateChangeWaitsForAnActionThatCannotBeStopped()
     {
         GameObject moved = new GameObject("Moved");
@@ -237,6 +288,20 @@ public class GuiLibraryTests
             frames.Add(sprite.m_rUV.x);
         }
         Assert.Equal(new[] { 25f, 50f, 75f, 0f, 25f }, frames.ToArray());
+
+        // A new mesh replaces and destroys the one made before.
+        Mesh oldMesh = sprite.m_Mesh;
+        sprite.CreateMesh();
+        Scene.Frames(1);
+        Assert.True(oldMesh == null);
+
+        // A group of sprites wholly left of and below the origin spans just their bounds.
+        SpriteUV2Calculator group = Scene.Make<SpriteUV2Calculator>();
+        GameObject low = Quad(10, 10);
+        low.transform.position = new Vector3(-50, -50, 0);
+        group.AddSprite(low.GetComponent<Sprite>());
+        Assert.Equal(10f, group.m_fWidth, 3);
+        Assert.Equal(10f, group.m_fHeight, 3);
     }
 
     [Fact]
@@ -350,6 +415,18 @@ public class GuiLibraryTests
         list.m_v2ScrollPosition.y = 30;
         Scene.Frames(1);
         Assert.Equal(new[] { 45f, 15f, -15f }, rows.Select(row => row.transform.localPosition.y).ToArray());
+
+        // An object listed twice in a row leaves the list with both its entries.
+        list.AddListElement(rows[2]);
+        list.RemoveListElement(rows[2]);
+        Assert.Equal(2, list.m_ListElements.Count);
+
+        // A quad anchored at its lower left corner under a root scaled by 2 is centred at (20, 10).
+        GameObject anchored = Quad(20, 10);
+        anchored.GetComponent<Sprite>().m_iAnchorPoint = 6;
+        anchored.GetComponent<Sprite>().CreateMesh();
+        anchored.transform.localScale = new Vector3(2, 2, 2);
+        Assert.Equal(new Vector3(20, 10, 0), new ListElement(anchored).v3Offset);
     }
 
     [Fact]
@@ -373,5 +450,14 @@ public class GuiLibraryTests
         Assert.Equal(-5f, mesh.vertices.Min(v => v.x), 3);
         // The quad shows 32 of the texture's 64 pixels (u 0 to 0.5); its visible half ends at 0.25.
         Assert.Equal(0.25f, mesh.uv.Max(uv => uv.x), 3);
+
+        // A box sized to the screen keeps its upper left anchor on the transform.
+        ContainerControler screenBox = Scene.Make<ContainerControler>(c =>
+        {
+            c.m_bResizeToScreenSize = true;
+            c.m_iAnchorPoint = 0;
+        });
+        Scene.Frames(1);
+        Assert.Equal(new Vector3(screenBox.m_Size.x * 0.5f, -screenBox.m_Size.y * 0.5f, 0), screenBox.m_Offset);
     }
 }
