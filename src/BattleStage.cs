@@ -384,9 +384,7 @@ public class BattleStage : BaseStage
         this.m_PlayerState.SetStartValues();
         this.m_AiPlayerState.SetStartValues();
 
-        // The hero outlives the battle; BattleLogic removes this handler when the battle is left,
-        // and a stage that is set up again removes its own first.
-        m_PlayerState.PlayerDiedChanged -= new PlayerDied(this.OnPlayerDied);
+        // The hero outlives the battle; BattleLogic removes this handler when the battle is left.
         m_PlayerState.PlayerDiedChanged += new PlayerDied(this.OnPlayerDied);
         m_AiPlayerState.PlayerDiedChanged += new PlayerDied(this.OnPlayerDied);
 

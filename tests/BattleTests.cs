@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -113,7 +114,17 @@ public class BattleTests
         // Two jokers.
         Assert.Equal(8, battle.Lay("5,5,?", "5,6,?"));
         battle.Stage.RemovePlacedLetters();
+        // A '*' joker with no match.
+        Assert.Equal(4, battle.Lay("5,5,O", "5,6,*") & 4);
+        battle.Stage.RemovePlacedLetters();
         Assert.Empty(battle.Steps);
+
+        // With no word on the board, no played letter is used.
+        for (int x = 0; x < battle.Stage.SizeX; x++)
+        {
+            battle.At(x, 4).SetLetter(null);
+        }
+        Assert.Equal(1, battle.Lay());
     }
 
     [Fact]
@@ -144,6 +155,38 @@ public class BattleTests
             battle.Stage.NextPlayerTurn();
         }
         Assert.NotEmpty(battle.AIWords);
+
+        // The opponent weighs a word by its squares: HAT across the word doubler at (4,2), and ART
+        // down over the letter doubler at (5,6), which doubles the R alone.
+        battle = new Battles("Level1-1", DifficultLevel.EASY);
+        List<Word> words = new List<Word> { new Word(3 + 2 * 9, Directions.Right, "HAT", battle.Stage), new Word(5 + 5 * 9, Directions.Down, "ART", battle.Stage) };
+        object[] arguments = { words, new List<int>(), battle.Stage };
+        typeof(AICharacter).GetMethod("CalculateWordPower", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle.Logic.AiPlayerState, arguments);
+        int hat = 2 * (LetterHelper.GetCharacterPower('H') + LetterHelper.GetCharacterPower('A') + LetterHelper.GetCharacterPower('T'));
+        int art = LetterHelper.GetCharacterPower('A') + 2 * LetterHelper.GetCharacterPower('R') + LetterHelper.GetCharacterPower('T');
+        Assert.Equal(new[] { hat * hat, art * art }, ((List<int>)arguments[1]).ToArray());
+    }
+
+    [Fact]
+    public void StatChangesThatCancelOutLeaveNothingToCountDown()
+    {
+        Battles battle = new Battles("Level1-1", DifficultLevel.EASY);
+        PlayerGUIScript display = Scene.Make<PlayerGUIScript>(gui =>
+        {
+            Scene.Set(gui, "m_playerStats", new[] { Scene.Text(), Scene.Text(), Scene.Text() });
+            gui.m_playerStatsDelta = new[] { Scene.Text(), Scene.Text(), Scene.Text() };
+            gui.m_GUI_FX = Enumerable.Range(0, 6).Select(i => new GameObject("FX")).ToArray();
+        });
+        display.SetCharacter(battle.Hero);
+        Scene.Frames(1);
+
+        // 3 damage and 3 healing come in before the count-down starts.
+        display.SetStat(0, 3);
+        display.SetStat(0, -3);
+        display.StartStatAnimations();
+        Scene.Frames(2);
+        Assert.False(display.IsAnimating());
+        Assert.False(display.m_playerStatsDelta[0].gameObject.active);
     }
 
     [Fact]
@@ -154,6 +197,33 @@ public class BattleTests
         battle.Hero.PlayerStateChanged += (sender, args) => heroEnergy.Add(args.Energy);
         battle.Hero.AddSpell(100);
         battle.Hero.AddSpell(1011);
+
+        // The spell book's row for Raid shows its energy unavailable below 3 and available again
+        // once the hero has it.
+        SpellScript row = Scene.Make<SpellScript>(button =>
+        {
+            button.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("SpellbookListElementStates:Unused,Disabled,Used").m_StateGroups);
+            button.m_Resource1StateMgr = Scene.States("Ressource01States:Available,Unavailable");
+            button.m_Resource2StateMgr = Scene.States("Ressource02States:Available,Unavailable");
+            button.m_Resource3StateMgr = Scene.States("Ressource03States:Available,Unavailable");
+            foreach (StateManager resource in new[] { button.m_Resource1StateMgr, button.m_Resource2StateMgr, button.m_Resource3StateMgr })
+            {
+                resource.gameObject.AddComponent<Sprite>();
+            }
+            button.name = Scene.Text();
+            button.description = Scene.Text();
+            button.m_AvailableAmount = Scene.Text();
+            button.m_Resource1 = Scene.Text();
+            button.m_Resource2 = Scene.Text();
+            button.m_Resource3 = Scene.Text();
+            button.unavaible = Scene.Text();
+            button.m_IconSprite = Scene.Make<Sprite>();
+        });
+        Skill raid = battle.Hero.SkillPool.Single(skill => skill.Index == 100);
+        row.SetSpell(raid, 0, 2);
+        Assert.True(row.m_Resource2StateMgr.IsCurrentStateActive("Ressource02States", "Unavailable"));
+        row.SetSpell(raid, 0, 7);
+        Assert.True(row.m_Resource2StateMgr.IsCurrentStateActive("Ressource02States", "Available"));
 
         // Raid: 6 damage for 3 energy, then two turns of cooldown.
         Assert.True(battle.Logic.UsePlayerSpell(100));

@@ -79,6 +79,8 @@ public class WorldMapTests
         Assert.True(((StateManager)Scene.Get(details, "m_easyStar")).IsCurrentStateActive("StageIconStates", "Done"));
         Assert.Equal("No special rules", details.m_SpecialRuleDescription.Text);
         Assert.True(normal.IsCurrentStateActive("ButtonDifficultyStates", "Locked"));
+        Assert.True(((StateManager)Scene.Get(details, "m_normalStar")).IsCurrentStateActive("StageIconStates", "Locked"));
+        Assert.True(((StateManager)Scene.Get(details, "m_hardStar")).IsCurrentStateActive("StageIconStates", "Locked"));
 
         // Level 1: normal is refused and its requirement shown; without the dialogue scene the
         // screen only closes.
@@ -121,6 +123,13 @@ public class WorldMapTests
         dialogues.NextDialogueStep();
         Assert.Equal(GameStateEnum.LoadingFromWorldToBattle, RootStart.Instance.CurrentGameState);
         RootStart.Instance.StopAllCoroutines();
+
+        // The next stage opened starts on easy when no difficulty is chosen there.
+        InfrastructureComponentContainer.RemoveComponent(dialogues);
+        details.Init("Level1-5");
+        details.SendMessage("LoadStage");
+        Assert.Equal(DifficultLevel.EASY, RootStart.Instance.m_CurrentLevelDifficulty);
+        InfrastructureComponentContainer.Add(dialogues);
         Object.DestroyImmediate(details.gameObject);
     }
 
