@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class BootTests
@@ -11,11 +12,14 @@ public class BootTests
         Assert.Contains(root.m_GameLogic.SkillPool, skill => skill.Index == 2014);
         Assert.True(DIContainer.GetDictionaryService().CheckWord("HOUSE"));
         Assert.False(DIContainer.GetDictionaryService().CheckWord("HOUSX"));
+        Assert.Equal(2, DIContainer.GetDictionaryService().GetCommoness("HOUSE"));
         Assert.Equal(1, LetterHelper.GetCharacterPower('E'));
         Assert.Equal(4, LetterHelper.GetCharacterPower('Z'));
         Assert.Equal("strawberry", DIContainer.GetItemRepositoryService().GetItem<LootItemData>("2016").Name);
         Assert.Contains(DIContainer.GetItemRepositoryService().GetBoostRepositoryItemList(), item => item.ID == "3003");
         Assert.Equal(1, DIContainer.GetTreasureRepositoryService().GetItem(1).ID);
+        // Two stars reach level 2 and four level 3.
+        Assert.Equal(2, LvlUpData.m_Instance.GetLevelByStarAmount(3));
         // The first start stores the version it wiped the preferences for.
         Assert.Equal("1.0.0", UnityEngine.PlayerPrefs.GetString("version_number"));
 
@@ -23,5 +27,21 @@ public class BootTests
         Assert.Equal(GameStateEnum.MainMenu, TestGame.StateAfterBoot);
         Menus.Selection();
         Assert.Equal(GameStateEnum.CharacterSelection, root.CurrentGameState);
+    }
+
+    [Fact]
+    public void ARejectedDuplicateLeavesTheRegisteredComponent()
+    {
+        TestGame.Boot();
+        TutorialManager tutorial = InfrastructureComponentContainer.Get<TutorialManager>();
+        WorldMapControl map = World.Map();
+        TutorialManager secondTutorial = Scene.Make<TutorialManager>();
+        WorldMapControl secondMap = Object.Instantiate(map) as WorldMapControl;
+        Object.Destroy(secondTutorial.gameObject);
+        Object.Destroy(secondMap.gameObject);
+        Scene.Frames(1);
+
+        Assert.Same(tutorial, InfrastructureComponentContainer.Get<TutorialManager>());
+        Assert.Same(map, DIContainer.GetGameComponentService().Get<WorldMapControl>());
     }
 }

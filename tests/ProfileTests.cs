@@ -107,6 +107,15 @@ public class ProfileTests
         loaded.m_StatisticsTracker.GetStatistic("first_loot", out firstLoot);
         Assert.Equal(1UL, firstLoot);
         Assert.Equal(GameStateEnum.Loading, m_Root.CurrentGameState);
+
+        // A profile saved with no spells loads with none.
+        loaded.SkillPool.Clear();
+        loaded.SaveCurrentSelectedCharacter();
+        DIContainer.GetPlayerService().ResetPlayerPool();
+        HumanCharacter noSpells = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>("Profile_0");
+        noSpells.LoadPlayerData("Profile_0");
+        Assert.Empty(noSpells.SkillPool);
+        Assert.Equal("Mira", noSpells.Name);
     }
 
     [Fact]

@@ -63,6 +63,17 @@ public class WorldMapTests
         stack.ItemArrived();
         Assert.Equal(coins + stack.LootCount, m_Hero.Coins);
         Assert.Contains("PlayerCoins;" + m_Hero.Coins + ";", PlayerPrefs.GetString("Profile_2_profile"));
+
+        // After the first loot's replay has ended its tutorial, collected loot is moved on and the
+        // rest stays.
+        m_Hero.m_StatisticsTracker.Track("collect_first_loot", 1);
+        m_Hero.m_StatisticsTracker.Track("tutorial_first_loottutorial_end", 1);
+        World.Dialogues();
+        Scene.Frames(1);
+        int left = m_Loot.childCount;
+        loot.First(item => !item.IsCoinLoot).CollectLoot(string.Empty);
+        Scene.Frames(1);
+        Assert.Equal(left, m_Loot.childCount);
     }
 
     [Fact]
@@ -240,6 +251,12 @@ public class WorldMapTests
         Assert.Equal(new[] { false, false, true }, popup.m_DifficultyLocks.Select(l => l.active).ToArray());
         Assert.Equal(new[] { true, false, false }, popup.m_DifficultyStarFinished.Select(s => s.active).ToArray());
 
+        // The difficulty is read from its own entry when a recipe comes first.
+        popup.SendMessage("Leave");
+        popup.LevelUpRewards.AddRange(new[] { "f2013", "d1" });
+        Scene.Frames(1);
+        Assert.Equal(new[] { false, false, true }, popup.m_DifficultyLocks.Select(l => l.active).ToArray());
+
         popup.SendMessage("Leave");
         Scene.Frames(1);
         Assert.False(popup.IsOpen);
@@ -262,6 +279,10 @@ public class WorldMapTests
                 stage.m_LevelIndex = level;
                 stage.m_NextStages = next == null ? new StageFollowUpUnlockScript[0] : new[] { next };
                 Scene.Make<MeshRenderer>().transform.parent = stage.transform;
+                Scene.Make<ParticleEmitter>().transform.parent = stage.transform;
+                stage.m_GainStarEasy = Scene.Make<Animation>();
+                stage.m_GainStarNormal = Scene.Make<Animation>();
+                stage.m_GainStarHard = Scene.Make<Animation>();
             });
         }
         StateManager[] states = stages.Select(stage => stage.GetComponent<StateManager>()).ToArray();
@@ -281,6 +302,17 @@ public class WorldMapTests
         stages[0].SetStageAfterMainMenu();
         Assert.True(states[1].IsCurrentStateActive("LevelStageStates", "PlayedEasy"));
         Assert.True(states[2].IsCurrentStateActive("LevelStageStates", "Unlocked"));
+
+        // Back from a second won difficulty there, the stage gains its second star.
+        World.LoadingScreen();
+        TextAsset file = (TextAsset)Resources.Load("StageConfig/Live/Level1-2");
+        RootStart.Instance.CurrentLevelData = new WorldMapLogic(RootStart.Instance.m_GameLogic).LoadLevelData(file.text, 0);
+        RootStart.Instance.CurrentStageState = (int)eDifficultyState.None;
+        DIContainer.GetPlayerService().GetPlayer<HumanCharacter>("Profile_2").SetLevelProgression(0, 1, DifficultLevel.HARD);
+        stages[1].SetStageAfterBattle();
+        Scene.Frames(45);
+        Assert.True(states[1].IsCurrentStateActive("LevelStageStates", "PlayedNormal"));
+        Assert.Same(stages[1].m_GainStarNormal.gameObject, Scene.Get(stages[1], "unlockedStar"));
     }
 
     [Fact]
@@ -312,6 +344,11 @@ public class WorldMapTests
         Assert.False(SoundManager.Instance.m_MusicEnabled);
         menu.SendMessage("ToggleMusic");
         Assert.True(SoundManager.Instance.m_MusicEnabled);
+        // Music switched on elsewhere after this toggle went off shows on when the menu opens.
+        menu.SendMessage("ToggleMusic");
+        SoundManager.Instance.m_MusicEnabled = true;
+        menu.Enter();
+        Assert.True(menu.MusicToggleMgr.IsCurrentStateActive("MusicToggleStates", "MusicOn"));
 
         menu.SendMessage("Continue");
         Assert.Equal(WorldMapState.WorldMap, m_Map.m_worldMapState);
