@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,28 @@ public class BootTests
         Assert.Equal(GameStateEnum.MainMenu, TestGame.StateAfterBoot);
         Menus.Selection();
         Assert.Equal(GameStateEnum.CharacterSelection, root.CurrentGameState);
+    }
+
+    [Fact]
+    public void LevelDataWithWindowsLineEndsLoads()
+    {
+        TestGame.Boot();
+        string folder = Path.Combine(Application.dataPath, "Resources");
+        string rewards = Path.Combine(folder, "LevelRewards.txt");
+        string original = File.ReadAllText(rewards);
+        // Every line ends in CR LF, with a blank line after each.
+        File.WriteAllText(Path.Combine(folder, "Level2ExpWindows.txt"), File.ReadAllText(Path.Combine(folder, "Level2Exp.txt")).Replace("\n", "\r\n\r\n"));
+        File.WriteAllText(rewards, original.Replace("\n", "\r\n"));
+        try
+        {
+            LvlUpData data = new LvlUpData("Level2ExpWindows");
+            Assert.Equal(2, data.GetNeededStarsForLevel(2));
+            Assert.Equal(3, data.GetLevelForFormula("f2002"));
+        }
+        finally
+        {
+            File.WriteAllText(rewards, original);
+        }
     }
 
     [Fact]

@@ -342,6 +342,15 @@ public class GuiLibraryTests
 
         Assert.Equal("Fullscreen", LocaHelper.Tr("fullscreen", "default"));
         Assert.Equal("default", LocaHelper.Tr("no_such_key", "default"));
+
+        // A language file with a key given twice loads, the later text winning.
+        File.WriteAllText(Path.Combine(Application.dataPath, "Resources/loca_twice.txt"), "greeting=Hello\ngreeting=Welcome\n");
+        PlayerPrefs.SetString("language", "twice");
+        LocaHelper.LoadLocaFile();
+        PlayerPrefs.DeleteKey("language");
+        Assert.Equal("Welcome", LocaHelper.Tr("greeting", "default"));
+        LocaHelper.LoadLocaFile();
+        Assert.Equal("Fullscreen", LocaHelper.Tr("fullscreen", "default"));
     }
 
     [Fact]
