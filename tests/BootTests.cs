@@ -57,14 +57,12 @@ public class BootTests
     {
         TestGame.Boot();
         TutorialManager tutorial = InfrastructureComponentContainer.Get<TutorialManager>();
-        WorldMapControl map = World.Map();
-        TutorialManager secondTutorial = Scene.Make<TutorialManager>();
-        WorldMapControl secondMap = Object.Instantiate(map) as WorldMapControl;
-        Object.Destroy(secondTutorial.gameObject);
-        Object.Destroy(secondMap.gameObject);
+        CharacterSelectionGender gender = DIContainer.GetGameComponentService().Get<CharacterSelectionGender>() ?? Scene.Make<CharacterSelectionGender>();
+        Object.Destroy(Scene.Make<TutorialManager>().gameObject);
+        Object.Destroy(Scene.Make<CharacterSelectionGender>().gameObject);
         Scene.Frames(1);
 
         Assert.Same(tutorial, InfrastructureComponentContainer.Get<TutorialManager>());
-        Assert.Same(map, DIContainer.GetGameComponentService().Get<WorldMapControl>());
+        Assert.Same(gender, DIContainer.GetGameComponentService().Get<CharacterSelectionGender>());
     }
 }
