@@ -200,25 +200,7 @@ public class BattleTests
 
         // The spell book's row for Raid shows its energy unavailable below 3 and available again
         // once the hero has it.
-        SpellScript row = Scene.Make<SpellScript>(button =>
-        {
-            button.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(Scene.States("SpellbookListElementStates:Unused,Disabled,Used").m_StateGroups);
-            button.m_Resource1StateMgr = Scene.States("Ressource01States:Available,Unavailable");
-            button.m_Resource2StateMgr = Scene.States("Ressource02States:Available,Unavailable");
-            button.m_Resource3StateMgr = Scene.States("Ressource03States:Available,Unavailable");
-            foreach (StateManager resource in new[] { button.m_Resource1StateMgr, button.m_Resource2StateMgr, button.m_Resource3StateMgr })
-            {
-                resource.gameObject.AddComponent<Sprite>();
-            }
-            button.name = Scene.Text();
-            button.description = Scene.Text();
-            button.m_AvailableAmount = Scene.Text();
-            button.m_Resource1 = Scene.Text();
-            button.m_Resource2 = Scene.Text();
-            button.m_Resource3 = Scene.Text();
-            button.unavaible = Scene.Text();
-            button.m_IconSprite = Scene.Make<Sprite>();
-        });
+        SpellScript row = World.SpellRow();
         Skill raid = battle.Hero.SkillPool.Single(skill => skill.Index == 100);
         row.SetSpell(raid, 0, 2);
         Assert.True(row.m_Resource2StateMgr.IsCurrentStateActive("Ressource02States", "Unavailable"));

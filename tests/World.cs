@@ -197,11 +197,33 @@ internal static class World
         });
     }
 
-    private static StateManager Resource()
+    /// <summary>
+    /// A spell or recipe row: its states, its three resources (each with its state group and a
+    /// sprite), its texts and its icon.
+    /// </summary>
+    internal static SpellScript SpellRow()
     {
-        StateManager resource = Scene.States("ResourceStates:Available,Unavailable");
-        resource.gameObject.AddComponent<Sprite>();
-        return resource;
+        return Scene.Make<SpellScript>(button =>
+        {
+            button.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(
+                Scene.States("SpellbookListElementStates:Unused,Disabled,Locked,Used").m_StateGroups);
+            StateManager[] resources = Enumerable.Range(1, 3).Select(n => Scene.States("Ressource0" + n + "States:Available,Unavailable")).ToArray();
+            foreach (StateManager resource in resources)
+            {
+                resource.gameObject.AddComponent<Sprite>();
+            }
+            button.m_Resource1StateMgr = resources[0];
+            button.m_Resource2StateMgr = resources[1];
+            button.m_Resource3StateMgr = resources[2];
+            button.name = Scene.Text();
+            button.description = Scene.Text();
+            button.m_AvailableAmount = Scene.Text();
+            button.m_Resource1 = Scene.Text();
+            button.m_Resource2 = Scene.Text();
+            button.m_Resource3 = Scene.Text();
+            button.unavaible = Scene.Text();
+            button.m_IconSprite = Scene.Make<Sprite>();
+        });
     }
 
     /// <summary>
@@ -217,22 +239,7 @@ internal static class World
                 view.m_IngredientName = name;
                 view.m_Amount = Scene.Text();
             })).ToArray();
-            a.m_FormulaButtons = Enumerable.Range(0, 20).Select(i => Scene.Make<SpellScript>(button =>
-            {
-                button.gameObject.AddComponent<StateManager>().m_StateGroups.AddRange(
-                    Scene.States("SpellbookListElementStates:Unused,Disabled,Locked").m_StateGroups);
-                button.m_Resource1StateMgr = Resource();
-                button.m_Resource2StateMgr = Resource();
-                button.m_Resource3StateMgr = Resource();
-                button.name = Scene.Text();
-                button.description = Scene.Text();
-                button.m_AvailableAmount = Scene.Text();
-                button.m_Resource1 = Scene.Text();
-                button.m_Resource2 = Scene.Text();
-                button.m_Resource3 = Scene.Text();
-                button.unavaible = Scene.Text();
-                button.m_IconSprite = Scene.Make<Sprite>();
-            })).ToArray();
+            a.m_FormulaButtons = Enumerable.Range(0, 20).Select(i => SpellRow()).ToArray();
             a.m_MixingPopup = Scene.States("PerfectState:Normal,Perfect", "MixingPopupState:Idle,Mixing");
             a.m_MixingHeader = Scene.Text();
             a.m_MixingResult = Scene.Text();
