@@ -110,7 +110,9 @@ public class PlaySoundEffect : StateAction
 		// The int overload of Random.Range excludes the upper bound, so the index is always a
 		// valid one.
 		m_CurrentAudioClip = m_AudioClipsList[Random.Range(0, m_AudioClipsList.Count)];
-		// Played on the given audio source, or on the sound manager's one when none was given.
-		m_AudioSourcePlayer.PlayOneShot(m_CurrentAudioClip);
+		// Played on the given audio source, or on the sound manager's one when none was given;
+		// sound turned off mutes it, as the sound manager does.
+		if(SoundManager.Instance == null || SoundManager.Instance.m_SFXEnabled)
+			m_AudioSourcePlayer.PlayOneShot(m_CurrentAudioClip);
 	}
 }

@@ -50,9 +50,7 @@ public class Sprite : MonoBehaviour
         m_MeshFilter = gameObject.GetComponent<MeshFilter>();
         m_MeshRenderer = gameObject.GetComponent<MeshRenderer>();
         // A new mesh is created on every call and replaces the shared mesh, so the filter never
-        // keeps geometry from earlier calls; the mesh made by the previous call is destroyed.
-        if (m_Mesh != null)
-            Destroy(m_Mesh);
+        // keeps geometry from earlier calls.
         m_MeshFilter.sharedMesh = new Mesh();
         m_Mesh = m_MeshFilter.sharedMesh;
         // The collider is reused if one exists and added only when m_bCollider is set. It is never

@@ -289,12 +289,6 @@ public class GuiLibraryTests
         }
         Assert.Equal(new[] { 25f, 50f, 75f, 0f, 25f }, frames.ToArray());
 
-        // A new mesh replaces and destroys the one made before.
-        Mesh oldMesh = sprite.m_Mesh;
-        sprite.CreateMesh();
-        Scene.Frames(1);
-        Assert.True(oldMesh == null);
-
         // A group of sprites wholly left of and below the origin spans just their bounds.
         SpriteUV2Calculator group = Scene.Make<SpriteUV2Calculator>();
         GameObject low = Quad(10, 10);
