@@ -168,6 +168,22 @@ public class BattleTests
     }
 
     [Fact]
+    public void ALetterTileListensOnceAndOnlyToItsCurrentLetter()
+    {
+        new Battles("Level1-1", DifficultLevel.EASY);
+        LetterScript tile = Scene.Letter();
+        Letter first = LetterHelper.GetLetter('A'), second = LetterHelper.GetLetter('B');
+        tile.SetLetter(first);
+        tile.SetLetter(first);
+        Assert.Single(((System.Delegate)Scene.Get(first, "LetterChanged")).GetInvocationList());
+        tile.SetLetter(second);
+        Assert.Null(Scene.Get(first, "LetterChanged"));
+        Assert.Null(Scene.Get(first, "LetterExchanged"));
+        second.SetCharacter('C');
+        Assert.Equal("C", tile.letterText.Text);
+    }
+
+    [Fact]
     public void StatChangesThatCancelOutLeaveNothingToCountDown()
     {
         Battles battle = new Battles("Level1-1", DifficultLevel.EASY);
