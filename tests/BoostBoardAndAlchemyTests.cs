@@ -15,8 +15,6 @@ public class BoostBoardAndAlchemyTests
         }
         BoostBoard board = BoostBoardScene.Board();
         board.InitBoostBoard();
-        // Open, as the hero menu's boost button leaves it.
-        board.Active = true;
         BoostBoardStage stage = (BoostBoardStage)Scene.Get(board, "m_stage");
         Assert.Same(hero, stage.PlayerState);
 

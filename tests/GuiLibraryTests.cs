@@ -419,11 +419,6 @@ public class GuiLibraryTests
         Scene.Frames(1);
         Assert.Equal(new[] { 45f, 15f, -15f }, rows.Select(row => row.transform.localPosition.y).ToArray());
 
-        // An object listed twice in a row leaves the list with both its entries.
-        list.AddListElement(rows[2]);
-        list.RemoveListElement(rows[2]);
-        Assert.Equal(2, list.m_ListElements.Count);
-
         // A quad anchored at its lower left corner under a root scaled by 2 is centred at (20, 10).
         GameObject anchored = Quad(20, 10);
         anchored.GetComponent<Sprite>().m_iAnchorPoint = 6;

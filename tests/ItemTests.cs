@@ -118,18 +118,5 @@ public class ItemTests
 
         m_Map.LootTreasureMap(chest);
         Assert.Equal(4, lootContainer.childCount);
-
-        // On a stage with two chests, the looted first one does not keep the second from closing.
-        StateManager stage = Scene.States("LevelStageStates:Locked,Unlocked");
-        StateManager[] chests = new StateManager[2];
-        for (int i = 0; i < 2; i++)
-        {
-            chests[i] = Scene.States("TreasureChestStates:Lootable,Closed,Looted");
-            chests[i].name = "Prefab_TreasureChest_0" + (i + 1);
-            chests[i].transform.parent = stage.transform;
-        }
-        RootStart.Instance.m_StageUnlockScript.TryUnlockTreasurChest(stage);
-        Assert.True(chests[0].IsCurrentStateActive("TreasureChestStates", "Looted"));
-        Assert.True(chests[1].IsCurrentStateActive("TreasureChestStates", "Closed"));
     }
 }

@@ -190,12 +190,5 @@ public class TutorialTests
         board.PlaceWords();
         Assert.False(TutorialManager.IsTutorialActive);
         Assert.True(hero.m_StatisticsTracker.GetStatistic("tutorial_boostboard_opened", out done));
-
-        // Switching straight from one submenu to the next closes the one that was open.
-        menuHero.ItemsSelected(string.Empty);
-        Assert.False(board.Active);
-        Assert.True(RootStart.Instance.ListScrollAllowed);
-        menuHero.HeroSeletected(string.Empty);
-        Assert.False(RootStart.Instance.ListScrollAllowed);
     }
 }

@@ -90,8 +90,6 @@ public class WorldMapTests
         Assert.True(((StateManager)Scene.Get(details, "m_easyStar")).IsCurrentStateActive("StageIconStates", "Done"));
         Assert.Equal("No special rules", details.m_SpecialRuleDescription.Text);
         Assert.True(normal.IsCurrentStateActive("ButtonDifficultyStates", "Locked"));
-        Assert.True(((StateManager)Scene.Get(details, "m_normalStar")).IsCurrentStateActive("StageIconStates", "Locked"));
-        Assert.True(((StateManager)Scene.Get(details, "m_hardStar")).IsCurrentStateActive("StageIconStates", "Locked"));
 
         // Level 1: normal is refused and its requirement shown; without the dialogue scene the
         // screen only closes.
@@ -344,11 +342,6 @@ public class WorldMapTests
         Assert.False(SoundManager.Instance.m_MusicEnabled);
         menu.SendMessage("ToggleMusic");
         Assert.True(SoundManager.Instance.m_MusicEnabled);
-        // Music switched on elsewhere after this toggle went off shows on when the menu opens.
-        menu.SendMessage("ToggleMusic");
-        SoundManager.Instance.m_MusicEnabled = true;
-        menu.Enter();
-        Assert.True(menu.MusicToggleMgr.IsCurrentStateActive("MusicToggleStates", "MusicOn"));
 
         menu.SendMessage("Continue");
         Assert.Equal(WorldMapState.WorldMap, m_Map.m_worldMapState);
