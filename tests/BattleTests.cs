@@ -159,7 +159,8 @@ public class BattleTests
         // The opponent weighs a word by its squares: HAT across the word doubler at (4,2), and ART
         // down over the letter doubler at (5,6), which doubles the R alone.
         battle = new Battles("Level1-1", DifficultLevel.EASY);
-        List<Word> words = new List<Word> { new Word(3 + 2 * 9, Directions.Right, "HAT", battle.Stage), new Word(5 + 5 * 9, Directions.Down, "ART", battle.Stage) };
+        int size = battle.Stage.SizeX;
+        List<Word> words = new List<Word> { new Word(3 + 2 * size, Directions.Right, "HAT", battle.Stage), new Word(5 + 5 * size, Directions.Down, "ART", battle.Stage) };
         object[] arguments = { words, new List<int>(), battle.Stage };
         typeof(AICharacter).GetMethod("CalculateWordPower", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle.Logic.AiPlayerState, arguments);
         int hat = 2 * (LetterHelper.GetCharacterPower('H') + LetterHelper.GetCharacterPower('A') + LetterHelper.GetCharacterPower('T'));
