@@ -117,9 +117,13 @@ public class Fade : StateAction
 		// Receive object infos
 		FadeObject cFadeObject = GetFadeObject(goObject);
 		
-		// In speed mode an object that reached its end waits there for the others.
+		// In speed mode an object that reached its end waits there for the others; the action is
+		// done once they have reached theirs or are destroyed.
 		if(cFadeObject.m_bDone)
+		{
+			m_Done = AllObjectsDone(go => GetFadeObject(go).m_bDone);
 			return;
+		}
 		
 		// calculate from fade value
 		if(m_bFrom == true)
@@ -152,14 +156,14 @@ public class Fade : StateAction
 		{
 			// Receive value to fade
 			// Change color
-			cColor.a += Time.deltaTime * (Mathf.Sign(fDir) * m_fSpeed);
+			cColor.a += Time.deltaTime * (System.Math.Sign(fDir) * m_fSpeed);
 			// Finishes once the alpha is within one frame's step of the target, and snaps it to
 			// fEnd so it does not overshoot. The action is done once every object has.
 			if(Mathf.Abs(Mathf.Abs(cColor.a) - Mathf.Abs(fEnd)) < (m_fSpeed * Time.deltaTime))
 			{
 				cColor.a = fEnd;
 				GetFadeObject(goObject).m_bDone = true;
-				m_Done = m_FadeObjects.TrueForAll(o => o.m_bDone);
+				m_Done = AllObjectsDone(go => GetFadeObject(go).m_bDone);
 			}
 			// Written to the material the alpha was read from.
 			if(m_bInstantiateMaterial)

@@ -40,15 +40,16 @@ public class ListElement
         MeshFilter[] SubMeshFilterList = goElement.GetComponentsInChildren<MeshFilter>();
         for (int i = 0; i < SubMeshFilterList.Length; i++)
         {
-            // Only the root's localScale is used, so child scale and rotation are ignored.
+            // Only the root's localScale is used, so child scale and rotation are ignored in the
+            // extents.
             v3BoundsExtents.x = SubMeshFilterList[i].sharedMesh.bounds.extents.x * goElement.transform.localScale.x;
             v3BoundsExtents.y = SubMeshFilterList[i].sharedMesh.bounds.extents.y * goElement.transform.localScale.y;
             v3BoundsExtents.z = SubMeshFilterList[i].sharedMesh.bounds.extents.z * goElement.transform.localScale.z;
 
-            // The mesh-local bounds center is scaled like the extents before it is added to the
-            // world position.
+            // The mesh-local bounds center is scaled like the extents and turned by the mesh's
+            // rotation before it is added to the world position.
             Vector3 v3Center = SubMeshFilterList[i].sharedMesh.bounds.center;
-            v3TempExtents = SubMeshFilterList[i].gameObject.transform.position + new Vector3(v3Center.x * goElement.transform.localScale.x,
+            v3TempExtents = SubMeshFilterList[i].gameObject.transform.position + SubMeshFilterList[i].gameObject.transform.rotation * new Vector3(v3Center.x * goElement.transform.localScale.x,
                 v3Center.y * goElement.transform.localScale.y, v3Center.z * goElement.transform.localScale.z);
 
             if (v3NewMin.x > (v3TempExtents.x - v3BoundsExtents.x))

@@ -82,9 +82,11 @@ public class Rotate:StateAction
 		
 		RotateObject actObject = GetRotateObject(goObject);
 		
-		// In speed mode an object that reached its end waits there for the others.
+		// In speed mode an object that reached its end waits there for the others; the action is
+		// done once they have reached theirs or are destroyed.
 		if (actObject.m_bDone)
 		{
+			m_Done = AllObjectsDone(go => GetRotateObject(go).m_bDone);
 			return;
 		}
 		
@@ -123,7 +125,7 @@ public class Rotate:StateAction
 				goObject.transform.eulerAngles = v3End;
 				GetRotateObject(goObject).m_bDone = true;
 				// The action is done once every object has reached its end.
-				m_Done = m_RotateObjects.TrueForAll(o => o.m_bDone);
+				m_Done = AllObjectsDone(go => GetRotateObject(go).m_bDone);
 			}
 		}
 		else if ( m_bActionTime )

@@ -74,9 +74,11 @@ public class Scale:StateAction
 		
 		ScaleObject actObject = GetScaleObject(goObject);
 		
-		// In speed mode an object that reached its end waits there for the others.
+		// In speed mode an object that reached its end waits there for the others; the action is
+		// done once they have reached theirs or are destroyed.
 		if (actObject.m_bDone)
 		{
+			m_Done = AllObjectsDone(go => GetScaleObject(go).m_bDone);
 			return;
 		}
 		
@@ -107,7 +109,7 @@ public class Scale:StateAction
 				goObject.transform.localScale = v3End;
 				GetScaleObject(goObject).m_bDone = true;
 				// The action is done once every object has reached its end.
-				m_Done = m_ScaleObjects.TrueForAll(o => o.m_bDone);
+				m_Done = AllObjectsDone(go => GetScaleObject(go).m_bDone);
 			}
 		}
 		else if ( m_bActionTime )

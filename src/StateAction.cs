@@ -189,6 +189,16 @@ public abstract class StateAction
 		}
 	}
 	
+	/// <summary>
+	/// Whether isDone holds for every affected object that still exists, including those Reason
+	/// has not reached yet.
+	/// </summary>
+	protected bool AllObjectsDone(Predicate<GameObject> isDone)
+	{
+		return m_GameObjects.TrueForAll(go => go == null || isDone(go))
+			&& (m_TagGameObjects == null || Array.TrueForAll(m_TagGameObjects, go => go == null || isDone(go)));
+	}
+	
 	protected bool ActAllowed()
 	{
 		// Delay counts down by frame time, e.g. a 0.5 s delay is about 30 frames at 60 fps.

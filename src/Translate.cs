@@ -93,9 +93,14 @@ public class Translate:StateAction
 		
 		TranslateObject actObject = GetTranslateObject(goObject);
 		
-		// In speed mode an object that reached its end waits there for the others.
+		// In speed mode an object that reached its end waits there for the others; the action is
+		// done once they have reached theirs or are destroyed.
 		if (actObject.m_bDone)
 		{
+			if(AllObjectsDone(go => GetTranslateObject(go).m_bDone))
+			{
+				StopAction();
+			}
 			return;
 		}
 		
@@ -151,7 +156,7 @@ public class Translate:StateAction
 				}
 				GetTranslateObject(goObject).m_bDone = true;
 				// The action is done once every object has reached its end.
-				if(m_TranslateObjects.TrueForAll(o => o.m_bDone))
+				if(AllObjectsDone(go => GetTranslateObject(go).m_bDone))
 				{
 					StopAction();
 				}

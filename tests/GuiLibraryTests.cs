@@ -137,12 +137,17 @@ public class GuiLibraryTests
     [Fact]
     public void SpeedActionsWaitForEveryObjectToReachItsEnd()
     {
-        // The near object is half-way to every end already; the far one starts at the beginning.
-        GameObject near = Scene.Make<MeshRenderer>().gameObject, far = Scene.Make<MeshRenderer>().gameObject;
+        // The first object is on every end already, the near one half-way there or closer, the far
+        // one at the beginning.
+        GameObject arrived = Scene.Make<MeshRenderer>().gameObject, near = Scene.Make<MeshRenderer>().gameObject, far = Scene.Make<MeshRenderer>().gameObject;
+        arrived.transform.position = new Vector3(10, 0, 0);
+        arrived.transform.localScale = new Vector3(2, 2, 2);
+        arrived.transform.eulerAngles = new Vector3(0, 0, 90);
+        arrived.renderer.sharedMaterial = new Material { color = new Color(1, 1, 1, 0) };
         near.transform.position = new Vector3(5, 0, 0);
-        near.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
+        near.transform.localScale = new Vector3(1.75f, 1.75f, 1.75f);
         near.transform.eulerAngles = new Vector3(0, 0, 45);
-        near.renderer.sharedMaterial = new Material { color = new Color(1, 1, 1, 0.5f) };
+        near.renderer.sharedMaterial = new Material { color = new Color(1, 1, 1, 0.25f) };
         far.renderer.sharedMaterial = new Material { color = new Color(1, 1, 1, 1) };
         Translate move = new Translate { m_bTo = true, m_v3To = new Vector3(10, 0, 0), m_bSpeed = true, m_fSpeed = 10f };
         Scale scale = new Scale { m_bTo = true, m_v3To = new Vector3(2, 2, 2), m_bSpeed = true, m_fSpeed = 1f };
@@ -151,18 +156,23 @@ public class GuiLibraryTests
         StateAction[] actions = { move, scale, rotate, fade };
         foreach (StateAction action in actions)
         {
-            action.m_GameObjects.AddRange(new[] { near, far });
+            action.m_GameObjects.AddRange(new[] { arrived, near, far });
         }
         Machine(actions).ChangeState("Move", "B");
 
-        Scene.Frames(75);
-        foreach (GameObject go in new[] { near, far })
+        Scene.Frames(20);
+        foreach (GameObject go in new[] { arrived, near })
         {
             Assert.Equal(10f, go.transform.position.x, 3);
             Assert.Equal(2f, go.transform.localScale.x, 3);
             Assert.Equal(90f, go.transform.eulerAngles.z, 1);
             Assert.Equal(0f, go.renderer.sharedMaterial.color.a, 3);
         }
+        Assert.All(actions, action => Assert.False(action.m_Done));
+
+        // The far object is destroyed on its way, and each action ends with the others on their end.
+        Object.Destroy(far);
+        Scene.Frames(2);
         Assert.All(actions, action => Assert.True(action.m_Done));
     }
 
@@ -419,12 +429,16 @@ public class GuiLibraryTests
         Scene.Frames(1);
         Assert.Equal(new[] { 45f, 15f, -15f }, rows.Select(row => row.transform.localPosition.y).ToArray());
 
-        // A quad anchored at its lower left corner under a root scaled by 2 is centred at (20, 10).
+        // A quad anchored at its lower left corner under a root scaled by 2 and turned a quarter
+        // about z is centred at (-10, 20).
         GameObject anchored = Quad(20, 10);
         anchored.GetComponent<Sprite>().m_iAnchorPoint = 6;
         anchored.GetComponent<Sprite>().CreateMesh();
         anchored.transform.localScale = new Vector3(2, 2, 2);
-        Assert.Equal(new Vector3(20, 10, 0), new ListElement(anchored).v3Offset);
+        anchored.transform.eulerAngles = new Vector3(0, 0, 90);
+        Vector3 offset = new ListElement(anchored).v3Offset;
+        Assert.Equal(-10f, offset.x, 3);
+        Assert.Equal(20f, offset.y, 3);
     }
 
     [Fact]
