@@ -128,8 +128,7 @@ public class AICharacter : Character, ICharacter
 
         // Keys are letter positions in the current word, values are line ratings; only lines rated
         // above zero are present.
-        Dictionary<int, int> possibleLines = new Dictionary<int, int>();
-        possibleLines = CalculateWordLines(stage);
+        Dictionary<int, int> possibleLines = CalculateWordLines(stage);
 
         int maxLength = m_AISettings.MaxWordLength;
         // The one-shot length cap is used once and then cleared, so it only affects this crossing
@@ -1071,7 +1070,7 @@ public class AICharacter : Character, ICharacter
         BattleLogic status = stage.GameState;
 
         //declare loop variables.
-        PlayableWordCollection possibleWordCollection = new PlayableWordCollection();
+        PlayableWordCollection possibleWordCollection;
 
         Debug.Log("Get Word Range from " + m_AISettings.MinWordLength + " to " + m_AISettings.MaxWordLength);
         List<string> range = DIContainer.GetDictionaryService().GetWordRange(m_AISettings.MinWordLength,
@@ -1080,12 +1079,12 @@ public class AICharacter : Character, ICharacter
         if (dir == Directions.Right)
         {
             //get playable list
-            possibleWordCollection = (PlayableWordCollection)status.DicGraph.GetPlayableWords(stage.CurrentWord.WordString, left, right, before, after - stage.CurrentWord.WordString.Length, range);
+            possibleWordCollection = status.DicGraph.GetPlayableWords(stage.CurrentWord.WordString, left, right, before, after - stage.CurrentWord.WordString.Length, range);
         }
         else
         {
             //get playable list
-            possibleWordCollection = (PlayableWordCollection)status.DicGraph.GetPlayableWords(stage.CurrentWord.WordString, before, after, left, right - stage.CurrentWord.WordString.Length, range);
+            possibleWordCollection = status.DicGraph.GetPlayableWords(stage.CurrentWord.WordString, before, after, left, right - stage.CurrentWord.WordString.Length, range);
         }
 
         //Loop the playable list

@@ -112,7 +112,7 @@ public abstract class BaseGuiGrid : InfrastructureComponentMonoBehaviour
 
             if (Physics.Raycast(m_draggedLetter.transform.position, Vector3.forward, out hit, Mathf.Infinity, layerMask))
             {
-                GridScript hitGrid = ((GameObject)hit.transform.gameObject).GetComponent(typeof(GridScript)) as GridScript;
+                GridScript hitGrid = hit.transform.gameObject.GetComponent(typeof(GridScript)) as GridScript;
 
                 // Same square as last frame: the highlight is already correct, so Update ends
                 // here.
@@ -166,7 +166,7 @@ public abstract class BaseGuiGrid : InfrastructureComponentMonoBehaviour
 
             if (Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask))
             {
-                GridScript hitGrid = ((GameObject)hit.transform.gameObject).GetComponent(typeof(GridScript)) as GridScript;
+                GridScript hitGrid = hit.transform.gameObject.GetComponent(typeof(GridScript)) as GridScript;
 
                 // Occupied squares and hits without a GridScript never show a popup.
                 if(hitGrid == null || hitGrid.square.Letter != null)
@@ -651,7 +651,7 @@ public abstract class BaseGuiGrid : InfrastructureComponentMonoBehaviour
             
             ls.active = false;
 
-            SetLetterAttributesInLetterScript(ls.GetLetter(), m_unusedLetters[0] as LetterScript, true);
+            SetLetterAttributesInLetterScript(ls.GetLetter(), m_unusedLetters[0], true);
             m_letters.Add(m_unusedLetters[0]);
             m_unusedLetters.RemoveAt(0);
 
@@ -689,7 +689,7 @@ public abstract class BaseGuiGrid : InfrastructureComponentMonoBehaviour
         // Show win or loose popup
         PopupLevelUp popup = RootStart.Instance.m_LevelupPopup;
 
-		((Component)popup).gameObject.SetActiveRecursively(true);
+		popup.gameObject.SetActiveRecursively(true);
 
         if (args.playerWins)
         {

@@ -846,7 +846,6 @@ public class BaseStage
         int orgRowIndex = wArray[0].Squares[0].RowIndex;
         bool playedLetterUsed = false;
         int jokerSquare = -1;
-		int selectableGridLength = 8*8-1;
 		
 		//check all words for validity
         foreach (Word w in wArray)
@@ -1041,7 +1040,6 @@ public class BaseStage
     {
 
         int foundJokers = 0;
-        Word newWord = GetPlayerPlacedWord(wArray);
         foreach (Square sq in Squares)
         {
             if (sq.Letter != null)

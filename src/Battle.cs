@@ -479,8 +479,7 @@ public class Battle : BaseGuiGrid
             List<int> energyIndex = changes.m_energyPosition;
             m_placedWordLength = changes.m_wordLength;
 
-            List<Vector3> letterPositions = new List<Vector3>();
-            letterPositions = GetLetterPositions();
+            List<Vector3> letterPositions = GetLetterPositions();
 
             foreach (int damageInd in damageIndex)
             {
@@ -1228,7 +1227,7 @@ public class Battle : BaseGuiGrid
                 // Compares references, so only this exact letter object is removed, never a
                 // different letter with the same character. Removing while indexing forward shifts
                 // the remaining items, but each instance is removed once.
-                if ((object)toRemove == (object)DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).LetterPool[i])
+                if (toRemove == DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).LetterPool[i])
                 {
                     Debug.Log("foun letter remove it");
                     DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).LetterPool.Remove(toRemove);

@@ -391,7 +391,7 @@ public class BattleStage : BaseStage
         // The grid is capped at 81 squares, for example 9x9. The check runs after the AI and both
         // players were already set up and the event handlers attached, so those steps have
         // happened even when this throws.
-        if (this.sizeX * this.sizeY > 81)
+        if (this.sizeX * this.sizeY > MaxSquareNum)
         {
             throw (new ArgumentException("The given stage size requires has too many squares."));
         }
