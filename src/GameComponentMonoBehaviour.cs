@@ -12,7 +12,7 @@ public abstract class GameComponentMonoBehaviour : MonoBehaviour, IGameComponent
     {
         DIContainer.GetGameComponentService().Add(this);
 
-        m_StateMgr = GetComponent<StateManager>() as StateManager;
+        m_StateMgr = GetComponent<StateManager>();
 
         OnAwake();
     }

@@ -95,11 +95,11 @@ public class HumanCharacter : Character, ICharacter
 				GenerateRequirementFields ();
 				
 				// Letters are indexed as char minus 'A' (65), so 26 slots cover 'A' to 'Z' only.
-				m_letterCountArray = new int[26];
-				m_letterCountCurrentArray = new int[26];
-				m_letterQualityArray = new int[26];
+				m_letterCountArray = new int[LetterHelper.m_AlphabetLength];
+				m_letterCountCurrentArray = new int[LetterHelper.m_AlphabetLength];
+				m_letterQualityArray = new int[LetterHelper.m_AlphabetLength];
 				//fill all letters with 0
-				for (int i = 0; i < 26; i++) {
+				for (int i = 0; i < LetterHelper.m_AlphabetLength; i++) {
 						m_letterCountCurrentArray [i] = 0;
 						m_letterCountArray [i] = 0;
 						m_letterQualityArray [i] = 0;
@@ -148,9 +148,9 @@ public class HumanCharacter : Character, ICharacter
 				//shuffle all entries, so that the vocals won't be all in the first row
 				ShuffleArray (ref BoostBoardRequirmentFields);
 				//generate the string for debug purpose
-				string zwServer = string.Empty;
+				string requirementString = string.Empty;
 				foreach (char c in BoostBoardRequirmentFields) {
-						zwServer += c.ToString ();
+						requirementString += c.ToString ();
 				}
 		}
 
@@ -398,7 +398,7 @@ public class HumanCharacter : Character, ICharacter
 		public int GetLetterCount (char c)
 		{
 				// c - 65 maps 'A'..'Z' to 0..25. Any other char falls outside the array.
-				return m_letterCountArray [c - 65];
+				return m_letterCountArray [c - LetterHelper.m_AlphabetOffset];
 		}
 		
 		/// <param name="c">
@@ -409,7 +409,7 @@ public class HumanCharacter : Character, ICharacter
 		/// </returns>
 		public int GetLetterCountCurrent (char c)
 		{
-				return m_letterCountCurrentArray [c - 65];
+				return m_letterCountCurrentArray [c - LetterHelper.m_AlphabetOffset];
 		}
 		
 		/// <summary>
@@ -417,7 +417,7 @@ public class HumanCharacter : Character, ICharacter
 		/// </summary>
 		public void ResetCurrentLetterCount ()
 		{
-				for (int i = 0; i < 26; i++) {
+				for (int i = 0; i < LetterHelper.m_AlphabetLength; i++) {
 						m_letterCountCurrentArray [i] = m_letterCountArray [i];
 				}
 		}
@@ -432,7 +432,7 @@ public class HumanCharacter : Character, ICharacter
 		{
 				// Only the per-battle count changes here. ResetCurrentLetterCount later restores
 				// it from the permanent count.
-				m_letterCountCurrentArray [c - 65] += value;
+				m_letterCountCurrentArray [c - LetterHelper.m_AlphabetOffset] += value;
 		}
 		
 		/// <param name="c">
@@ -441,8 +441,8 @@ public class HumanCharacter : Character, ICharacter
 		public void AddPermanentLetter (char c)
 		{
 				// Raises both counts, so the letter survives the next ResetCurrentLetterCount.
-				m_letterCountCurrentArray [c - 65]++;
-				m_letterCountArray [c - 65]++;
+				m_letterCountCurrentArray [c - LetterHelper.m_AlphabetOffset]++;
+				m_letterCountArray [c - LetterHelper.m_AlphabetOffset]++;
 		}
 		#endregion
 		#region Letter Quality
@@ -459,7 +459,7 @@ public class HumanCharacter : Character, ICharacter
 				if (c == '*' || c == '?') {
 						return 2;
 				}
-				return m_letterQualityArray [c - 65];
+				return m_letterQualityArray [c - LetterHelper.m_AlphabetOffset];
 		}
 	
 		
@@ -476,8 +476,8 @@ public class HumanCharacter : Character, ICharacter
 		{
 				// Quality stops at 2. Once there, the call returns false and leaves the value
 				// unchanged.
-				if (m_letterQualityArray [(c) - 65] < 2) {
-						m_letterQualityArray [(c) - 65]++;
+				if (m_letterQualityArray [(c) - LetterHelper.m_AlphabetOffset] < 2) {
+						m_letterQualityArray [(c) - LetterHelper.m_AlphabetOffset]++;
 						return true;
 				}
 				return false;

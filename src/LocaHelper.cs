@@ -57,7 +57,7 @@ class LocaHelper
 
 		if( locaDict != null && locaDict.ContainsKey( ident ) )
 		{
-			retText = locaDict[ident] as string;
+			retText = locaDict[ident];
 		}
 		
 		if(retText != null){ return retText.Replace("//n", "/n"); }
