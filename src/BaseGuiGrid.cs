@@ -557,9 +557,9 @@ public abstract class BaseGuiGrid : InfrastructureComponentMonoBehaviour
                     if (m_draggedLetter.transform.parent.gameObject.layer != 8)
                     {
                         if(TutorialManager.IsTutorialActive &&
-						   InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone( DIContainer.GetPlayerService().GetPlayer<HumanCharacter>( RootStart.Instance.SelectedProfile ), 3, false))
+						   InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone( DIContainer.GetPlayerService().GetPlayer<HumanCharacter>( RootStart.Instance.SelectedProfile ), TutorialManager.CONST_TUTORIAL_STEP3_EXCHANGE_LETTERS, false))
                         {
-                            InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep( DIContainer.GetPlayerService().GetPlayer<HumanCharacter>( RootStart.Instance.SelectedProfile ), 4);
+                            InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep( DIContainer.GetPlayerService().GetPlayer<HumanCharacter>( RootStart.Instance.SelectedProfile ), TutorialManager.CONST_TUTORIAL_STEP4_BUY_LETTERS);
                         }
                         
 

@@ -815,7 +815,7 @@ public class Battle : BaseGuiGrid
                     m_turnStep++;
 
                     // Handle first tutorial step
-                    InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), 5);
+                    InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), TutorialManager.CONST_TUTORIAL_STEP5_POSSIBLE_WORD_PLACEMENT);
                     break;
                 }
             case TurnStep.WordPlace:
