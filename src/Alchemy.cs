@@ -102,15 +102,15 @@ public class Alchemy : ComponentElement
 		/// </summary>
 		internal void UpdateFormulas(HumanCharacter humanCharacter)
 		{
-			string toLower = string.Empty;
+			string capitalizedName = string.Empty;
 			int i = -1;
 			foreach (AlchemyItemData item in DIContainer.GetItemRepositoryService().GetAlchemyRepositoryItemList())
 			{
 				i++;
 				m_FormulaButtons[i].alchemyItem = item;
 				char[] parts = item.Name.ToCharArray();
-				toLower = parts[0].ToString().ToUpper() + item.Name.Substring(1);
-				m_FormulaButtons[i].m_IconSprite.ChangeTextureAtlasTexture("Gen_Icon_Consumable_" + toLower);
+				capitalizedName = parts[0].ToString().ToUpper() + item.Name.Substring(1);
+				m_FormulaButtons[i].m_IconSprite.ChangeTextureAtlasTexture("Gen_Icon_Consumable_" + capitalizedName);
 			
 				// Only the recipe mixed last gets a short pop on its amount label: scale to 1.5
 				// over 0.25s, then back to 1 after a 0.25s delay.
@@ -272,10 +272,10 @@ public class Alchemy : ComponentElement
 		{
 				if(ingredient != null && ingredient != null && !ingredient.Equals(string.Empty))
 				{
-						string toLower;
+						string capitalizedName;
 						char[] parts = ingredient.ToCharArray();
-						toLower = parts[0].ToString().ToUpper() + ingredient.Substring(1);
-						spriteToChange.ChangeTextureAtlasTexture("Gen_Icon_Ingredient_" + toLower);
+						capitalizedName = parts[0].ToString().ToUpper() + ingredient.Substring(1);
+						spriteToChange.ChangeTextureAtlasTexture("Gen_Icon_Ingredient_" + capitalizedName);
 				}
 				else
 				{
@@ -386,7 +386,7 @@ public class Alchemy : ComponentElement
 
 				HumanCharacter player = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile);
 				// Tutorial step 9 is marked done on the first mix and tracked once.
-				if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, 9, true))
+				if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, TutorialStep.fireworks_take_book_to_stibitz, true))
 				{
 						player.m_StatisticsTracker.Track("tutorial_alchemy_opened", 1);
 						player.SaveCurrentSelectedCharacter();
@@ -522,7 +522,7 @@ public class Alchemy : ComponentElement
 		/// </summary>
 		void MixingDone()
 		{
-				InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), 10);
+				InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), TutorialStep.querfeldein_stibitz_speech_begin);
 				m_MixingPopup.ChangeState("MixingPopupState", "Inactive");
 				UpdateIngredients(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile));
 				UpdateFormulas(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile));

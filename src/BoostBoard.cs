@@ -178,7 +178,7 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
                             // letter stays the same across sessions.
                             if (DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostBoardRequirmentFields[reqCount] == ' ')
                             {
-                                letter = ((char)(rand.Next(0, 26) + 65)).ToString();
+                                letter = ((char)(rand.Next(0, LetterHelper.m_AlphabetLength) + LetterHelper.m_AlphabetOffset)).ToString();
                                 DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostBoardRequirmentFields[reqCount] = letter[0];
                                 DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).SaveCurrentSelectedCharacter();
                             }
@@ -230,7 +230,7 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
             m_GridSquares[x] = new GridScript[15];
             for (int y = 0; y < m_GridSquares[x].Length; y++)
             {
-                GameObject child = (GameObject)GameObject.Find("GridField_" + x + "_" + y);
+                GameObject child = GameObject.Find("GridField_" + x + "_" + y);
                 m_GridSquares[x][y] = (GridScript)child.GetComponent(typeof(GridScript));
             }
         }
@@ -311,9 +311,9 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
     public void ShowLetterBar(string param)
     {
         // if tut is running, show that word wizard as well
-        if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), 14, false))
+        if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), TutorialStep.select_purple_upgrade, false))
         {
-            InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), 16);
+            InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), TutorialStep.select_purple_upgrade_2);
         }
         SetKeyboardVisible(!m_keyboardVisible);
     }
@@ -391,7 +391,7 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
     {
         HumanCharacter player = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile);
         // CheckTutorialStep
-        InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, 16, true);
+        InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, TutorialStep.select_purple_upgrade_2, true);
         // Statistics tracking
         player.m_StatisticsTracker.Track("tutorial_boostboard_opened", 1, true);
         player.SaveCurrentSelectedCharacter();
@@ -447,7 +447,7 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
             m_rewardList.RemoveAt(0);
         }
 
-        BoostUpPopUpScript boostupScript = (BoostUpPopUpScript)InfrastructureComponentContainer.Get<BoostUpPopUpScript>();
+        BoostUpPopUpScript boostupScript = InfrastructureComponentContainer.Get<BoostUpPopUpScript>();
 
         string titelText = LocaHelper.Tr("desc_boostboard_boostup_popup_titel", "*Boost Up*");
         string mainText = LocaHelper.Tr("desc_boostboard_boostup_popup_maintext", "Gratulation!\nYou have Reached\n a new Boost Level");
@@ -533,13 +533,10 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
     {
         m_oldBoostValue = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostPower;
         Word[] words = m_boostBoardLogic.Stage.GetAllWords();
-        int tempPower = 0;
         int power = 0;
         foreach (Word w in words)
         {
-            tempPower = CalculateWordPower(w);
-
-            power = power + tempPower;
+            power = power + CalculateWordPower(w);
         }
         RootStart.Instance.ScreenLog("BoostBoard got " + power + " power");
         DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostPower = power;
@@ -751,9 +748,9 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
             }
             if (GUI.Button(new Rect(40, 400, 100, 50), "Buy Letter"))
             {
-                for (int i = 0; i < 26; i++)
+                for (int i = 0; i < LetterHelper.m_AlphabetLength; i++)
                 {
-                    DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).AddPermanentLetter((char)(i + 65));
+                    DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).AddPermanentLetter((char)(i + LetterHelper.m_AlphabetOffset));
                     DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).SaveCurrentSelectedCharacter();
                 }
                 DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).SaveCurrentSelectedCharacter();
@@ -769,8 +766,8 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
                 {
                     tempCounter++;
                     if (tempCounter >= 5000) break;
-                    int rnd = UnityEngine.Random.Range(0, 26);
-                    if (!DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).UpgradeLetterQuality((char)(rnd + 65)))
+                    int rnd = UnityEngine.Random.Range(0, LetterHelper.m_AlphabetLength);
+                    if (!DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).UpgradeLetterQuality((char)(rnd + LetterHelper.m_AlphabetOffset)))
                         i--;
                 }
                 SetBoard();
@@ -982,14 +979,14 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
 
         float size = 72f;
         GameObject newLetter = null;
-        for (int i = 0; i < 26; i++)
+        for (int i = 0; i < LetterHelper.m_AlphabetLength; i++)
         {
             newLetter = (GameObject)Instantiate(keyboardLetterPrefab);
             newLetter.transform.parent = letterRoot.transform;
             float tmp = 6.0f * (size);
             newLetter.transform.localPosition = new Vector3(-tmp + (i % 13) * (size), (1 - i / 13)*(size+14) - size + 30, -50);
             LetterScript letterscript = (LetterScript)newLetter.GetComponent(typeof(LetterScript));
-            Letter letter = LetterHelper.GetLetter((char)(i + 65));
+            Letter letter = LetterHelper.GetLetter((char)(i + LetterHelper.m_AlphabetOffset));
             if (((HumanCharacter)m_stage.PlayerState).GetLetterCountCurrent(letter.Character) == 0)
             {
                 letter.SetHighlightState(HighlightState.Blocked);
@@ -1025,7 +1022,7 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
     /// </summary>
     public void UpdateLetterBar()
     {
-        for (int i = 0; i < 26; i++)
+        for (int i = 0; i < LetterHelper.m_AlphabetLength; i++)
         {
             m_letters[i].SetLetterAttributes();
             if (DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).GetLetterCountCurrent(m_letters[i].GetLetter().Character) <= 0)
@@ -1178,7 +1175,7 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
                     DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).AddLetterCountCurrent(ls.GetLetter().Character, 1);
                 }
                 // if the letter was from the grid or board
-                else if (((GameObject)hit[0].transform.gameObject).name == "BoostKeyBoard")
+                else if (hit[0].transform.gameObject.name == "BoostKeyBoard")
                 {
                     DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).AddLetterCountCurrent(ls.GetLetter().Character, 1);
                     // readd letter to keyboard

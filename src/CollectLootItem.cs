@@ -46,7 +46,7 @@ public class CollectLootItem : MonoBehaviour
         {
             // Anything outside 'A'..'Z' (including '\0') destroys the letter visual and leaves the
             // stored character unchanged, so such loot stays coin loot unless ItemData is set.
-            if ((value - 'A') < 0 || (value - 'A') >= 26)
+            if ((value - 'A') < 0 || (value - 'A') >= LetterHelper.m_AlphabetLength)
             {
                 GameObject.Destroy(m_LetterScript.gameObject);
             }
@@ -90,7 +90,7 @@ public class CollectLootItem : MonoBehaviour
         HumanCharacter player = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile);
         // Either branch ends the first-loot tutorial: the step-6 check succeeding, or the
         // collect_first_loot statistic existing while that tutorial has not ended yet.
-        if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, 6) || (player.m_StatisticsTracker.GetStatistic("collect_first_loot", out m_trackerValue)
+        if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, TutorialStep.loottutorial_one_coins) || (player.m_StatisticsTracker.GetStatistic("collect_first_loot", out m_trackerValue)
             && !player.m_StatisticsTracker.GetStatistic("tutorial_first_loottutorial_end", out m_trackerValue)))
         {
             // just the first loot stuff finished - go to tutorial map
@@ -107,7 +107,7 @@ public class CollectLootItem : MonoBehaviour
             && !player.m_StatisticsTracker.GetStatistic("tutorial_collected_loot_two", out m_trackerValue))
         {
             // just the second loot stuff (chest) finished - show tutorial dialog 2
-            InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, 18);
+            InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, TutorialStep.loottutorial_chest_pressed);
             InfrastructureComponentContainer.Get<CharacterDialogueMgr>().ShowCharacterDialogue(10002, true);
             player.m_StatisticsTracker.Track("tutorial_collected_loot_two", 1);
             player.m_StatisticsTracker.Track("tutorial_go_to_boostboard", 1);

@@ -172,13 +172,13 @@ public class HeroDetails : ComponentElement
         HumanCharacter player = DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile);
         if (TutorialManager.IsTutorialActive)
         {
-            if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, 7, false))
+            if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, TutorialStep.lab_seek_instructions, false))
             {
-                InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(player, 8);
+                InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(player, TutorialStep.fireworks_look_at_book);
             }
-            else if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, 12, false))
+            else if (InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(player, TutorialStep.loottutorial_two_coins_pressed, false))
             {
-                InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(player, 13);
+                InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(player, TutorialStep.select_purple_basic_spell);
             }
 
         }
@@ -188,7 +188,7 @@ public class HeroDetails : ComponentElement
             if (player.m_StatisticsTracker.GetStatistic("tutorial_go_to_boostboard", out m_trackerValue) &&
                 !player.m_StatisticsTracker.GetStatistic("tutorial_boostboard_opened", out m_trackerValue))
             {
-                InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(player, 12);
+                InfrastructureComponentContainer.Get<TutorialManager>().CheckForTutorialStep(player, TutorialStep.loottutorial_two_coins_pressed);
             }
         }
         // Negative z brings the panel in front; Leave resets the world position to the origin.

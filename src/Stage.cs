@@ -48,7 +48,7 @@ public class Stage : MonoBehaviour
         }
         // Check if dialog or tutorial is running
         if (CharacterDialogueMgr.IsDialogueActive
-            || (TutorialManager.IsTutorialActive && (TutorialManager.TutorialStep == 6 || TutorialManager.TutorialStep == 11 || TutorialManager.TutorialStep == 18))
+            || (TutorialManager.IsTutorialActive && (TutorialManager.TutorialStep == TutorialStep.loottutorial_one_coins || TutorialManager.TutorialStep == TutorialStep.second_loot_stage_treasure_desc || TutorialManager.TutorialStep == TutorialStep.loottutorial_chest_pressed))
             )
         {
             // Resets the pressed button visual since the click is refused.

@@ -266,7 +266,7 @@ public class StageDetails : ComponentElement
         // leave stage details
         StateManager mgr = this.GetComponent<StateManager>();
         mgr.ChangeState("StageDetailsStates", "Inactive");
-        InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), 2);
+        InfrastructureComponentContainer.Get<TutorialManager>().CheckToSetTutorialStepDone(DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile), TutorialStep.mixing_full_screen_desc);
 
         // Without a dialogue manager the stage details close but no battle starts.
         if (InfrastructureComponentContainer.Get<CharacterDialogueMgr>() != null)

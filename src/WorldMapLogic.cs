@@ -56,7 +56,6 @@ public class WorldMapLogic : StateLogic
 				// Strips '\r' so CRLF and LF files both give one entry per line. A trailing
 				// newline gives an empty last entry.
 				string strRawlevelFile = strConfigString.Replace ("\r", string.Empty);
-				string[] strSplittedConfig = strRawlevelFile.Split ('\n');
-				return strSplittedConfig;
+				return strRawlevelFile.Split ('\n');
 		}
 }
