@@ -66,7 +66,7 @@ public class StateGroup
 		{
 			if(m_StateIDs[i] == iID)
 			{
-				return (State)m_States[i];
+				return m_States[i];
 			}
 		}
 		return null;
