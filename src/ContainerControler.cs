@@ -64,7 +64,7 @@ public class ContainerControler : MonoBehaviour
         {
             // Orthographic fit: at 1920x1080 with orthographicSize 5, the ratio is about 1.78, so
             // m_Size becomes about 17.8 by 10.
-            float xScreenRatio = (float)Screen.width / (float)Screen.height;
+            float xScreenRatio = (float)Screen.width / Screen.height;
             m_Size.x = (Camera.mainCamera.orthographicSize * xScreenRatio)*2.0f;
             m_Size.y = (Camera.mainCamera.orthographicSize) * 2.0f;
             // The box keeps its anchor at the new size.

@@ -27,8 +27,7 @@ public class FullscreenCameraControl : MonoBehaviour
     public void SetText(string locaID, string dummyText, TextSynchro textSynchro)
     {
         m_FullscreenText = textSynchro;
-        string tmp = LocaHelper.Tr(locaID, dummyText);
-        m_dynamicText = new StringBuilder(tmp);
+        m_dynamicText = new StringBuilder(LocaHelper.Tr(locaID, dummyText));
         m_FullscreenText.Text = m_dynamicText.ToString();
     }
 
