@@ -283,8 +283,8 @@ public class LetterScript : MonoBehaviour
 		try
 		{
 			// Battle letters get their border from highlight changes, so this branch sets it only
-			// elsewhere or in the default game state.
-			if( RootStart.Instance.CurrentGameState == default(GameStateEnum)
+			// elsewhere or on the world map.
+			if( RootStart.Instance.CurrentGameState == GameStateEnum.WorldMap
 			   || !this.gameObject.name.Contains("BattleLetter") )
 			{
 				if (letter.HighlightState == HighlightState.Blocked)
