@@ -589,8 +589,8 @@ public class CharacterDialogueMgr : InfrastructureComponentMonoBehaviour
         //character sprite are above "background" but below character animation
         //during sitting all have alpha so we need to make sure it's opaque now
 
-        m_RightCharacterAnimation.renderer.material.color = new Color(1f, 1f, 1f, 1f);
-        m_LeftCharacterAnimation.renderer.material.color = new Color(1f, 1f, 1f, 1f);
+        m_RightCharacterAnimation.renderer.material.color = Color.white;
+        m_LeftCharacterAnimation.renderer.material.color = Color.white;
         m_RightCharacterAnimation.Stop();
         m_LeftCharacterAnimation.Stop();
 

@@ -137,7 +137,7 @@ public class MainMenu : GameComponentMonoBehaviour
 
     public override void Enter()
     {
-        transform.position = new Vector3(0, 0, 0);
+        transform.position = Vector3.zero;
 
         // Returning from the world map destroys it, so it is rebuilt on the next entry.
         if (DIContainer.GetGameComponentService().Get<WorldMapControl>() != null)
