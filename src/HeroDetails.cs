@@ -197,7 +197,7 @@ public class HeroDetails : ComponentElement
 
     public void Leave()
     {
-        transform.position = new Vector3(0f, 0f, 0f);
+        transform.position = Vector3.zero;
     }
 
 
