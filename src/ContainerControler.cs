@@ -718,7 +718,7 @@ public class ContainerControler : MonoBehaviour
 
         this.UpdateOffset();
 
-        Vector3 v3Size = new Vector3(0.0f, 0.0f, 0.0f);
+        Vector3 v3Size = Vector3.zero;
 
         if (this.m_Axis == eAxis.xy)
         {

@@ -22,7 +22,7 @@ public class Sprite : MonoBehaviour
     public Vector3[] m_v3Vertices = new Vector3[4];
     public float m_fWidth = 10f;
     public float m_fHeight = 10f;
-    public Vector3 m_v3Offset = default(Vector3);
+    public Vector3 m_v3Offset = Vector3.zero;
     public int m_iAnchorPoint = 4;
     public string[] m_sAnchorNames = new string[] { "UL", "UM", "UR", "ML", "MM", "MR", "BL", "BM", "BR" };
     public Rect m_rUV = new Rect(0f, 0f, 32f, 32f);
