@@ -280,7 +280,7 @@ public class BaseStage
         else if (direction == Directions.Down)
         {
             // Steps down the column from the start to the last row.
-            for (int index = iStartingIndex; index < (sizeY) * (SizeX); index += sizeX)
+            for (int index = iStartingIndex; index < sizeY * SizeX; index += sizeX)
             {
                 if (highlight)
                 {

@@ -201,7 +201,7 @@ public class LetterScript : MonoBehaviour
 		}
 
 		// Setting active false also moves the tile back to its start position.
-		active = letter == null ? false : true;
+		active = letter != null;
 
 		if( letter != null)
 		{

@@ -67,7 +67,7 @@ public class Word
         m_Squares.Add(m_Stage.Squares[m_iStartIndex]);
 
         int nextIndex = m_iStartIndex;
-        for (int i = 1; i < (strWord).Length; ++i)
+        for (int i = 1; i < strWord.Length; ++i)
         {
             if (m_Direction == Directions.Right)
                 nextIndex++;
