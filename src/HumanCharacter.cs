@@ -476,8 +476,8 @@ public class HumanCharacter : Character, ICharacter
 		{
 				// Quality stops at 2. Once there, the call returns false and leaves the value
 				// unchanged.
-				if (m_letterQualityArray [(c) - LetterHelper.m_AlphabetOffset] < 2) {
-						m_letterQualityArray [(c) - LetterHelper.m_AlphabetOffset]++;
+				if (m_letterQualityArray [c - LetterHelper.m_AlphabetOffset] < 2) {
+						m_letterQualityArray [c - LetterHelper.m_AlphabetOffset]++;
 						return true;
 				}
 				return false;
@@ -784,7 +784,7 @@ public class HumanCharacter : Character, ICharacter
 								};
 								string[] splittedString = strSavegame [i + 1].Split (c);
 								for (int j = 0; j < splittedString.Length; j++) {
-										m_letterCountArray [j] = Convert.ToInt32 (splittedString [j].ToString ());
+										m_letterCountArray [j] = Convert.ToInt32 (splittedString [j]);
 								}	
 						}
 						if (strSavegame [i].Equals (LETTERCOUNTCURRENT)) {
@@ -793,7 +793,7 @@ public class HumanCharacter : Character, ICharacter
 								};
 								string[] splittedString = strSavegame [i + 1].Split (c);
 								for (int j = 0; j < splittedString.Length; j++) {
-										m_letterCountCurrentArray [j] = Convert.ToInt32 (splittedString [j].ToString ());
+										m_letterCountCurrentArray [j] = Convert.ToInt32 (splittedString [j]);
 								}	
 						}
 						if (strSavegame [i].Equals (LETTERQUALITY)) {
@@ -802,7 +802,7 @@ public class HumanCharacter : Character, ICharacter
 								};
 								string[] splittedString = strSavegame [i + 1].Split (c);
 								for (int j = 0; j < splittedString.Length; j++) {
-										m_letterQualityArray [j] = Convert.ToInt32 (splittedString [j].ToString ());
+										m_letterQualityArray [j] = Convert.ToInt32 (splittedString [j]);
 								}	
 						}
 						//zonevectors get copied by reference, so we ensure for new vector

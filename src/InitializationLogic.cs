@@ -40,7 +40,7 @@ public class InitializationLogic : StateLogic
         char[] charsToSplit = new char[1];
         charsToSplit[0] = '\n';
         string[] results = str.Split(charsToSplit);
-        Skill po = new Skill();
+        Skill skill = new Skill();
         charsToSplit[0] = '=';
 
         // The first bad line stops the parse; skills added before it stay in the pool, and the
@@ -51,61 +51,61 @@ public class InitializationLogic : StateLogic
             {
                 if (line.StartsWith("[skill]"))
                 {
-                    po = new Skill();
+                    skill = new Skill();
                 }
                 else if (line.StartsWith("[/skill]"))
                 {
-                    GameLogic.SkillPool.Add(po);
+                    GameLogic.SkillPool.Add(skill);
                 }
                 else if (line.StartsWith("id="))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.Index = Convert.ToInt32(parts[1]);
+                    skill.Index = Convert.ToInt32(parts[1]);
                 }
                 else if (line.StartsWith("name="))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.Name = parts[1].ToString();
+                    skill.Name = parts[1];
                 }
                 else if (line.StartsWith("desc="))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.Description = parts[1].ToString();
+                    skill.Description = parts[1];
                 }
                 else if (line.StartsWith("shortdesc="))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.ShortDescription = parts[1].ToString();
+                    skill.ShortDescription = parts[1];
                 }
                 else if (line.StartsWith("cost"))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.Cost = Convert.ToInt32(parts[1]);
+                    skill.Cost = Convert.ToInt32(parts[1]);
                 }
                 else if (line.StartsWith("cooldown"))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.Cooldown = Convert.ToInt32(parts[1]);
+                    skill.Cooldown = Convert.ToInt32(parts[1]);
                 }
                 else if (line.StartsWith("value1="))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.Value1 = Convert.ToInt32(parts[1].ToString());
+                    skill.Value1 = Convert.ToInt32(parts[1]);
                 }
                 else if (line.StartsWith("value2="))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.Value2 = Convert.ToInt32(parts[1].ToString());
+                    skill.Value2 = Convert.ToInt32(parts[1]);
                 }
                 else if (line.StartsWith("boostpower="))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.BoostPower = Convert.ToInt32(parts[1].ToString());
+                    skill.BoostPower = Convert.ToInt32(parts[1]);
                 }
                 else if (line.StartsWith("image="))
                 {
                     String[] parts = line.Split(charsToSplit);
-                    po.Image = parts[1].ToString();
+                    skill.Image = parts[1];
                 }
             }
         }

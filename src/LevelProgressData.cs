@@ -34,7 +34,7 @@ public class LevelProgressData
 
     public bool IsDifficultySolved(DifficultLevel diff)
     {
-        return (m_Difficulty & ((int)diff)) == 0 ? false : true;
+        return (m_Difficulty & (int)diff) != 0;
     }
 
     public int GetSummaryValue()

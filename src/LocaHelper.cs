@@ -21,9 +21,7 @@ class LocaHelper
 	internal static string Tr( string ident )
 	{
 		// load the textfile, if it's not already loaded
-        string retText = GetLocaText(ident);  	
-
-		return retText;
+        return GetLocaText(ident);
 	}
 
 	// returns the localized text with the given identifier, and

@@ -15,7 +15,7 @@ public class WordWizardsApplication
 
     public static AsyncOperation LoadLevelAdditiveAsync(object source, string levelName)
     {
-        LoadingChainLogging(source.GetType().Name.ToString() + " - Loading " + levelName);
+        LoadingChainLogging(source.GetType().Name + " - Loading " + levelName);
         // The level is loaded in addition to the open scenes, and the caller gets the operation to
         // track it.
         return Application.LoadLevelAdditiveAsync(levelName);
