@@ -136,21 +136,21 @@ public class BoostUpPopUpScript : InfrastructureComponentMonoBehaviour
             m_SpellContainer.SetActiveRecursively(false);
             m_SoloContainer.SetActiveRecursively(true);
 
-            int m_Value = 0;
+            int value = 0;
 
             // A single entry that is neither a spell nor health is treated as energy.
             if (rewardList[0].StartsWith("h"))
             {
                 m_SoloIcon.ChangeTextureAtlasTexture("Gen_Icon_Life");
-                m_Value = ParseReward(rewardList, "h");
+                value = ParseReward(rewardList, "h");
             }
             else
             {
                 m_SoloIcon.ChangeTextureAtlasTexture("Gen_Icon_Energy");
-                m_Value = ParseReward(rewardList, "e");
+                value = ParseReward(rewardList, "e");
             }
 
-            m_SoloText.Text = m_Value.ToString();
+            m_SoloText.Text = value.ToString();
         }
     }
 
