@@ -68,7 +68,7 @@ public class ChangeTextureCoordinates : StateAction
 	
 	private ChangeTextureObject GetChangeTextureObject(GameObject goObject, bool CreateNew){
 		for(int i = 0; i < m_ChangeTextureObject.Count; i++){
-			if((goObject == m_ChangeTextureObject[i].m_goObject))
+			if(goObject == m_ChangeTextureObject[i].m_goObject)
 				return m_ChangeTextureObject[i];
 		}
 		

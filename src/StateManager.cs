@@ -206,13 +206,13 @@ public class StateManager : MonoBehaviour
     /// <returns></returns>
     public string[] GetStateNames(StateGroup SG)
     {
-        List<State> m_curStates = SG.GetStates();
+        List<State> curStates = SG.GetStates();
 
-        string[] strArStates = new string[m_curStates.Count];
+        string[] strArStates = new string[curStates.Count];
 
-        for (int iState = 0; iState < m_curStates.Count; iState++)
+        for (int iState = 0; iState < curStates.Count; iState++)
         {
-            strArStates[iState] = m_curStates[iState].m_sName;
+            strArStates[iState] = curStates[iState].m_sName;
         }
 
         return strArStates;
