@@ -738,7 +738,7 @@ public class BoostBoard : BaseGuiGrid, IComponentElement
             if (GUI.Button(new Rect(40, 340, 100, 50), "Buy Boost Lvl"))
             {
                 // Boost level is capped at 5, matching the lock planes that can be unlocked.
-                if (DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostLevel < 5)
+                if (DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostLevel < BoostItemData.MAX_BOOST_LEVEL)
                 {
                     DIContainer.GetPlayerService().GetPlayer<HumanCharacter>(RootStart.Instance.SelectedProfile).BoostLevel++;
                     UpdateBoostBoardLevel();
